@@ -1,0 +1,12 @@
+namespace Astrea
+{
+	/// <summary>
+	/// What a purified animal does.
+	/// </summary>
+	public enum AnimalPurifiedAnimation
+	{
+		FleeAway,
+		StayInPlace,
+		Vanish
+	}
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Astrea
+{
+    [CreateAssetMenu(fileName = "BattleActionToRandomEnemyOmenLogic", menuName = "Data/Battle/Omens System/Omen Logic/BattleActionToRandomEnemy Omen Logic")]
+    public class BattleActionToRandomEnemyOmenLogic : OmenLogic
+    {
+        #region Components
+        [Header("Units")]
+        [SerializeField] private CurrentCorruptedAnimals currentCorruptedAnimals;
+        #endregion
+
+        #region Other
+        [SerializeField] private bool directPurify = false;
+        [SerializeField] private DirectPurifyCorruptEnum directPurifyCorruptEnum;
+        #endregion
+
+        #region Main Methods
+        /// <summary>
+        /// The enum picks the mode here, and the directPurify bool is not read. Enemies are
+        /// filtered on the CorruptedAnimalCorruptionStats component, while the effects go through
+        /// CorruptionStats.
+        /// </summary>
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        {
+            GameObject target2 = null;
+
+            // Copies the list so the shared enemy list keeps its defeated members.
+            List<GameObject> aliveEnemyList = currentCorruptedAnimals.activeCorruptedAnimals.Duplicate();
+            aliveEnemyList.RemoveAll(enemy => enemy.GetComponent<CorruptedAnimalCorruptionStats>().IsDefeated());
+
+            if (aliveEnemyList.Count == 0)
+            {
+                return;
+            }
+
+            // Take random life left enemy within the list
+            target2 = aliveEnemyList.PickRandom();
+
+            if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectPurify)
+            {
+                target2.GetComponent<CorruptionStats>().Purify(actionValue, source);
+            }
+            else if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectCorrupt)
+            {
+                target2.GetComponent<CorruptionStats>().Corrupt(actionValue, source, corruptionPurifyModifierEnum);
+            }
+            else
+            {
+                battleAction.CastTargetAmount(target2, actionValue, source);
+            }
+        }
+        #endregion
+    }
+}

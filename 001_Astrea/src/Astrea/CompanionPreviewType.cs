@@ -1,0 +1,14 @@
+namespace Astrea
+{
+	/// <summary>
+	/// The context of a companion preview.
+	/// </summary>
+	public enum CompanionPreviewType
+	{
+		PREVIEW,
+		CHANGESENTINEL,
+		DUPLICATESENTINEL,
+		ADDSTARTINGEFFECT,
+		MAXUPGRADE, UPGRADE
+	}
+}

@@ -1,0 +1,12 @@
+namespace Astrea
+{
+	/// <summary>
+	/// Who owns a die.
+	/// </summary>
+	public enum DiceOwnerEnum 
+	{
+		PLAYER,
+		COMPANION,
+		ENEMY,
+	}
+}

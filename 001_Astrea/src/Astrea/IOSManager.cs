@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Astrea
+{
+    /// <summary>
+    /// Holds no behaviour; kept as an assignable slot in Platforms.
+    /// </summary>
+    public class IOSManager : MonoBehaviour
+    {
+    }
+}

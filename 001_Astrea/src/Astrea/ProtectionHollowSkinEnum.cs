@@ -1,0 +1,12 @@
+namespace Astrea
+{
+	/// <summary>
+	/// Protection state on a unit.
+	/// </summary>
+	public enum ProtectionHollowSkinEnum
+	{
+		NONE,
+		PROTECTION,
+		HOLLOWSKIN
+	}
+}

@@ -1,0 +1,9 @@
+namespace Astrea.RunModifiers
+{
+    /// <summary>
+    /// Adds nothing to its singleton base.
+    /// </summary>
+    public class RunModifiersMainMenuManager : ReferenceSingleton<RunModifiersMainMenuManager>
+    {
+    }
+}

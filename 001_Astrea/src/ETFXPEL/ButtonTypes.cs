@@ -1,0 +1,7 @@
+namespace ETFXPEL
+{
+    /// <summary>
+    /// NotDefined is first, so it is the default value.
+    /// </summary>
+    public enum ButtonTypes { NotDefined, Previous, Next }
+}

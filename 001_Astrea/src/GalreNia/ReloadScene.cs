@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
+
+namespace GalreNia
+{
+    public class ReloadScene : MonoBehaviour
+    {
+        public void TryAgainButtonPressed()
+        {
+            // The active scene's name is used as the Addressables key; WaitForCompletion blocks
+            // until the load finishes.
+            var buildIndex = SceneManager.GetActiveScene().name;
+            var s = Addressables.LoadSceneAsync(buildIndex);
+            s.WaitForCompletion();
+        }
+    }
+}
