@@ -1,0 +1,36 @@
+// Stand-in for the engine's ScriptableObject: CreateInstance calls Awake and OnEnable, as the engine does for an asset.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class ScriptableObject : Object
+    {
+        internal static readonly List<ScriptableObject> All = new List<ScriptableObject>();
+
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = "";
+            return Load(so);
+        }
+
+        internal static ScriptableObject Load(ScriptableObject so)
+        {
+            All.Add(so);
+            Messages.Send(so, "Awake");
+            Messages.Send(so, "OnEnable");
+            return so;
+        }
+
+        internal override void DestroyNow()
+        {
+            if (destroyed) return;
+            Messages.Send(this, "OnDisable");
+            Messages.Send(this, "OnDestroy");
+            destroyed = true;
+            All.Remove(this);
+        }
+    }
+}
