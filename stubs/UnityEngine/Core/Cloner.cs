@@ -90,6 +90,30 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>The engine's loader never leaves a serialized string, list, array or plain serializable class null.</summary>
+        internal static void InitSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                object value = f.GetValue(target);
+                if (value == null)
+                {
+                    if (t == typeof(string)) value = "";
+                    else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
+                    else if (typeof(Object).IsAssignableFrom(t) || t.IsAbstract) continue;
+                    else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                        value = Activator.CreateInstance(t, true);
+                    else continue;
+                    f.SetValue(target, value);
+                }
+                if (!t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !t.IsArray && !(value is IList)
+                    && t.IsClass && t.IsSerializable)
+                    InitSerializedDefaults(value, depth + 1);
+            }
+        }
+
         static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
         {
             foreach (FieldInfo f in SerializedFields(from.GetType()))

@@ -74,6 +74,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type);
             c.name = name;
             c.Attach(this);
+            Cloner.InitSerializedDefaults(c);
             components.Add(c);
             if (c is Behaviour b && activeInHierarchy) b.Activate();
             return c;

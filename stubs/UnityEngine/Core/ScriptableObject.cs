@@ -9,10 +9,18 @@ namespace UnityEngine
         internal static readonly List<ScriptableObject> All = new List<ScriptableObject>();
 
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type)
+        public static ScriptableObject CreateInstance(Type type) => LoadAsset(type, null);
+
+        /// <summary>As the engine loads an asset: its serialized values are set before Awake and OnEnable.</summary>
+        public static T LoadAsset<T>(Action<T> serializedValues) where T : ScriptableObject
+            => (T)LoadAsset(typeof(T), so => serializedValues?.Invoke((T)so));
+
+        public static ScriptableObject LoadAsset(Type type, Action<ScriptableObject> serializedValues)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Cloner.InitSerializedDefaults(so);
+            serializedValues?.Invoke(so);
             return Load(so);
         }
 

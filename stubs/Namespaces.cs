@@ -1,0 +1,21 @@
+// Stand-in for outside libraries' namespaces that the project only names in a `using`: one internal marker type each, so the namespace exists.
+namespace ALVORIX.Singletons { internal static class NamespaceMarker { } }
+namespace BayatGames.SaveGameFree.Serializers { internal static class NamespaceMarker { } }
+namespace BayatGames.SaveGamePro { internal static class NamespaceMarker { } }
+namespace DemiLib { internal static class NamespaceMarker { } }
+namespace DG.Tweening.Core { internal static class NamespaceMarker { } }
+namespace DG.Tweening.Core.Easing { internal static class NamespaceMarker { } }
+namespace DG.Tweening.Plugins.Options { internal static class NamespaceMarker { } }
+namespace Doozy.Runtime.Common.Utils { internal static class NamespaceMarker { } }
+namespace EasyLocalization { internal static class NamespaceMarker { } }
+namespace Febucci.UI.Effects { internal static class NamespaceMarker { } }
+namespace Febucci.UI.Examples { internal static class NamespaceMarker { } }
+namespace JetBrains.Annotations { internal static class NamespaceMarker { } }
+namespace Kino { internal static class NamespaceMarker { } }
+namespace Memoria.QOL { internal static class NamespaceMarker { } }
+namespace Memoria.QOL.Extension { internal static class NamespaceMarker { } }
+namespace MyBox { internal static class NamespaceMarker { } }
+namespace Synolin.NaughtyDotween { internal static class NamespaceMarker { } }
+namespace UnityEngine.Animations { internal static class NamespaceMarker { } }
+namespace UnityEngine.Audio { internal static class NamespaceMarker { } }
+namespace UnityEngine.UIElements { internal static class NamespaceMarker { } }
