@@ -33,8 +33,18 @@ namespace UnityEngine
                 if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
         }
 
+        internal bool isPrefab;
+
+        /// <summary>Stands in for a prefab asset: a GameObject outside every scene, whose components don't wake until it is instantiated.</summary>
+        public static GameObject Prefab(string name, params Type[] components)
+        {
+            GameObject go = new GameObject(name, components.Where(t => t == typeof(RectTransform)).ToArray()) { isPrefab = true };
+            foreach (Type t in components.Where(t => t != typeof(RectTransform))) go.AddComponent(t);
+            return go;
+        }
+
         public bool activeSelf => activeSelfValue;
-        public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !destroyed && !isPrefab && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {

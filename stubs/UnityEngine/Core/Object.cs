@@ -73,7 +73,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in GameObject.All.ToArray())
             {
-                if (go.destroyed || !(includeInactive || go.activeInHierarchy)) continue;
+                if (go.destroyed || go.transform.root.gameObject.isPrefab || !(includeInactive || go.activeInHierarchy)) continue;
                 if (go is T g) yield return g;
                 foreach (Component c in go.components.ToArray())
                     if (c is T t && !c.destroyed) yield return t;

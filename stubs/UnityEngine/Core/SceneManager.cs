@@ -36,7 +36,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
-            return GameObject.All.Where(g => g.transform.parent == null && g.scene.handle == h).ToArray();
+            return GameObject.All.Where(g => g.transform.parent == null && !g.isPrefab && g.scene.handle == h).ToArray();
         }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Gizmos: editor drawing; nothing is drawn, colour and matrix are kept.
+namespace UnityEngine
+{
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
+    }
+}
