@@ -3,6 +3,7 @@ using GalreNia;
 using GalreNia.Events;
 using GalreNia.Variables;
 using UnityEngine;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "BloodySolsticeActiveEffect",

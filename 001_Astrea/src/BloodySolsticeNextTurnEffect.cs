@@ -1,6 +1,7 @@
 using GalreNia;
 using UnityEngine;
 using UnityEngine.Events;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "BloodySolsticeNextTurnEffect",

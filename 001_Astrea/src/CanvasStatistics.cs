@@ -75,7 +75,7 @@ public class CanvasStatistics : MonoBehaviour
     private void Start()
     {
         // Only raises a flag. The refresh itself waits until OnLanguageChanged calls Reload.
-        Astrea.ReferenceSingleton<Astrea.LocalizationManager>.Instance.OnLanguageChanged += () => { _languageChanged = true; };
+        ReferenceSingleton<Astrea.LocalizationManager>.Instance.OnLanguageChanged += () => { _languageChanged = true; };
     }
 
     private void Initialize() 
@@ -83,7 +83,7 @@ public class CanvasStatistics : MonoBehaviour
         panels = new PanelStatistics[characterStatistics.Length];
         for (int i = 0; i < characterStatistics.Length; i++)
         {
-            PanelStatistics panel = Astrea.ReferenceSingleton<PoolHandler>.Instance.GetObject(panelPrefab.name, content)
+            PanelStatistics panel = ReferenceSingleton<PoolHandler>.Instance.GetObject(panelPrefab.name, content)
                 .GetComponent<PanelStatistics>();
             panel.Initialize(characterStatistics[i]);
             panels[i] = panel;
@@ -99,7 +99,7 @@ public class CanvasStatistics : MonoBehaviour
         {
             Transform tr = content.GetChild(0);
             tr.GetComponent<PanelStatistics>().Clear();
-            Astrea.ReferenceSingleton<PoolHandler>.Instance.StoreObject(tr.gameObject);
+            ReferenceSingleton<PoolHandler>.Instance.StoreObject(tr.gameObject);
         }
     }
 

@@ -1,6 +1,7 @@
 using GalreNia.Localization;
 using UnityEngine;
 using UnityEngine.Localization.SmartFormat;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "ChantingEffect",

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Spine.Unity;
 using UnityEngine;
+using Astrea;
 
 public class ChestRewardProp : MonoBehaviour
 {

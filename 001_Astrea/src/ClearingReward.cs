@@ -1,6 +1,7 @@
 using System;
 using NaughtyAttributes;
 using UnityEngine;
+using Astrea;
 
 [CreateAssetMenu(fileName = "ClearingReward", menuName = "Data/Rewards/ClearingReward", order = 0)]
 public class ClearingReward : ScriptableObject

@@ -314,7 +314,7 @@ public class DiceCanvas : MonoBehaviour
         // before spawning ends.
         discoveredDiceCount = 0;
         for(int i = 0; i < currentDiceList.Count; i++) {
-            if (currentDiceList[i].CompendiumItemState == CompendiumItem.CompendiumState.Discovered) 
+            if (currentDiceList[i].CompendiumItemState == CompendiumItemState.Discovered) 
                 discoveredDiceCount++;
         }
         SetSubTitle();
@@ -348,7 +348,7 @@ public class DiceCanvas : MonoBehaviour
 
                 DiceItem spawnedDiceItem = ReferenceSingleton<PoolHandler>.Instance.GetObject(prefabDiceItem.name, content).GetComponent<DiceItem>();
                 currentDiceItems[i] = spawnedDiceItem;
-                spawnedDiceItem.SetDice(dice);
+                spawnedDiceItem.SetDice(dice, 1, true);
                 spawnedDiceItem.ResetClick();
 
                 isFinished = false;

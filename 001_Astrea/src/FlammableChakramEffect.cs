@@ -1,6 +1,7 @@
 using Astrea.BattleActions;
 using UnityEngine;
 using UnityEngine.Localization.SmartFormat;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "FlammableChakramEffect",

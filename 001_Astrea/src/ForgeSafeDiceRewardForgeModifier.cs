@@ -46,7 +46,7 @@ public class ForgeSafeDiceRewardForgeModifier : DiceRewardForgeModifier
         dieToModify.GetDiceFaces(false);
         // With the fever modifier active, the face at index 4 is replaced instead of the one at
         // index 5.
-        int count = ReferenceSingleton<RunModifiers.RunModifiersManager>.Instance.DicesmithFeverDiceRewardForgeModifier != null ? 4 : 5;
+        int count = ReferenceSingleton<Astrea.RunModifiers.RunModifiersManager>.Instance.DicesmithFeverDiceRewardForgeModifier != null ? 4 : 5;
         ChangeDieFace(dieToModify.GetDiceFaces(false)[count]);
         return dieToModify;
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "HourglassMirageEffect",

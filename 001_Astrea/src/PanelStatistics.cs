@@ -31,7 +31,7 @@ public class PanelStatistics : MonoBehaviour
         for (int i = 0; i < characterStatistics.GetAllStatistics().Length; i++)
         {
             StatisticsData dataOriginal = characterStatistics.GetAllStatistics()[i];
-            StatisticsInfo statisticsInfo = Astrea.ReferenceSingleton<PoolHandler>.Instance.GetObject(statisticsInfoPrefab.name, content)
+            StatisticsInfo statisticsInfo = ReferenceSingleton<PoolHandler>.Instance.GetObject(statisticsInfoPrefab.name, content)
                 .GetComponent<StatisticsInfo>();
 
             // A panel with no character loads its data under an empty name.
@@ -58,7 +58,7 @@ public class PanelStatistics : MonoBehaviour
 
         if(characterStatistics.HasCharacter is false)
         {
-            title.text = Astrea.ReferenceSingleton<Astrea.LocalizationManager>.Instance.GetLocalizedString("OverallStats");
+            title.text = ReferenceSingleton<Astrea.LocalizationManager>.Instance.GetLocalizedString("OverallStats");
         }
         else
         {
@@ -67,7 +67,7 @@ public class PanelStatistics : MonoBehaviour
             // GetLvStatistics.
             if (characterStatistics.Orion && characterStatistics.GetCharacter().CharacterProgression.CharacterUnlocked == false)
             {
-                title.text = Astrea.ReferenceSingleton<Astrea.LocalizationManager>.Instance.GetLocalizedQuestionMarkSixTimes();
+                title.text = ReferenceSingleton<Astrea.LocalizationManager>.Instance.GetLocalizedQuestionMarkSixTimes();
                 orionNotUnlocked = true;
             }
             if (orionNotUnlocked == false)
@@ -88,7 +88,7 @@ public class PanelStatistics : MonoBehaviour
         // content.
         while (content.childCount > 0)
         {
-            Astrea.ReferenceSingleton<PoolHandler>.Instance.StoreObject(content.GetChild(0).gameObject);
+            ReferenceSingleton<PoolHandler>.Instance.StoreObject(content.GetChild(0).gameObject);
         }
     }
 }

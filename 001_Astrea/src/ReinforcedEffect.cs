@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Localization.SmartFormat;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "ReinforcedEffect",

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Astrea;
+using BattleActions = Astrea.BattleActions;
 
 [CreateAssetMenu(fileName = "RunStatsData", menuName = "Data/RunStatsData")]
 public class RunStatsData : ScriptableObject

@@ -4,6 +4,7 @@ using GalreNia;
 using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.Localization.SmartFormat;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "SandsOfTimeEffect",

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Astrea;
 
 [CreateAssetMenu(fileName = "ShrineClearingReward", menuName = "Data/Rewards/ShrineClearingReward", order = 0)]
 public class ShrineClearingReward : ClearingReward

@@ -3,6 +3,7 @@ using GalreNia.Events;
 using GalreNia.Variables;
 using NaughtyAttributes;
 using UnityEngine;
+using Astrea;
 
 public class ShrineProp : RewardsProp
 {

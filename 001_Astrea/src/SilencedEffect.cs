@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "SilencedEffect",

@@ -2,6 +2,7 @@ using System.Collections;
 using GalreNia.Extensions;
 using UnityEngine;
 using UnityEngine.Localization.SmartFormat;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "SoulStigmaEffect",

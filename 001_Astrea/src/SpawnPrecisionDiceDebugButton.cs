@@ -1,5 +1,6 @@
 using UnityEngine;
 using Astrea;
+using BattleActions = Astrea.BattleActions;
 
 public class SpawnPrecisionDiceDebugButton : MonoBehaviour{
     [SerializeField] private BattleActions.InvokeAction invokeAction;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Astrea.BattleActions;
 using UnityEngine;
+using Astrea;
 
 [CreateAssetMenu(
     fileName = "SuperpositionedEffect",

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
+using Astrea;
 
 public class TelescopeRewardProp : MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using AGStats;
 
 public class AGPlatformStats : AGSingletonMonoBehaviour<AGPlatformStats> {
 	private static readonly AGLog<AGPlatformStats> Log = new AGLog<AGPlatformStats>();

@@ -34,7 +34,7 @@ public static class AGPlayerPrefs
             var (result, data) =AGSingletonMonoBehaviour<AGPlatformManager>.Instance.Persistency.LoadGameSettingsSync();
             // A failed load or null data starts from an empty dictionary, so getters return their
             // defaults.
-            _dataDic = result == AGLoadResult.Succeed && data != null ? data : new Dictionary<string, object>();
+            _dataDic = result == AGLoadResult.Success && data != null ? data : new Dictionary<string, object>();
         }
     }
 

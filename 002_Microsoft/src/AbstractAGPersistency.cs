@@ -11,7 +11,7 @@ internal abstract class AbstractAGPersistency
     public abstract void Init();
     public abstract void DeInit();
 
-    public abstract Task<(AGExistsResult, bool callbackResponse)> ExistsAsync(string fileName);
+    public abstract Task<(AGExistsResult result, bool exists)> ExistsAsync(string fileName);
 
     public abstract bool ExistsDir(string path);
     public abstract void ExistsDirAsync(string path, Action<bool> callback);
@@ -19,7 +19,7 @@ internal abstract class AbstractAGPersistency
     public abstract AGCreateDirResult CreateDir(string path);
     public abstract Task<AGCreateDirResult> CreateDirTask(string path);
 
-    public abstract Task<(AGGetFilesResult, int)> GetFilesTask(string[] files);
+    public abstract Task<(AGGetFilesResult result, int foundFiles)> GetFilesTask(string[] files);
     /// <summary>
     /// Appends the extension, for example "slot1" plus ".sav" under DataPath gives
     /// DataPath/slot1.sav.
@@ -51,7 +51,7 @@ internal abstract class AbstractAGPersistency
 
     }
 
-    public abstract Task<(AGLoadResult, T)> Load<T>(string fileName);
+    public abstract Task<(AGLoadResult result, T data)> Load<T>(string fileName);
 
     public abstract Task<AGDeleteResult> Delete(string fileName);
 }

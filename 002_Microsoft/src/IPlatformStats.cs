@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using AGStats;
 using StatsId = System.String;
 
 internal interface IPlatformStats {

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using AGStats;
 
 internal class MockStats : IPlatformStats {
 	private static readonly AGThreadLog<MockStats> ThreadLog = new AGThreadLog<MockStats>();

@@ -21,6 +21,9 @@ namespace UnityEngine.EventSystems
         }
 
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+        // Nothing is drawn, so no raycaster hits anything.
+        public void RaycastAll(PointerEventData eventData, System.Collections.Generic.List<RaycastResult> raycastResults) => raycastResults.Clear();
     }
 
     public abstract class BaseInputModule : UIBehaviour

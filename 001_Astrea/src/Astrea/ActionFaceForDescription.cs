@@ -1,6 +1,7 @@
 using NaughtyAttributes;
 using System;
 using UnityEngine;
+using Astrea.BattleActions;
 
 namespace Astrea
 {

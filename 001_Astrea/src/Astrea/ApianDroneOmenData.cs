@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization.SmartFormat;
 using NaughtyAttributes;
-using LanguageIndex = LocalizationManager.LanguageIndex;
 
 namespace Astrea
 {

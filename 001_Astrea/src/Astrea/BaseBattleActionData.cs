@@ -527,7 +527,7 @@ namespace Astrea
         /// Works on a copy of the serialized tags, so adding or removing Locked, Unforgeable,
         /// Timeless or Refreshed never changes the asset.
         /// </summary>
-        public Tag[] GetTags(bool addTimelessTag, Dice dice = null, BattleAction battleAction = null)
+        public Tag[] GetTags(bool addTimelessTag = false, Dice dice = null, BattleAction battleAction = null)
         {
             List<Tag> localTags = tags.DuplicateAsList();
 

@@ -25,7 +25,7 @@ namespace Astrea
         /// The enum picks the mode: direct purify or corrupt on every enemy, or else an area cast
         /// of the battle action. Only the direct modes pass the modifier and the SFX flag through.
         /// </summary>
-        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             List<GameObject> enemies = GetTargets();
 

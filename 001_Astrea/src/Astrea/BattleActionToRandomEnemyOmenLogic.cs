@@ -22,7 +22,7 @@ namespace Astrea
         /// filtered on the CorruptedAnimalCorruptionStats component, while the effects go through
         /// CorruptionStats.
         /// </summary>
-        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             GameObject target2 = null;
 

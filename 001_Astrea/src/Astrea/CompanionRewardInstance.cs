@@ -9,7 +9,7 @@ using UI.Spaghet;
 using UI.SpaghetUi;
 using UnityEngine;
 using UnityEngine.UI;
-using CompanionPreviewType = Astrea.GeneralProgression.CompanionPreviewType;
+using CompanionPreviewType = Astrea.CompanionPreviewType;
 
 namespace Astrea
 {

@@ -347,9 +347,9 @@ namespace Astrea
                 else if (axisRight || select || inputManager.GetInspectButtonUp())
                 {
                     // Only revealed dice open the face preview. Other states ignore the input.
-                    if (dicePreview.CurrentCompendiumStateClickedDice == CompendiumMenuItemBase.CompendiumItemStates.Revealed)
+                    if (dicePreview.CurrentCompendiumStateClickedDice == CompendiumItemState.Discovered)
                     {
-                        inputManager.InitializeDicePreviewJoystickInput(false, dicePreview.GetDicePreview());
+                        inputManager.InitializeDicePreviewJoystickInput(false, dicePreview.GetDicePreview(), false);
                         isDicePreviewActive = true;
                     }
                 }
@@ -580,7 +580,7 @@ namespace Astrea
                 {
                     if (select || inputManager.GetInspectButtonUp())
                     {
-                        if (sentinelItems[sentinelItemsIndex].CompendiumItemState == CompendiumMenuItemBase.CompendiumItemStates.Revealed)
+                        if (sentinelItems[sentinelItemsIndex].CompendiumItemState == CompendiumItemState.Discovered)
                         {
                             //open Sentinel details
                             sentinelItems[sentinelItemsIndex].OnClick();
@@ -615,7 +615,7 @@ namespace Astrea
                     else if (axisRight)
                     {
                         ChangeSelectedItem(sentinelItems[sentinelItemsIndex].gameObject);
-                        if (sentinelItems[sentinelItemsIndex].CompendiumItemState == CompendiumMenuItemBase.CompendiumItemStates.Revealed)
+                        if (sentinelItems[sentinelItemsIndex].CompendiumItemState == CompendiumItemState.Discovered)
                         {
                             //open Sentinel details
                             InitializeSentinelPreview();

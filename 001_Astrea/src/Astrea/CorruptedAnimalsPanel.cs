@@ -147,7 +147,7 @@ namespace Astrea
             // Spawning is queued as an action and the state is switched to the queue, so minions
             // appear in turn with other battle actions.
             gameStateManager.ActionsQueueState.EnqueueAfterAction(SpawnMinionsCoroutine(corruptedAnimals));
-            gameStateManager.SetState(gameStateManager.ActionsQueueState, changeMusic: false, changeCamera: false);
+            gameStateManager.SetState(gameStateManager.ActionsQueueState, false, false);
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Astrea
         {
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
             gameStateManager.ActionsQueueState.EnqueueAfterAction(SpawnMinionsCoroutine(corruptedAnimals));
-            gameStateManager.SetState(gameStateManager.ActionsQueueState, changeMusic: false, changeCamera: false);
+            gameStateManager.SetState(gameStateManager.ActionsQueueState, false, false);
         }
 
         IEnumerator SpawnMinionsCoroutine(List<CorruptedAnimalData> corruptedAnimals)

@@ -73,7 +73,7 @@ namespace Astrea
         /// Feedback, achievements and the delayed update run only when the result is positive or
         /// infinite.
         /// </summary>
-        public virtual int Purify(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public virtual int Purify(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             // An incoming -1 means no purification. It skips every modifier and the Ancient Helm
             // omen, but OnPurifyEffects still runs.
@@ -328,7 +328,7 @@ namespace Astrea
         /// which skips every modifier and the change itself, while OnCorruptEffects still receives
         /// -1.
         /// </summary>
-        public virtual int Corrupt(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public virtual int Corrupt(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             if (this is not PlayerCorruptionStats)
             {

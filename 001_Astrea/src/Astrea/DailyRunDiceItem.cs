@@ -14,7 +14,7 @@ namespace Astrea {
         /// </summary>
         public virtual void SetDice(DailyRunCanvas dailyRunCanvas, Dice value, int count, bool isForged = false, int lineIndex = 0, int elementIndex = 0) {
             this.dailyRunCanvas = dailyRunCanvas;
-            SetDice(value, count, isForged: isForged, lineIndex: lineIndex, elementIndex: elementIndex, invokeAfterFrame: true);
+            SetDice(value, count, false, isForged, lineIndex, elementIndex, true);
         }
     }
 }

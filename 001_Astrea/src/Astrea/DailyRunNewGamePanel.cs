@@ -155,8 +155,8 @@ namespace Astrea {
             ReferenceSingleton<AssetsReference>.Instance.SaveSystem.LoadRunData();
             int playerObtainedPoints = ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.GetCharacterLevel();
 
-            saveRunStatsComponent.SaveRunStats(isVictory: false, difficultyReached: 0, isContinuedRun: false, astreaLevelReached: ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentRunAstreaLevel);
-            victoryDefeatScorePanel.SendEndOfTheRunAnalytics(isVictory: false, difficultyReached: 0, playerLevelReach: playerObtainedPoints, playerObtainedPoints: playerObtainedPoints, isDailyRun: true);
+            saveRunStatsComponent.SaveRunStats(victory: false, runScoreXP: 0, astreaVictory: false, currentAstreaLevel: ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentRunAstreaLevel);
+            victoryDefeatScorePanel.SendEndOfTheRunAnalytics(victory: false, runScoreXP: 0, characterBeforeScoreLevel: playerObtainedPoints, characterLevel: playerObtainedPoints, isStartingNewRun: true);
 
             // Restores the copied daily-run setup after the old run has been scored.
             ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.SetCurrentCharacter(tempCharacter);

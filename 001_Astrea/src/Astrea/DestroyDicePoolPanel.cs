@@ -174,7 +174,7 @@ namespace Astrea {
             ReferenceSingleton<SFXHandler>.Instance.PlaySFX(destroyDieSFX);
             ReferenceSingleton<VFXHandler>.Instance.SpawnVFX(destroyDieVFXPrefab, new Vector3(0, 0, -10), 4f);
 
-            playerAllDice.DecreaseDiceAmount(dice);
+            playerAllDice.DecreaseDiceAmount(dice, 1);
             // Counts toward run statistics once per die, so destroying 3 dice adds 3.
             ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.DiceDestroyedAmount++;
 

@@ -56,7 +56,7 @@ namespace Astrea
 	        ReferenceSingleton<SFXHandler>.Instance.PlaySFX(destroyDieSFX);
 	        ReferenceSingleton<VFXHandler>.Instance.SpawnVFX(destroyDieVFXPrefab, new Vector3(0, 0, -10), 4f);
 	        
-	        ReferenceSingleton<AssetsReference>.Instance.DicePool.DecreaseDiceAmount(dice);
+	        ReferenceSingleton<AssetsReference>.Instance.DicePool.DecreaseDiceAmount(dice, 1);
 	        ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.DiceDestroyedAmount++;
 
 	        ReferenceSingleton<GameStateManager>.Instance.SetEndOfBattleStateWithQueueLockFalse();

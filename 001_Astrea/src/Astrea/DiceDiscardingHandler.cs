@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Astrea.BattleActions;
-using GalreNia.Addressables;
 using GalreNia.Variables;
 using UnityEngine;
 

@@ -101,7 +101,7 @@ namespace Astrea {
 
         private List<Dice> GetEpicDice() {
             var _diceTiers = new[] { this.epicDiceTier };
-            return this.diceReward.GetDice(_diceTiers, this.diceRewardInstances.Length);
+            return this.diceReward.GetDice(_diceTiers, this.diceRewardInstances.Length, true);
         }
 
         private void PopulateOmens() {

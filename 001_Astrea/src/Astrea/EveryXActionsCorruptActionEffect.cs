@@ -90,7 +90,7 @@ namespace Astrea
             ActionInstance actionInstance = battleManager.LateCurrentActionInstance;
             // Only actions owned by a companion count down the timer; any other owner leaves the
             // counter untouched. A null action instance still counts.
-            if(actionInstance != null && actionInstance.DiceOwnerEnum != ActionOwnerEnum.Companion)
+            if(actionInstance != null && actionInstance.DiceOwnerEnum != DiceOwnerEnum.COMPANION)
             {
                 return effectAmount;
             }

@@ -15,6 +15,7 @@ using Astrea.BattleActions;
 using Astrea.GameStates;
 using Astrea.RunModifiers;
 using Astrea.VirtuesAndFaiths;
+using Action = System.Action;
 
 namespace Astrea
 {

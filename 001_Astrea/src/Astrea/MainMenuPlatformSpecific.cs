@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization;
 using UnityEngine.UI;
-using Debug = UnityEngine.Debug;
 
 namespace Astrea
 {

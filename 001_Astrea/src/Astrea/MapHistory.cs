@@ -67,7 +67,7 @@ namespace Astrea {
 			// A new empty area is appended before saving, so the saved data already holds the slot
 			// for the area being entered.
 			VisitedArea.Add(new AreaData(new List<NodeHistoryData>()));
-			saveSystem.SaveMapHistory();
+			saveSystem.SaveMapHistory(true);
 		}
 		
 		[Button("Fetch History")]

@@ -185,7 +185,7 @@ namespace Astrea {
 
 		void SetupLevelOneBottomImage() {
 			if (mapHandler.CurrentAreaIndex == 0 && !gameController.IsDemo) {
-				Playable currentCharacter = AssetsReference.Instance.PlayerRunData.CurrentCharacter;
+				Character currentCharacter = AssetsReference.Instance.PlayerRunData.CurrentCharacter;
 				if (!currentCharacter.IsStartingStarBlessingAndDiceUnlocked())
 					levelOneBottomImage.sprite = levelOneNoStartingBlessingAndDiceBottomSprite;
 			}
@@ -568,7 +568,7 @@ namespace Astrea {
 					currentLevel.nodes[i].ToggleNode(false, true);
 				}
 				else
-					currentLevel.nodes[i].ToggleNode(false);
+					currentLevel.nodes[i].ToggleNode(false, false);
 			}
 
 			// Choosing a shop also disables the next level's nodes; this assumes a shop is never
@@ -577,7 +577,7 @@ namespace Astrea {
 				int nextLevelIndex = mapHandler.CurrentAreaLevelIndex + 1;
 				MapLevelNodes nextMapLevel = mapLevelNodes[nextLevelIndex];
 				for (int i = 0; i < nextMapLevel.nodes.Count; i++) {
-					nextMapLevel.nodes[i].ToggleNode(false);
+					nextMapLevel.nodes[i].ToggleNode(false, false);
 				}
 			}
 
@@ -587,7 +587,7 @@ namespace Astrea {
 			int currentNodeIndex = mapHandler.MapHistory.GetVisitedNode(currentLevelIndex);
 			mapHandler.MapPaths.GetPath(currentLevelIndex - 1, rowIndex, currentNodeIndex)?.SetHighlight(true);
 
-			saveSystem.SaveMapHistory();
+			saveSystem.SaveMapHistory(true);
 		}
 
 		public void OnShowPoolCanvas(PlayerDiceInventoryData playerDiceInventoryData) {
@@ -640,13 +640,13 @@ namespace Astrea {
 		[Button("Move to current node")]
 		void MoveToCurrentNode() {
             FetchScrollTarget();
-			mapScroll.MoveToPosition(currentNodeView);
+			mapScroll.MoveToPosition(currentNodeView, null);
 		}
 
 		[Button("Move to previews node")]
 		void MoveToPreviewsNode() {
 			if (mapHandler.CurrentAreaLevelIndex > -1)
-				mapScroll.MoveToPosition(scrollPositions[mapHandler.CurrentAreaLevelIndex]);
+				mapScroll.MoveToPosition(scrollPositions[mapHandler.CurrentAreaLevelIndex], null);
 		}
 			
 		[Button("Scroll to boss")]

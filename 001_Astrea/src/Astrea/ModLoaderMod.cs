@@ -1,4 +1,4 @@
-using WorkshopBase;
+using static Astrea.WorkshopBase;
 using System.IO;
 using UnityEngine;
 using System;

@@ -4,7 +4,6 @@ using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization.SmartFormat;
-using LanguageIndex = LocalizationManager.LanguageIndex;
 using System;
 using Astrea.BattleActions;
 using JetBrains.Annotations;
@@ -38,7 +37,7 @@ namespace Astrea
    
         #region Action
 
-        public virtual void ActivateOmen(BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public virtual void ActivateOmen(BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
         }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Localization.SmartFormat;
-using LanguageIndex = LocalizationManager.LanguageIndex;
 
 namespace Astrea
 {

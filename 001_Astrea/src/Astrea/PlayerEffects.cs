@@ -555,7 +555,7 @@ namespace Astrea
             return IsEffectActiveAndDecreaseEffect(playerEffectsList.DoubtDispellerEffect, 1);
         }
 
-        public int IsPlayerCriticalCheckCritical(int purifyAmount, bool fierceSquall, bool sentPur, GameObject source = null)
+        public int IsPlayerCriticalCheckCritical(int purifyAmount, bool fierceSquall = false, bool sentPur = false, GameObject source = null)
         {
             int criticalAmount = IsEffectActiveGetAmount(playerEffectsList.CriticalEffect, false);
             // Without Critical, the purify amount is returned unchanged.

@@ -78,8 +78,8 @@ namespace Astrea
             if (victory)
             {
                 resultRun = "Victory";
-                totalVictory.AddAndSave(characterName);
-                currentWinStreak.AddAndSave(characterName);
+                totalVictory.AddAndSave(characterName, 1);
+                currentWinStreak.AddAndSave(characterName, 1);
                 // The highest streak is updated under the "" key and under the character key, so
                 // one record covers all characters and one covers each character. It must run
                 // after currentWinStreak was incremented above, or it compares against the old
@@ -101,7 +101,7 @@ namespace Astrea
                 victoryDicePoolSizeAverageStatistics.SetVictoryDicePoolSizeAverage(characterName);
                 if (astreaVictory)
                 {
-                    totalAstreaPurifiedVictory.AddAndSave(characterName);
+                    totalAstreaPurifiedVictory.AddAndSave(characterName, 1);
                     fastestAstreaPurifiedVictory.SetLowerValueAndSave(characterName,
                         ReferenceSingleton<AssetsReference>.Instance.PlayerRunStats.RunTotalTime);
                     highestScoreAstreaPurifiedVictory.SetHighestValueAndSave(characterName, runScoreXP);
@@ -113,7 +113,7 @@ namespace Astrea
                 }
                 else
                 {
-                    totalAstreaHeartReachedVictory.AddAndSave(characterName);
+                    totalAstreaHeartReachedVictory.AddAndSave(characterName, 1);
                     fastestAstreaHeartReachedVictory.SetLowerValueAndSave(characterName,
                         ReferenceSingleton<AssetsReference>.Instance.PlayerRunStats.RunTotalTime);
                     highestScoreAstreaHeartReachedVictory.SetHighestValueAndSave(characterName, runScoreXP);
@@ -125,7 +125,7 @@ namespace Astrea
             else
             {
                 resultRun = "Defeat";
-                totalDeaths.AddAndSave(characterName);
+                totalDeaths.AddAndSave(characterName, 1);
                 // A defeat resets only the character's current streak and leaves the highest
                 // streak untouched.
                 currentWinStreak.SetValueAndSave(characterName, 0);

@@ -38,9 +38,9 @@ namespace Astrea
 
         private IEnumerator Start()
         {
-            graphicsSettings.Initialize();
+            graphicsSettings.Initialize(false);
             audioSettings.InitializeSounds();
-            canvasAccessibility.Initialize();
+            canvasAccessibility.Initialize(false);
 
             // isReadyToNextScene is set from outside through OnReadyToNextScene.
             while (isReadyToNextScene == false)

@@ -18,7 +18,9 @@ namespace Ralleno
 			None,
 			NotStarted,
 			Running,
-			Ended
+			Ended,
+			PastNotCompleted,
+			PastCompleted
 		}
 
 		private class ActivityData

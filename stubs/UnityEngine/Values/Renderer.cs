@@ -47,6 +47,18 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
+    public class SpriteMask : Renderer
+    {
+        public Sprite sprite { get; set; }
+    }
+
+    // Stand-in for the engine's Animator: nothing animates; the last trigger set is kept.
+    public class Animator : Behaviour
+    {
+        public string LastTrigger { get; private set; }
+        public void SetTrigger(string name) => LastTrigger = name;
+    }
+
     public class LineRenderer : Renderer
     {
         private Vector3[] positions = new Vector3[0];

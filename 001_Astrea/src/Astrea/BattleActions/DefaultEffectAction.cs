@@ -118,7 +118,7 @@ namespace Astrea.BattleActions
         /// Single-target cast with full feedback, wrapped in the input lock and the return to
         /// choose-action.
         /// </summary>
-        public override void CastTargetAmount(GameObject target, int amount, GameObject source)
+        public override void CastTargetAmount(GameObject target, int amount, GameObject source = null)
         {
             TryEnterNoInteractionState();
 
@@ -148,7 +148,7 @@ namespace Astrea.BattleActions
         /// For callers that already own the game state, such as a running action queue. Entering
         /// no-interaction or choose-action here would disturb that state.
         /// </summary>
-        public void CastTargetAmountNoGameStateChange(GameObject target, int amount, GameObject source)
+        public void CastTargetAmountNoGameStateChange(GameObject target, int amount, GameObject source = null)
         {
             amount = GetPlatinumStarLightShieldModifiedAmount(source, amount);
 

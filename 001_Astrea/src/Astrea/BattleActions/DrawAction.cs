@@ -127,7 +127,7 @@ namespace Astrea.BattleActions
         /// CastAmount has no magnetized branch, while Cast has no type branch; the two differ in
         /// which filters they honour.
         /// </summary>
-        public override void CastAmount(int amount, GameObject source)
+        public override void CastAmount(int amount, GameObject source = null)
         {
             if (CheckImmobilized(source))
             {

@@ -126,7 +126,7 @@ namespace Astrea.BattleActions
             }
         }
 
-        public override void AreaCastTargetAmount(List<GameObject> targets, int timesAmount, GameObject source)
+        public override void AreaCastTargetAmount(List<GameObject> targets, int timesAmount, GameObject source = null)
         {
             ActivateSafeCriticalOmen(source);
             ReferenceSingleton<GameStateManager>.Instance.ActionsQueueState.EnqueueAction(MultipleTargetCast(targets, timesAmount, source));

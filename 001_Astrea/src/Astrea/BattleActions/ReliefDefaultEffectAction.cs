@@ -20,7 +20,7 @@ namespace Astrea.BattleActions
             base.AreaCastTargetAmount(targets, amount, source);
         }
 
-        public override void CastTargetAmount(GameObject target, int amount, GameObject source)
+        public override void CastTargetAmount(GameObject target, int amount, GameObject source = null)
         {
             CheckIncreaseSoulHeat(source);
 

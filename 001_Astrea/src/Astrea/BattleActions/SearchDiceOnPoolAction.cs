@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Astrea.Animator;
 using GalreNia.Events;
 using GalreNia;
 using NaughtyAttributes;
