@@ -11,10 +11,10 @@ public class AchievementsList : ScriptableObject
     public class CharacterAchievementDataList
     {
         public Character character;
-        public List<AchievementData> achievementDatas;
+        public List<Astrea.AchievementData> achievementDatas;
 
-        private List<AchievementData> currentPlatformAchievementDatas;
-        public List<AchievementData> GetPlatformAchievementDatas()
+        private List<Astrea.AchievementData> currentPlatformAchievementDatas;
+        public List<Astrea.AchievementData> GetPlatformAchievementDatas()
         {
             // Outside play mode this returns a new empty list each call and never fills the cache.
             // In play mode the cache is filled once. If no entry is visible it stays empty and is
@@ -22,7 +22,7 @@ public class AchievementsList : ScriptableObject
             if (Application.isPlaying)
             {
                 if (currentPlatformAchievementDatas is  null)
-                    currentPlatformAchievementDatas = new List<AchievementData>();
+                    currentPlatformAchievementDatas = new List<Astrea.AchievementData>();
 
                 if (currentPlatformAchievementDatas.Count == 0)
                 {
@@ -35,12 +35,12 @@ public class AchievementsList : ScriptableObject
                 return currentPlatformAchievementDatas;
             }
             else
-                return new List<AchievementData>();
+                return new List<Astrea.AchievementData>();
         }
     }
 
     [Header("Achievements")]
-    public List<AchievementData> achievementDatas;
+    public List<Astrea.AchievementData> achievementDatas;
     public List<CharacterAchievementDataList> characterAchievementDataList;
 
     [Header("Assets")]
@@ -51,19 +51,19 @@ public class AchievementsList : ScriptableObject
 
     [Header("Arch Oracle Achievement")]
     [SerializeField]
-    private AchievementData archOracleAchievementData;
+    private Astrea.AchievementData archOracleAchievementData;
 
-    private List<AchievementData> currentPlatformAchievementDatas;
+    private List<Astrea.AchievementData> currentPlatformAchievementDatas;
     /// <summary>
     /// Same caching rule as the per-character version: play mode only, filled once, and not
     /// refreshed if achievementDatas changes during play.
     /// </summary>
-    public List<AchievementData> GetPlatformAchievementDatas()
+    public List<Astrea.AchievementData> GetPlatformAchievementDatas()
     {
         if (Application.isPlaying)
         {
             if (currentPlatformAchievementDatas is null)
-                currentPlatformAchievementDatas = new List<AchievementData>();
+                currentPlatformAchievementDatas = new List<Astrea.AchievementData>();
 
             if (currentPlatformAchievementDatas.Count == 0)
             {
@@ -76,7 +76,7 @@ public class AchievementsList : ScriptableObject
             return currentPlatformAchievementDatas;
         }
         else
-            return new List<AchievementData>();
+            return new List<Astrea.AchievementData>();
     }
 
     [Button(null, EButtonEnableMode.Always)]

@@ -17,6 +17,15 @@ public static class CanvasGroupExtensions
         return canvasGroup.FadeCanvasGroupCoroutine(duration, alpha, false, null, endAction);
     }
 
+    /// <summary>
+    /// linearCurve false eases in and out (flat tangents at both ends).
+    /// </summary>
+    public static IEnumerator FadeCanvasGroupCoroutine(this CanvasGroup canvasGroup, float duration, float alpha, bool isRealtime, bool linearCurve)
+    {
+        AnimationCurve curve = linearCurve ? CoroutineUtility.LinearCurve() : new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        return canvasGroup.FadeCanvasGroupCoroutine(duration, alpha, isRealtime, curve);
+    }
+
     public static IEnumerator FadeCanvasGroupCoroutine(this CanvasGroup canvasGroup, float duration, float alpha, bool isRealtime, AnimationCurve curve = null, Action endAction = null)
     {
         float startingAlpha = canvasGroup.alpha;

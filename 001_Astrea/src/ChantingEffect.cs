@@ -9,7 +9,7 @@ using Astrea;
 public class ChantingEffect : Effect
 {
     [Header("Achievement")]
-    [SerializeField] AchievementData royalChoirAchievementData;
+    [SerializeField] Astrea.AchievementData royalChoirAchievementData;
 
     public string IfYouDealPurifyNotChantingLoseLocalized
     {

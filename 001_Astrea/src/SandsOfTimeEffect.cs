@@ -159,7 +159,7 @@ public class SandsOfTimeEffect : Effect
         }
 
         // Reroll hooks and omens fire before the die is actually rolled.
-        ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().OnRerollEffects();
+        ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().OnRerollEffects(1);
 
         ReferenceSingleton<MiscOmensHandler>.Instance.ActivateRerollOmens(new System.Collections.Generic.List<DiceInstance> { diceInstance });
 

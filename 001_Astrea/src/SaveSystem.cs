@@ -797,12 +797,12 @@ public class SaveSystem : ScriptableObject
         DeleteKey(gottatinkeremallCompanionsCollectedListSaveString);
     }
 
-    public void SaveGold(bool saveAndStoreCache)
+    public void SaveGold(bool saveAndStoreCache = true)
     {
         SaveKey(currentGoldSaveString, AssetsReference.Instance.PlayerRunData.CurrentGold, saveAndStoreCache);
     }
 
-    public void SaveCurrentCharacter(bool saveAndStoreCache)
+    public void SaveCurrentCharacter(bool saveAndStoreCache = true)
     {
         SaveKey(characterSaveString, AssetsReference.Instance.PlayerRunData.CurrentCharacter.name, saveAndStoreCache);
     }

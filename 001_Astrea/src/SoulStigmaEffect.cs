@@ -17,7 +17,7 @@ public class SoulStigmaEffect : Effect
 
     public override string GetEffectDescription(int amount, GameObject effectOwner = null)
     {
-        return Smart.Format(GetLocalizedDescription(), localizationManager.GetLocalizedWhereXTimes(purifyAction.GetActionDescription(amount).RemoveLast(), amount == EffectsValues.NO_VALUE)) + AppendedDescription();
+        return Smart.Format(GetLocalizedDescription(), localizationManager.GetLocalizedWhereXTimes(purifyAction.GetActionDescription(amount).RemoveLast(), amount == EffectsValues.NO_VALUE, "", true)) + AppendedDescription();
     }
 
     public override void Initialize(int effectAmount, GameObject effectOwner, GameObject source)

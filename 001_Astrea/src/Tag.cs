@@ -24,6 +24,7 @@ public class Tag : ScriptableObject
 	public string[] TagDifferentConjugationID { get { return tagDifferentConjugationID; } }
 	[SerializeField] private bool dontTintDescription = false;
 	public bool DontTintDescription { get { return dontTintDescription; } }
+	protected LocalizationManager localizationManager => ReferenceSingleton<LocalizationManager>.Instance;
 
 	/// <summary>
 	/// The custom id is passed to localization exactly as typed, with no "_N" added.

@@ -13,6 +13,8 @@ namespace UnityEngine.AddressableAssets
     {
         static readonly Dictionary<string, List<object>> assets = new Dictionary<string, List<object>>();
 
+        static Addressables() => EngineLoop.Resetting += assets.Clear;
+
         sealed class Location : IResourceLocation
         {
             public string PrimaryKey { get; set; }

@@ -57,7 +57,9 @@ namespace Unity.Services.Analytics
     // Tests read RecordedEvents (in order), FlushCount and IsCollecting.
     public sealed class AnalyticsService
     {
-        public static AnalyticsService Instance { get; } = new AnalyticsService();
+        public static AnalyticsService Instance { get; private set; } = new AnalyticsService();
+
+        static AnalyticsService() => UnityEngine.EngineLoop.Resetting += () => Instance = new AnalyticsService();
 
         public readonly List<Event> RecordedEvents = new List<Event>();
         public int FlushCount { get; private set; }

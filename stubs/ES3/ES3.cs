@@ -33,6 +33,8 @@ public static class ES3
 
     static readonly Dictionary<string, Data> cache = new Dictionary<string, Data>();
 
+    static ES3() => UnityEngine.EngineLoop.Resetting += cache.Clear;
+
     static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings
     {
         TypeNameHandling = TypeNameHandling.Auto,

@@ -11,6 +11,15 @@ namespace UnityEngine.Localization.Settings
         static readonly List<string> localeCodes = new List<string>();
         static Locale selectedLocale;
 
+        static LocalizationSettings() => EngineLoop.Resetting += () =>
+        {
+            tables.Clear();
+            localeCodes.Clear();
+            selectedLocale = null;
+            SelectedLocaleChanged = null;
+            LocaleChangedForTables = null;
+        };
+
         public static event Action<Locale> SelectedLocaleChanged;
 
         internal static event Action<Locale> LocaleChangedForTables;

@@ -84,7 +84,7 @@ namespace Astrea
             // An unmatched enum value keeps the previous camera.
             switch (cameraEnum)
             {
-                case CameraEnum.Main:
+                case CameraEnum.MainCamera:
                     cameraToUseAsReferenceToPosition = mainCameraReference.value;
                     break;
                 
@@ -248,7 +248,7 @@ namespace Astrea
             actionDescriptionInstance.DisableActionDescriptionPanelDescription();
         }
         
-        public void InitializeOmenInstance(OmenData omenData, bool upAlignment, bool downAlignmentWithoutVerticalPadding, OmenInstance omenInstance = null)
+        public void InitializeOmenInstance(OmenData omenData, bool upAlignment = true, bool downAlignmentWithoutVerticalPadding = false, OmenInstance omenInstance = null)
         {
             SetAlignment(upAlignment, false, downAlignmentWithoutVerticalPadding);
             InitializeOmenData(omenData, upAlignment, omenInstance);

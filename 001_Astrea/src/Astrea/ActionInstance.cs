@@ -136,7 +136,7 @@ namespace Astrea
         /// All three overloads must pass; a failure plays the can't-use sound and shake and returns
         /// false.
         /// </summary>
-        protected bool ActionSelectedCheckConditionToBeCastedWithActionValue(bool playerHand)
+        protected bool ActionSelectedCheckConditionToBeCastedWithActionValue(bool playerHand = false)
         {
             if (!actionFace.BattleAction.CheckConditionToBeCasted(playerHand, diceOwnerEnum) ||
                 !actionFace.BattleAction.CheckConditionToBeCasted(actionFace.ModifiedActionValue) ||

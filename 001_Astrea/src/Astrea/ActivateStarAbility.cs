@@ -77,7 +77,7 @@ namespace Astrea
             CheckDisableEnqueueNormalPurifyCorruptCoroutineAction();
             // First() throws if there is no active corrupted animal. The evil ring relies on its
             // callers checking for live enemies before moving.
-            GetOmenLogic().ActivateOmen(GetBattleAction(), GetModifiedActionValue(), casterEffects: evilConstellation ? currentCorruptedAnimals.activeCorruptedAnimals.First() : GetCastOrbSource());
+            GetOmenLogic().ActivateOmen(GetBattleAction(), GetModifiedActionValue(), source: evilConstellation ? currentCorruptedAnimals.activeCorruptedAnimals.First() : GetCastOrbSource());
         }
 
         /// <summary>

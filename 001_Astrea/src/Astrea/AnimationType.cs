@@ -32,5 +32,7 @@ namespace Astrea
 		Skill1,
 		Skill2,
 		Skill3,
+		SkillLoneAction,
+		SkillBasic,
 	}
 }

@@ -60,7 +60,7 @@ namespace Astrea
 
             void SpawnVFX()
             {
-                VFXHandler.Instance.GetVFX(vfxPrefab, position, destroyTime: 5.0f);
+                VFXHandler.Instance.GetVFX(vfxPrefab, position, storeDelay: 5.0f);
             }
         }
 

@@ -224,7 +224,7 @@ namespace Astrea
             {
                 BackgroundMusic.instance.OnPlayerVictory();
             }
-            endOfBattleState.RunPlayerFinalVictoryCoroutine();
+            endOfBattleState.RunPlayerFinalVictoryCoroutine(true);
             OnToggleUpperHUDFade.Raise(true);
         }
 

@@ -15,7 +15,7 @@ namespace Astrea
             return null;
         }
 
-        public virtual void CurrentZoomableInstanceOnMouseOverExit(bool value)
+        public virtual void CurrentZoomableInstanceOnMouseOverExit(bool value = true)
         {
             if (value)
             {

@@ -88,7 +88,7 @@ namespace Astrea
         public void BattlePackageDebugChosen()
         {
             // Setup New Battle
-            ReferenceSingleton<AssetsReference>.Instance.GameController.SetIsNewRun(isNewRun: false);
+            ReferenceSingleton<AssetsReference>.Instance.GameController.SetIsNewRun(false);
             // This writes to a shared asset, so the flags persist for whatever reads it next.
             currentBattleCorruptedAnimals.DebugBattle = true;
             currentBattleCorruptedAnimals.Package = true;
@@ -111,7 +111,7 @@ namespace Astrea
             {
                 // Each die in the current hand goes back into the pool once, so the reset bag
                 // still holds the hand.
-                ReferenceSingleton<AssetsReference>.Instance.DicePool.IncreaseDiceAmount(ReferenceSingleton<PlayerDiceHandHolder>.Instance.handDices[i].Dice, 1, isFeatured: false, isInsert: true, isReset: false, default(Vector2));
+                ReferenceSingleton<AssetsReference>.Instance.DicePool.IncreaseDiceAmount(ReferenceSingleton<PlayerDiceHandHolder>.Instance.handDices[i].Dice, 1, false, true, false, default(Vector2));
             }
 
             // Set CurrentMapIndex to Ensure Enemies Context in Room

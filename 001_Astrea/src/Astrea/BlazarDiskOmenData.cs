@@ -22,7 +22,7 @@ namespace Astrea
             Action omenAboutAboutToTriggerAction = () =>
             {
                 UnitEffects unitEffects = playerGameObjectReference.value.GetComponent<UnitEffects>();
-                unitEffects.AddEffect(blazarDiskEffect);
+                unitEffects.AddEffect(blazarDiskEffect, EffectsValues.NO_VALUE);
 
                 // Play Feedback Blinking
                 EffectInstance blazarDiskEffectInstance = unitEffects.IsEffectActiveGetEffectInstance(blazarDiskEffect);

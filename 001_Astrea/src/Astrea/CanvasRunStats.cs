@@ -892,7 +892,7 @@ namespace Astrea
                 (go, item, info, lineIndex) =>
                 {
                     var component = go.GetComponent<RuneInstance>();
-                    component.Initialize((Rune)info);
+                    component.Initialize((Rune)info, null);
                     // Deferred a frame so the layout group has placed the rune before its local
                     // position is stored as the enabled position.
                     InvokeAlternatives.InvokeAfterFrame(ReferenceSingleton<CoroutineHandler>.Instance, () =>

@@ -113,7 +113,7 @@ namespace Astrea
 		public override string GetEventButtonResultText(string resultTextID)
 		{
 			// {0} takes the new action's name and {1} its value.
-			return GetLocalizedString(resultTextID).Format(newActionFace.BattleAction.GetActionName(), newActionFace.ActionValue);
+			return GetLocalizedString(resultTextID).Smart(newActionFace.BattleAction.GetActionName(), newActionFace.ActionValue);
 		}
 	}
 }

@@ -161,7 +161,7 @@ namespace Astrea
             }
         }
 
-        public void InitializeCompanionEffects(bool effectFeedback, bool isPreviewCompanion = false)
+        public void InitializeCompanionEffects(bool effectFeedback = true, bool isPreviewCompanion = false)
         {
             companionEffects.Initialize(runtimeCompanion, effectFeedback, isPreviewCompanion);
         }

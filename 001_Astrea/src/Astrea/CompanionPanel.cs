@@ -250,7 +250,7 @@ namespace Astrea
             });
         }
 
-        public void RemoveCompanionAnimation(GameObject go, Action afterRemoveAction)
+        public void RemoveCompanionAnimation(GameObject go, Action afterRemoveAction = null)
         {
             var companionTransform = go.GetComponent<SpriteControl>().SkeletonTransform;
 

@@ -15,7 +15,7 @@ namespace Astrea
 		public override void OnShowCompanionPreview(RuntimeCompanion value)
 		{
 			base.OnShowCompanionPreview(value);
-			input.InitializeRunstatsCompanionPreviewJoystickInput(this, inspectingZoomable: true);
+			input.InitializeRunstatsCompanionPreviewJoystickInput(this, check: true);
 		}
 
 		public override void OnSelectSentinelItem(SentinelItem sentinelItem)

@@ -217,7 +217,7 @@ namespace Astrea
             return Purify(amount, source, CorruptionPurifyModifierEnum.NONE, playSFX);
         }
 
-        public override int Purify(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override int Purify(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             CorruptedAnimalEffects corruptedAnimalEffects = unitEffects as CorruptedAnimalEffects;
             corruptedAnimalEffects.OnPurifyEffectsBeforeCurrentCorruptionUpdate(currentCorruption, source); // Status

@@ -110,7 +110,7 @@ namespace Astrea
             {
                 if (i == 1)
                 {
-                    items.GetComponent<CorruptedAnimalInitializer>().Initialize(corruptedAnimalData, astreaFirstPhase: true, spawnOutsideScreenAdjustment: false);
+                    items.GetComponent<CorruptedAnimalInitializer>().Initialize(corruptedAnimalData, true, false);
                     items.SetActive(false);
                 }
                 else
@@ -120,7 +120,7 @@ namespace Astrea
             }
             else
             {
-                items.GetComponent<CorruptedAnimalInitializer>().Initialize(corruptedAnimalData, astreaFirstPhase: true, spawnOutsideScreenAdjustment: false);
+                items.GetComponent<CorruptedAnimalInitializer>().Initialize(corruptedAnimalData, true, false);
             }
         }
 
@@ -206,7 +206,7 @@ namespace Astrea
                         currentCorruptedAnimals.activeCorruptedAnimals.Insert(0, items);
                     }
                     items.transform.position = finalPosition;
-                    items.GetComponent<CorruptedAnimalInitializer>().Initialize(corruptedAnimal, astreaFirstPhase: false, spawnOutsideScreenAdjustment: false);
+                    items.GetComponent<CorruptedAnimalInitializer>().Initialize(corruptedAnimal, false, false);
                 });
 
                 // Each VFX instance is requested with a 4 second value.

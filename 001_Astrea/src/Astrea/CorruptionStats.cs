@@ -403,7 +403,7 @@ namespace Astrea
                     SpawnPurifyCorruptFeedback(false, feedbackAmount, feedbackDirectionEnum);
                 });
 
-                Debug.Log("spawnFeedbackCoroutine: " + spawnFeedbackCoroutine);
+                UnityEngine.Debug.Log("spawnFeedbackCoroutine: " + spawnFeedbackCoroutine);
                 if (spawnFeedbackCoroutine == null)
                 {
                     spawnFeedbackCoroutine = ReferenceSingleton<CoroutineHandler>.Instance.StartCoroutine(SpawnPurifyCorruptFeedbacks());

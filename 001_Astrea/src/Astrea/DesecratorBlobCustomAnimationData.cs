@@ -72,7 +72,7 @@ namespace Astrea
         {
             if (VFXHandler.Instance.IsVFXEnabled())
             {
-                VFXHandler.Instance.GetVFX(instabilityInVFX, spriteControl.transform.position.SetZ(80), destroyTime: 5.0f);
+                VFXHandler.Instance.GetVFX(instabilityInVFX, spriteControl.transform.position.SetZ(80), storeDelay: 5.0f);
             }
 
             return AnimationType.Die;

@@ -293,7 +293,7 @@ namespace Astrea
             ReferenceSingleton<PlayerDiceHandPositioningAnimationManager>.Instance.UpdateDiceInHandPosition();
         }
 
-        public bool CheckPointAndClickDraggableStates(GameState gameStateToCheck, bool playCantUseActionFeedback)
+        public bool CheckPointAndClickDraggableStates(GameState gameStateToCheck, bool playCantUseActionFeedback = false)
         {
             if (CanDrag(gameStateToCheck) == false)
             {

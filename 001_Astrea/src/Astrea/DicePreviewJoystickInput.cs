@@ -172,7 +172,7 @@ namespace Astrea
 
                                 // This mirrors the removal below. A player-owned die taken out of
                                 // the hand on cancel is put back on unhide.
-                                if (dicePreviewPrecisionActionCanvas.DiceInstance.DiceOwnerEnum == DiceOwnerEnum.Player)
+                                if (dicePreviewPrecisionActionCanvas.DiceInstance.DiceOwnerEnum == DiceOwnerEnum.PLAYER)
                                 {
                                     ReferenceSingleton<PlayerDiceHandHolder>.Instance.AddDiceInstanceToHand(dicePreviewPrecisionActionCanvas.DiceInstance, dicePreviewPrecisionActionCanvas.DiceInstance.Dice);
                                 }
@@ -185,7 +185,7 @@ namespace Astrea
                     {
                         DicePreviewPrecisionActionCanvas dicePreviewPrecisionActionCanvas = dicePreview as DicePreviewPrecisionActionCanvas;
 
-                        if (dicePreviewPrecisionActionCanvas.DiceInstance.DiceOwnerEnum == DiceOwnerEnum.Player)
+                        if (dicePreviewPrecisionActionCanvas.DiceInstance.DiceOwnerEnum == DiceOwnerEnum.PLAYER)
                         {
                             ReferenceSingleton<PlayerDiceHandHolder>.Instance.RemoveDiceFromHand(dicePreviewPrecisionActionCanvas.DiceInstance);
                         }

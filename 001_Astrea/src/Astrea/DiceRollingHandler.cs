@@ -232,7 +232,7 @@ namespace Astrea
             for (int i = 0; i < diceToRollList.Count; i++)
             {
                 DiceInstance diceInstance = diceToRollList[i];
-                if (diceInstance.DiceOwnerEnum != DiceOwnerEnum.Player)
+                if (diceInstance.DiceOwnerEnum != DiceOwnerEnum.PLAYER)
                 {
                     diceInstance.PlayAnimationAfterDiceDrawCompanionsAndEnemies(()=>AfterDicePositioned(startOfTurnHandDiceRolling));
                 }

@@ -394,7 +394,7 @@ namespace Astrea
       /// pools is discovered, looking in the current character's pool first and then the shared
       /// one.
       /// </summary>
-      public void DiceDiscovered(List<Dice> dice, bool dontGetOtherTiersDiscover)
+      public void DiceDiscovered(List<Dice> dice, bool dontGetOtherTiersDiscover = false)
       {
          if (gameController.IsDemo)
          {

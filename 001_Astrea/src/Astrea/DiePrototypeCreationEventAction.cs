@@ -40,7 +40,7 @@ namespace Astrea
         {
             // The preview uses the first face returned by GetDiceFaces(false) and gives it no
             // extra text.
-            actionDescriptionPanel.Initialize(die.GetDiceFaces(false).First(), "", b_diceOwner: DiceOwnerEnum.PLAYER);
+            actionDescriptionPanel.Initialize(die.GetDiceFaces(false).First(), "", diceOwnerEnum: DiceOwnerEnum.PLAYER);
         }
 
         public override bool IsEventButtonEnabled()

@@ -92,7 +92,7 @@ namespace Astrea
 						    // Node type decides the amount first. For other nodes the enemy's own
 						    // data decides: a corruption source gets the boss amount, and any
 						    // other enemy gets the minion amount.
-						    if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.COMBAT || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.EVENT)
+						    if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLENORMAL || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.EVENT)
 							    amount = difficultyLevelData.NormalEnemyEffectAmount;
 						    else if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEHARD)
 							    amount = difficultyLevelData.HardEnemyEffectAmount;

@@ -13,7 +13,7 @@ namespace Astrea
 
         public override string GetTagDescription()
         {
-            return dodgeEffect.GetEffectDescription();
+            return dodgeEffect.GetEffectDescription(EffectsValues.NO_VALUE);
         }
     }
 }

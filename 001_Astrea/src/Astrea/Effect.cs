@@ -210,7 +210,7 @@ namespace Astrea
             return description + AppendedDescription();
         }
 
-        protected virtual string GetEffectDescriptionWithAmountReplacedWithX(string localizedDescription, int amount, GameObject effectOwner)
+        protected virtual string GetEffectDescriptionWithAmountReplacedWithX(string localizedDescription, int amount, GameObject effectOwner = null)
         {
 	        // Only texts with a numeric placeholder are formatted; others come back untouched.
 	        if (localizedDescription.Contains("{0"))

@@ -16,7 +16,7 @@ namespace Astrea
                 // 5 gives 3; the infinite value is passed on unchanged and ignores purification
                 // resistance.
                 int purifyAmount = amount == EffectsValues.INFINITY_PURIFY ? amount : Mathf.CeilToInt(amount / 2f);
-                corruptionSource.GetComponent<CorruptionStats>().Purify(purifyAmount, null, amount == EffectsValues.INFINITY_PURIFY ? CorruptionPurifyModifierEnum.SURPASS_PURIFICATION_RESISTANCE : CorruptionPurifyModifierEnum.NONE, true);
+                corruptionSource.GetComponent<CorruptionStats>().Purify(purifyAmount, null, amount == EffectsValues.INFINITY_PURIFY ? CorruptionPurifyModifierEnum.ELDRITCHCONNECTIONINFINITY : CorruptionPurifyModifierEnum.NONE, true);
             }
 
             return amount;

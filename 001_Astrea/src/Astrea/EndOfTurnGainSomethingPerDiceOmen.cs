@@ -21,7 +21,7 @@ namespace Astrea
                 
                 // Only PerpetualClockOmenData passes CORRUPT as the modifier; every other subclass
                 // passes NONE.
-                OmenLogic.ActivateOmen(BattleAction, ActionValue * diceInHandAmount, null, null, this is PerpetualClockOmenData? CorruptionPurifyModifierEnum.CORRUPT : CorruptionPurifyModifierEnum.NONE);
+                OmenLogic.ActivateOmen(BattleAction, ActionValue * diceInHandAmount, null, null, this is PerpetualClockOmenData? CorruptionPurifyModifierEnum.CANTBEINCREASEDCORRUPTION : CorruptionPurifyModifierEnum.NONE);
             };
 
             omenCheckActivationAction = () =>

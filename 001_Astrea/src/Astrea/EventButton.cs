@@ -133,7 +133,7 @@ namespace Astrea
                 effectInstance.gameObject.SetActive(true);
                 StartingEffectToSentinelEventAction startingEffectToSentinelEventAction = eventButtonData.eventAction as StartingEffectToSentinelEventAction;
                 StartingEffect startingEffect = startingEffectToSentinelEventAction.CompanionStartingEffectReward.StartingEffect;
-                effectInstance.Initialize(startingEffect.Effect, startingEffect.EffectAmount);
+                effectInstance.Initialize(startingEffect.Effect, startingEffect.EffectAmount, null, null, false, false, false);
                 startingEffectToSentinelEventAction.InitializeEffectInstance(effectInstance);
                 reducedTextWidth = true;
             }

@@ -43,13 +43,13 @@ namespace Astrea
         /// its share. For example, a first share of 20 gives a roll of 21..100, so that entry can
         /// never be chosen.
         /// </summary>
-        public CustomEventSetup GetCustomEventSetup(bool ignoreAmbush)
+        public CustomEventSetup GetCustomEventSetup(bool ignoreAmbush = false)
         {
             int fromIndex = 1;
 
             // Awful, but shuffling and garanteeing X event rarity for the first event is awful.
             if(ignoreAmbush)
-                if(eventRarityDatas.EventRarityDataList.First().EventRarityEnum == EventRarityEnum.NONE || eventRarityDatas.EventRarityDataList.First().EventRarityEnum == EventRarityEnum.HARDBATTLE)
+                if(eventRarityDatas.EventRarityDataList.First().EventRarityEnum == EventRarityEnum.BATTLE || eventRarityDatas.EventRarityDataList.First().EventRarityEnum == EventRarityEnum.HARDBATTLE)
                     fromIndex = (int)eventRarityDatas.EventRarityDataList.First().AppearancePercentage + 1;
 
             // Integer Random.Range excludes the max, so the roll is 1..100.

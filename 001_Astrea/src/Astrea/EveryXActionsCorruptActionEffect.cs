@@ -128,8 +128,8 @@ namespace Astrea
                 }
                 // Corruption from anomaly level is tagged so purify modifiers can treat it
                 // differently from ordinary corruption.
-                omenLogic.ActivateOmen(corruptAmount: corruptAmount, omenAppearer: effectOwner, corruptionFromPurged: anomalyLevel ? 
-                                        CorruptionPurifyModifierEnum.AnomalyLevel : CorruptionPurifyModifierEnum.NONE);
+                omenLogic.ActivateOmen(corruptAction, corruptAmount, source: effectOwner, corruptionPurifyModifierEnum: anomalyLevel ? 
+                                        CorruptionPurifyModifierEnum.ANOMALY : CorruptionPurifyModifierEnum.NONE);
             }
             else
             {

@@ -130,7 +130,7 @@ namespace Astrea
         /// A fadeDurationOverride of -1 or less means "use the default". Any value above -1 is used
         /// as is, including 0 or small negatives.
         /// </summary>
-        public void Fade(bool toggle, System.Action action = null, float fadeDurationOverride = -1f)
+        public void Fade(bool toggle = true, System.Action action = null, float fadeDurationOverride = -1f)
         {
             if (fadeCoroutine != null)
             {

@@ -24,7 +24,7 @@ namespace Astrea
         {
             yield return new WaitForSeconds(0.2f);
             unitEffects.IsEffectActiveRemoveEffect(this);
-            unitEffects.AddEffect(playerEffectsList.FrenzyActiveEffect);
+            unitEffects.AddEffect(playerEffectsList.FrenzyActiveEffect, EffectsValues.NO_VALUE);
             yield return new WaitForSeconds(0.6f);
         }
     }

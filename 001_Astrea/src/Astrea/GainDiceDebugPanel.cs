@@ -57,7 +57,7 @@ namespace Astrea
             }
 
             Debug.Log("Dice Added to Bag:" + dice.name);
-            ReferenceSingleton<AssetsReference>.Instance.DicePool.IncreaseDiceAmount(dice, 1, isFeatured: false, isInsert: true, isReset: false, default(Vector2));
+            ReferenceSingleton<AssetsReference>.Instance.DicePool.IncreaseDiceAmount(dice, 1, false, true, false, default(Vector2));
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Astrea
             }
 
             // Runs on every Setup, even when startup was already done.
-            canvasAccessibility?.Initialize();
+            canvasAccessibility?.Initialize(false);
         }
         public void OnResetGameInitializer()
         {

@@ -56,7 +56,7 @@ namespace Astrea
                     {
                         // BattleAction must be a DrawAction, or this cast yields null.
                         var drawAction = BattleAction as DrawAction;
-                        if (drawAction.CheckConditionToBeCasted())
+                        if (drawAction.CheckConditionToBeCasted(false, DiceOwnerEnum.PLAYER))
                         {
                             drawAction.CastAmount(ActionValue);
                             karmaOmenLogic.ActivateOmen(karmaAction, karmaAmount);

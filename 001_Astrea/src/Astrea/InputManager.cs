@@ -738,9 +738,9 @@ namespace Astrea
 
                         isChangingController = false;
 
-                        // Mouse mode is saved with needsToSaveOnMobile false, while joystick mode
-                        // below passes true.
-                        saveSystem.SaveControls(needsToSaveOnMobile: false);
+                        // Mouse mode is saved as controls index 0, while joystick mode below
+                        // saves 1 (CanvasControls' scheme).
+                        saveSystem.SaveControls(0);
                     });
             }
         }
@@ -779,7 +779,7 @@ namespace Astrea
 
                         isChangingController = false;
 
-                        saveSystem.SaveControls(needsToSaveOnMobile: true);
+                        saveSystem.SaveControls(1);
                     });
             }
         }
@@ -1969,7 +1969,7 @@ namespace Astrea
             MoveActionInstance(position, afterActionInstanceMovementAction);
         }
         
-        public Vector3 GetDiceOnTargetCastSpacePositionAdjustment(Vector3 noTargetCastSpaceInstancePosition, bool diceInstance)
+        public Vector3 GetDiceOnTargetCastSpacePositionAdjustment(Vector3 noTargetCastSpaceInstancePosition, bool diceInstance = true)
         {
             if (diceInstance)
             {
@@ -2040,7 +2040,7 @@ namespace Astrea
 
                 draggedDice.SetDragging(false);
 
-                draggedDice.GoBackToOriginalPositionAnimation(resetDraggingVariable: true);
+                draggedDice.GoBackToOriginalPositionAnimation(returningToHandAfterDrag: true);
 
                 ReferenceSingleton<CursorHandler>.Instance.ToggleCursor(true);
             }
@@ -2338,7 +2338,7 @@ namespace Astrea
         }
 
         #region Dice Preview Joystick Input
-        public void InitializeDicePreviewJoystickInput(bool check, DicePreview dicePreview, bool diceReward, 
+        public void InitializeDicePreviewJoystickInput(bool check, DicePreview dicePreview, bool diceReward = false, 
             Func<DiceFaceInstance2D, bool> confirmButtonUpAction = null, bool hasDoubleConfirm = false, UnitEffectsJoystickInput unitEffectsJoystickInput = null,
             Button hideButton = null, Button unhideButton = null)
         {
@@ -2952,7 +2952,7 @@ namespace Astrea
             }
         }
 
-        public void FadeHighlight(ZoomableInstance zoomableInstance)
+        public void FadeHighlight(ZoomableInstance zoomableInstance = null)
         {
             highlightCursorCanvas.FadeHighlight(zoomableInstance);
         }

@@ -266,7 +266,7 @@ namespace Astrea
             return Smart.Format(GetLocalizedString(decreaseEffectID), effect.GetEffectName(), GetLocalizedString("DecreaseByHalf"));
         }
 
-        public string GetLocalizedDecreaseEffect(Effect effect, int decreaseAmount, bool playerEffect = false)
+        public string GetLocalizedDecreaseEffect(Effect effect, int decreaseAmount = 1, bool playerEffect = false)
         {
             string id = playerEffect ? decreaseYourEffectID : decreaseEffectID;
             return GetLocalizedIncreaseDecreaseEffectFormatted(effect, decreaseAmount, id);
@@ -679,7 +679,7 @@ namespace Astrea
         /// <summary>
         /// {2} is always the "then decrease" phrase for the enemy side, never the player variant.
         /// </summary>
-        public string GetLocalizedConditionActivationThenDecreaseFormatFormatted(string firstArgument, string secondArgument, Effect effect, int decreaseAmount)
+        public string GetLocalizedConditionActivationThenDecreaseFormatFormatted(string firstArgument, string secondArgument, Effect effect, int decreaseAmount = 1)
         {
             return Smart.Format(GetLocalizedString(conditionActivationThenDecreaseFormatID), firstArgument, secondArgument, GetLocalizedThenDecreaseEffect(effect, decreaseAmount));
         }

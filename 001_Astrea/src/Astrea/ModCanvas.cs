@@ -1037,7 +1037,7 @@ namespace Astrea
 
         public void OnEnterModCanvas()
         {
-            fadeCanvasGroup.Fade(true, null, duration: -1);
+            fadeCanvasGroup.Fade(true, null, fadeDurationOverride: -1);
             ChangeActiveScrollBarValue(1);
             // The flags and listeners are turned on one frame later, so the button press that
             // opened the canvas is not also read as input by Update.
@@ -1053,7 +1053,7 @@ namespace Astrea
         }
         public void OnExitModCanvas()
         {
-            fadeCanvasGroup.Fade(false, null, duration: -1);
+            fadeCanvasGroup.Fade(false, null, fadeDurationOverride: -1);
 
             GoToZoomable(null);
             isOnModCanvas = false;

@@ -140,7 +140,7 @@ namespace Astrea {
                 Enable();
                 ModifiersPanel.Instance.AddModifier(runModifier);
             } else {
-                ModifiersPanel.Instance.RemoveModifier(runModifier, playError: true);
+                ModifiersPanel.Instance.RemoveModifier(runModifier, needsVerifyLayout: true);
             }
         }
     }

@@ -124,8 +124,8 @@ namespace Astrea
             {
                 actionDescriptionPanel.OverridePositions(transformPositionOverrides);
             }
-            // A lifeTime of -1 is passed so the panel stays up while hovered.
-            actionDescriptionPanel.InitializeButtonDescription(buttonDescriptionData, lifeTime: -1);
+            // A firstValue of -1 means the description has no value to fill in.
+            actionDescriptionPanel.InitializeButtonDescription(buttonDescriptionData, firstValue: -1);
         }
     }
 }

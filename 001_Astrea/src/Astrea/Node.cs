@@ -422,7 +422,7 @@ namespace Astrea
 
             }
 
-            else if (nodeData.NodeEnum == NodeEnum.BATTLE || nodeData.NodeEnum == NodeEnum.BATTLEHARD)
+            else if (nodeData.NodeEnum == NodeEnum.BATTLENORMAL || nodeData.NodeEnum == NodeEnum.BATTLEHARD)
 
             {
 

@@ -295,7 +295,7 @@ namespace Astrea
         {
             if (toggle)
             {
-                fadeCanvasGroup.Fade(toggle, fadeTime: -1);
+                fadeCanvasGroup.Fade(toggle, fadeDurationOverride: -1);
                 omenRewardPanel.SetActive(toggle);
             }
             else

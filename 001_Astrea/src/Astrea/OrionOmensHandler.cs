@@ -51,7 +51,7 @@ namespace Astrea {
         /// ShootingStarOmenFeedbackAction is called without a null check, so it must be registered
         /// alongside the main action.
         /// </summary>
-        public bool IsShootingStarOmenActive(bool activateFeedback)
+        public bool IsShootingStarOmenActive(bool activateFeedback = false)
         {
             bool isActive = ShootingStarOmenAction != null;
             if (isActive && activateFeedback)

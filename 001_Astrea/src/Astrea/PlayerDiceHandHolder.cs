@@ -171,7 +171,7 @@ namespace Astrea
         /// <summary>
         /// Recomputes afterwards only to raise the text event; the returned value is discarded.
         /// </summary>
-        public void UpdateDrawDicesAmount(int amount)
+        public void UpdateDrawDicesAmount(int amount = 0)
         {
             drawDicesAmount += amount;
     
@@ -359,7 +359,7 @@ namespace Astrea
             return diceList;
         }
 
-        public int GetAmountOfActions(BattleAction battleAction, bool onlyFromHand, bool onlyFromDicePool = false)
+        public int GetAmountOfActions(BattleAction battleAction, bool onlyFromHand = false, bool onlyFromDicePool = false)
         {
             List<Dice> diceList = new List<Dice>();
             if (!onlyFromDicePool)

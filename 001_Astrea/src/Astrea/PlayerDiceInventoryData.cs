@@ -508,7 +508,7 @@ namespace Astrea
 			return diceTiers;
 		}
 
-		public void IncreaseDiceAmount( Dice dice, int amount, bool insertAsFirst = false, bool updateDicePoolText = true, bool triggerOnDieAddedToDicePoolEvents = false, Vector2 stellarParadoxSpawnPosition = default( Vector2 ), bool dontTriggerStellarParadox = false )
+		public void IncreaseDiceAmount( Dice dice, int amount = 1, bool insertAsFirst = false, bool updateDicePoolText = true, bool triggerOnDieAddedToDicePoolEvents = false, Vector2 stellarParadoxSpawnPosition = default( Vector2 ), bool dontTriggerStellarParadox = false )
 		{
 			// Adds one copy per pass so the added-to-pool events fire once per copy.
 			for ( int i = 0; i < amount; i++)
@@ -555,7 +555,7 @@ namespace Astrea
 			}
 		}
 
-		public void DecreaseDiceAmount( Dice dice, int amount, bool updateDicePoolText = true )
+		public void DecreaseDiceAmount( Dice dice, int amount = 1, bool updateDicePoolText = true )
 		{
 			for ( int i = 0; i < this.inventoryItems.Count; i++)
 			{

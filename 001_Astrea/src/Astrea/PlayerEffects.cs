@@ -514,7 +514,7 @@ namespace Astrea
             }
         }
 
-        public int IsPlayerResearchGetAmount(bool activateFeedback)
+        public int IsPlayerResearchGetAmount(bool activateFeedback = false)
         {
             return IsEffectActiveGetAmount(playerEffectsList.ResearchEffect, activateFeedback);
         }
@@ -694,7 +694,7 @@ namespace Astrea
             }
         }
 
-        public int IsPlayerAstriumGetAmount(bool activateFeedback)
+        public int IsPlayerAstriumGetAmount(bool activateFeedback = false)
         {
             return IsEffectActiveGetAmount(playerEffectsList.AstriumEffect, activateFeedback);
         }

@@ -1,5 +1,6 @@
 using Astrea.BattleActions;
 using UnityEngine;
+using UnityEngine.Localization.SmartFormat;
 
 namespace Astrea
 {

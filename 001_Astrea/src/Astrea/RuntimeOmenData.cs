@@ -11,7 +11,7 @@ namespace Astrea
 		public OmenData OmenData;
 		public int OmenCounter;
 
-		public RuntimeOmenData(OmenData OmenData, int OmenCounter)
+		public RuntimeOmenData(OmenData OmenData, int OmenCounter = 0)
 		{
 			this.OmenData = OmenData;
 			this.OmenCounter = OmenCounter;

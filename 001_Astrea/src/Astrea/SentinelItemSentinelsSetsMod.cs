@@ -15,8 +15,8 @@ namespace Astrea
 		public virtual void SetSentinel(HorizontalSentinelsSet horizontalSentinelsSet, CompanionData value, int level, bool runStats, List<StartingEffect> startingEffectsAdded, int lineIndex = 0, int elementIndex = 0)
 		{
 			this.horizontalSentinelsSet = horizontalSentinelsSet;
-			// Organization mode is always on for items shown in set grids.
-			SetSentinel(value, level, runStats, startingEffectsAdded, lineIndex, elementIndex, isSentinelOrganizationActive: true);
+			// Items shown in set grids are always shown as discovered.
+			SetSentinel(value, level, runStats, startingEffectsAdded, lineIndex, elementIndex, forceDiscovered: true);
 		}
 	}
 }

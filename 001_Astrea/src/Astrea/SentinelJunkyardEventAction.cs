@@ -90,7 +90,7 @@ namespace Astrea
 
 		public override string GetEventButtonResultText(string resultTextID)
 		{
-			if (firstClick) return GetLocalizedString(resultTextID).Format(epicDiePerSentinelAmount);
+			if (firstClick) return GetLocalizedString(resultTextID).Smart(epicDiePerSentinelAmount);
 			// A single die shows the reward's own name; larger amounts defer to the multiple-dice
 			// action for pluralized text.
 			if (sentinelDiscardedAmount == 1) return epicDieReward.GetRewardName();

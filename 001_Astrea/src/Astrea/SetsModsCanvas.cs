@@ -196,7 +196,7 @@ namespace Astrea
 		public void OnShowSetsModsCanvas()
 		{
 			isOnSetsModsCanvas = true;
-			fadeCanvasGroup.Fade(show: true);
+			fadeCanvasGroup.Fade(toggle: true);
 			canvasTabCursor.SetActive(value: true);
 			// Reopens whichever tab was last active, because currentPanelState is kept across hide
 			// and show.

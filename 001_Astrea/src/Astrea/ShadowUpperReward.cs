@@ -11,12 +11,12 @@ namespace Astrea
         public void Hide()
         {
             // Hides the upper shadow by fading its canvas group out.
-            fadeCanvasGroup.Fade(isVisible: false);
+            fadeCanvasGroup.Fade(toggle: false);
         }
 
         public void Show()
         {
-            fadeCanvasGroup.Fade(isVisible: true);
+            fadeCanvasGroup.Fade(toggle: true);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Astrea
         public Tag[] Tags => tags;
         public Sprite StarAbilitySprite => starAbilitySprite;
 
-        public string GetLocalizedName(bool addActiveOrb)
+        public string GetLocalizedName(bool addActiveOrb = false)
         {
             string baseText = GetLocalizedNameWithoutModifiers();
             // The active-orb suffix is added only when this exact asset is the one published as

@@ -320,7 +320,7 @@ namespace Astrea
         /// calls discardDiceAction last so dice stay in place until every effect has resolved. A
         /// null action is allowed.
         /// </summary>
-        public IEnumerator ActivateEndOfTurnOmenActions(Action discardDiceAction)
+        public IEnumerator ActivateEndOfTurnOmenActions(Action discardDiceAction = null)
         {
             for (int a = 0; a < EndOfTurnOmenCheckActivateActions.Count; a++)
             {

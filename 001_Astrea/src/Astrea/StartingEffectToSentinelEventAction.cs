@@ -75,16 +75,16 @@ namespace Astrea
 			if(effectAmount == EffectsValues.NO_VALUE)
 			{
 				resultText = resultText.Replace("{1}", "").Replace("{0} ", "{0}");
-				return resultText.Format(effectName);
+				return resultText.Smart(effectName);
 			}
 			else if (effectAmount == EffectsValues.INFINITY)
 			{
 				resultText = resultText.Replace("{1}", "").Replace("{0} ", "{0}");
-				return resultText.Format(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedInfinity().Format(effectName));
+				return resultText.Smart(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedInfinity().Smart(effectName));
 			}
 			// Otherwise {0} takes the amount and {1} the name, for example 3 and the effect's
 			// name.
-			return resultText.Format(effectAmount, effectName);
+			return resultText.Smart(effectAmount, effectName);
 		}
 	}
 }

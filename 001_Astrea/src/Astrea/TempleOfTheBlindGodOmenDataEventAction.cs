@@ -61,13 +61,13 @@ namespace Astrea
 				// The cursed text takes the blessings as {0} and the omen name as {1}.
 				if(badCurseEvent)
 				{
-					return GetLocalizedString(gainCursedBlessingID).Format(gainMultipleStarBlessingsRewardEventAction.GetEventButtonResultText(""), omenData.GetOmenName());
+					return GetLocalizedString(gainCursedBlessingID).Smart(gainMultipleStarBlessingsRewardEventAction.GetEventButtonResultText(""), omenData.GetOmenName());
 				}
-				return resultText.Format(gainMultipleStarBlessingsRewardEventAction.GetEventButtonResultText(""));
+				return resultText.Smart(gainMultipleStarBlessingsRewardEventAction.GetEventButtonResultText(""));
 			}
 			else if (gainEpicDice)
 			{
-				return resultText.Format(gainMultipleEpicDieRewardEventAction.GetEventButtonResultText(""));
+				return resultText.Smart(gainMultipleEpicDieRewardEventAction.GetEventButtonResultText(""));
 			}
 			// With neither blessing nor dice enabled, the button shows no result text.
 			return "";

@@ -61,7 +61,7 @@ namespace Astrea
         /// Ignored while the object is inactive, since starting a coroutine on a disabled object
         /// throws.
         /// </summary>
-        public void Fade(bool value, bool withDelay)
+        public void Fade(bool value, bool withDelay = true)
         {
             if (isEnabled == false)
                 return;

@@ -115,7 +115,7 @@ namespace Astrea
             {
                 // Only START_OF_BATTLE lines wait for startOfBattleDialogueDelay; the random line
                 // is chosen before the wait.
-                if (dialogueTypeEnum == DialogueTypeEnum.START_OF_BATTLE)
+                if (dialogueTypeEnum == DialogueTypeEnum.STARTOFBATTLE)
                     InvokeAlternatives.Invoke(this, startOfBattleDialogueDelay,
                         () => { ShowDialogueBoxThenHide(localizedDialogue, warningDialogueBox); });
                 else

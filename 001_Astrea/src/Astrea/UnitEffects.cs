@@ -711,7 +711,7 @@ namespace Astrea
             }
             return 0;
         }
-        public bool IsEffectActiveAndDecreaseEffect(Effect effect, int amount, bool activateFeedback = true, bool removeOnZero = true)
+        public bool IsEffectActiveAndDecreaseEffect(Effect effect, int amount = 1, bool activateFeedback = true, bool removeOnZero = true)
         {
             for (int i = 0; i < activeEffectsList.Count; i++)
             {

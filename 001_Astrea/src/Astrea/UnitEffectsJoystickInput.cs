@@ -236,7 +236,7 @@ namespace Astrea
 		{
 			if (dicePreviewJoystickInputCompanion != null)
 			{
-				dicePreviewJoystickInputCompanion.ToggleUpdateDicePreviewJoystickInput(buttonUpdateGlyphs: true);
+				dicePreviewJoystickInputCompanion.ToggleUpdateDicePreviewJoystickInput(toggle: true);
 			}
 
 			// The companion is dropped after toggling, so a later press of up at row 0 falls

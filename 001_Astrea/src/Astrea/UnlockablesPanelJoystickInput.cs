@@ -53,7 +53,7 @@ namespace Astrea
 				GoToButton(FIRST_BUTTON_INDEX);
 			}
 
-			DefaultInitialize(startOnFirstRow: false);
+			DefaultInitialize(enableUpperHUDJoystickinput: false);
 		}
 
 		protected override int GetSkipOrLeaveButtonIndex()

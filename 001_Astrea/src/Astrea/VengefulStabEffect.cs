@@ -157,7 +157,7 @@ namespace Astrea
         {
             if (!effectOwner.GetComponent<CorruptionStats>().IsDefeated())
             {
-                effectOwner.GetComponent<UnitEffects>().AddEffect(this, startingAmount, refreshExistingStacks: false);
+                effectOwner.GetComponent<UnitEffects>().AddEffect(this, startingAmount);
             }
         }
 

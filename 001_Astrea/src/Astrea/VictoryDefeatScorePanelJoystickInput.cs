@@ -26,7 +26,7 @@ namespace Astrea
 
 			GoToButton();
 
-			DefaultInitialize(startOnFirstRow: true);
+			DefaultInitialize(enableUpperHUDJoystickinput: true);
 		}
 
 		protected override int GetSkipOrLeaveButtonIndex()

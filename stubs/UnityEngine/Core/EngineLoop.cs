@@ -13,6 +13,9 @@ namespace UnityEngine
         /// <summary>Runs once a frame after the Update messages: tweens and other per-frame stand-ins hook here.</summary>
         public static event Action OnFrame;
 
+        /// <summary>Stand-ins that keep process state (caches, registries) clear it here, as a fresh start of the program would.</summary>
+        internal static event Action Resetting;
+
         /// <summary>Exceptions that the engine would have logged and gone past (in messages and coroutines).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -88,6 +91,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Reload();
+            Resetting?.Invoke();
         }
     }
 

@@ -79,6 +79,7 @@ namespace UnityEngine
     {
         internal ShaderProperties properties = new ShaderProperties();
 
+        public float GetFloat(string name) => properties.Get(Shader.PropertyToID(name), 0f);
         public float GetFloat(int id) => properties.Get(id, 0f);
         public void SetFloat(string name, float value) => properties.Set(Shader.PropertyToID(name), value);
         public void SetFloat(int id, float value) => properties.Set(id, value);

@@ -155,7 +155,7 @@ namespace Astrea.BattleActions
 		{
 			if (baseBattleActionData != null)
 			{
-				return baseBattleActionData.GetActionDescription(amount, bonusAmount, this);
+				return baseBattleActionData.GetActionDescription(amount, bonusAmount, this, false);
 			}
 			else
 			{
@@ -163,7 +163,7 @@ namespace Astrea.BattleActions
 			}
 		}
 
-		public string GetActionDescription(int amount)
+		public string GetActionDescription(int amount = -1)
 		{
 			if (baseBattleActionData != null)
 			{
@@ -268,12 +268,12 @@ namespace Astrea.BattleActions
 			if(baseBattleActionData != null) { baseBattleActionData.StopLoopableSFX(); }
 		}
 
-		public void PlaySFXWithParameter(string parameter, int value)
+		public void PlaySFXWithParameter(string parameter, int value = 0)
 		{
 			if(baseBattleActionData != null) { baseBattleActionData.PlaySFXWithParameter(parameter, value); }
 		}
 
-		public void SetSFXWithParameter(string parameter, int value, bool release)
+		public void SetSFXWithParameter(string parameter, int value, bool release = true)
 		{
 			if(baseBattleActionData != null) { baseBattleActionData.SetSFXWithParameter(parameter, value, release); }
 		}

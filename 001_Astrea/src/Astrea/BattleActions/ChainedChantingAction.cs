@@ -63,7 +63,7 @@ namespace Astrea.BattleActions
             // loop.
             if (resetSoulHeat)
             {
-                soulHeat.ResetSoulHeat(enqueueIfEmpty: false, moveDustMotesToPosition: false);
+                soulHeat.ResetSoulHeat();
             }
         }
     }

@@ -38,7 +38,7 @@ namespace Astrea.BattleActions
             if (IsVFXEnabled())
             {
                 // Queued with the main action condition check turned off.
-                ReferenceSingleton<GameStateManager>.Instance.ActionsQueueState.EnqueueAction(CorruptedAnchorVFX(target, source), checkMainActionCondition: false);
+                ReferenceSingleton<GameStateManager>.Instance.ActionsQueueState.EnqueueAction(CorruptedAnchorVFX(target, source));
                 ReferenceSingleton<GameStateManager>.Instance.SetActionsQueueState();
             }
             else

@@ -36,7 +36,7 @@ namespace Astrea.BattleActions
             {
                 // The defeat happens at once. Only the VFX and the omen are delayed, by
                 // startVfxDelay and then activateEffectVfxDelay.
-                minionToScrap.GetComponent<CorruptedAnimalCorruptionStats>().InstantlyDefeatEnemy(shouldAddCompanionBenefit: false);
+                minionToScrap.GetComponent<CorruptedAnimalCorruptionStats>().InstantlyDefeatEnemy();
 
                 InvokeAlternatives.Invoke(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, startVfxDelay, delegate ()
                  {
@@ -53,7 +53,7 @@ namespace Astrea.BattleActions
             }
             else
             {
-                minionToScrap.GetComponent<CorruptedAnimalCorruptionStats>().InstantlyDefeatEnemy(shouldAddCompanionBenefit: false);
+                minionToScrap.GetComponent<CorruptedAnimalCorruptionStats>().InstantlyDefeatEnemy();
                 omenLogic.ActivateOmen(battleAction, actionAmount, null, source);
             }
         }

@@ -183,7 +183,7 @@ namespace Astrea.BattleActions
 
             // When disableGainEffectSFX is set, the gain VFX and SFX are always off, whatever the
             // caller passes.
-            target.GetComponent<UnitEffects>().AddEffect(effect, amount, effectFeedback, source: source, gainingEffectVFXAndSFX: disableGainEffectSFX ? false : gainingEffectVFXAndSFX, ignoreHollowSkin: ignoreHollowSkin);
+            target.GetComponent<UnitEffects>().AddEffect(effect, amount, effectFeedback, source: source, gainingEffectVFXAndSFX: disableGainEffectSFX ? false : gainingEffectVFXAndSFX, ignoreNegatableByEffectEnum: ignoreHollowSkin);
 
             if (effectFeedback)
             {

@@ -67,7 +67,7 @@ namespace Astrea.BattleActions
 			CastAction(GainDiceAnimationMultipleTimes(amount, source));
 		}
 
-		public void CastAmountAction(int amount, GameObject source, System.Action afterGainDiceAnimation, bool dontEnterChooseActionState)
+		public void CastAmountAction(int amount, GameObject source, System.Action afterGainDiceAnimation, bool dontEnterChooseActionState = false)
 		{
 			CastAction(GainDiceAnimationMultipleTimes(amount, source, afterGainDiceAnimation), dontEnterChooseActionState);
 		}
@@ -152,7 +152,7 @@ namespace Astrea.BattleActions
 
 			// The count is 1 because each call animates a single die, and the pool total was
 			// already added above.
-			receiveDiceAnimation.Initialize(bag ? BagEnum.FirstBag : BagEnum.OutOfBag, dice, targetPlayerDicePool, 1,
+			receiveDiceAnimation.Initialize(bag ? BagEnum.DrawPool : BagEnum.Discard, dice, targetPlayerDicePool, 1,
 				false, CompendiumItemState.Discovered); //assign dice and values to the animation
 
 			receiveDiceAnimation.StartAnimation(false);

@@ -19,7 +19,7 @@ namespace Astrea.BattleActions
             // after the defeat.
             target.GetComponent<SpriteControl>().PlayAnimationForced(AnimationType.DieIdle, AnimationChangeType.StayInTheNewAnimationLooping);
             yield return new WaitForSeconds(0.5f);
-            target.GetComponent<CorruptedAnimalCorruptionStats>().InstantlyDefeatEnemy(shouldAddCompanionBenefit: false);
+            target.GetComponent<CorruptedAnimalCorruptionStats>().InstantlyDefeatEnemy();
             SpawnVFX(GetVFXOwnerPosition(target), 5f);
         }
     }

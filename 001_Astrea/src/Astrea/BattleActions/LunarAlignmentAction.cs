@@ -35,7 +35,7 @@ namespace Astrea.BattleActions
                     {
                         setPurify = true;
                         particle = true;
-                        action = delegate () { InvokeAlternatives.Invoke(ReferenceSingleton<CoroutineHandler>.Instance, 0.5f, delegate () { targetToPurifyLogic.ActivateOmen(purifyAction, purifyAmount, source: source, type: CorruptionPurifyModifierEnum.NONE); }); };
+                        action = delegate () { InvokeAlternatives.Invoke(ReferenceSingleton<CoroutineHandler>.Instance, 0.5f, delegate () { targetToPurifyLogic.ActivateOmen(purifyAction, purifyAmount, source: source, corruptionPurifyModifierEnum: CorruptionPurifyModifierEnum.NONE); }); };
                     }
                 }
 
@@ -47,7 +47,7 @@ namespace Astrea.BattleActions
                     {
                         setPurify = true;
                         particle = true;
-                        action = delegate () { InvokeAlternatives.Invoke(ReferenceSingleton<CoroutineHandler>.Instance, 0.5f, delegate () { targetToPurifyLogic.ActivateOmen(purifyAction, purifyAmount, source: source, type: CorruptionPurifyModifierEnum.NONE); }); };
+                        action = delegate () { InvokeAlternatives.Invoke(ReferenceSingleton<CoroutineHandler>.Instance, 0.5f, delegate () { targetToPurifyLogic.ActivateOmen(purifyAction, purifyAmount, source: source, corruptionPurifyModifierEnum: CorruptionPurifyModifierEnum.NONE); }); };
                     }
                 }
 

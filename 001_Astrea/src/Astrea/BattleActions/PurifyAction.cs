@@ -48,7 +48,7 @@ namespace Astrea.BattleActions
         public override void CastTargetAmount(GameObject target, int purifyAmount, GameObject source)
         {
             // The random variant tags the hit so CorruptionStats can treat it as a random purify.
-            SingleTargetCast(target, purifyAmount, source, randomPurify ? CorruptionPurifyModifierEnum.RANDOM : CorruptionPurifyModifierEnum.NONE);
+            SingleTargetCast(target, purifyAmount, source, randomPurify ? CorruptionPurifyModifierEnum.RANDOMPURIFYRANDOMCONFUSE : CorruptionPurifyModifierEnum.NONE);
 
             // With the lamp omen active, a player random purify also hits RandomPurifySecondTarget
             // with the same base amount, and that second cast is adjusted again through its own

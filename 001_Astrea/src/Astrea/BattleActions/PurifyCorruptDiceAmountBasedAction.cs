@@ -30,7 +30,7 @@ namespace Astrea.BattleActions
 
             if (!enableDiceAmountByName)
             {
-                List<int> diceAmountByType = ReferenceSingleton<PlayerDiceHandHolder>.Instance.GetDiceByTypeAmount(getDiceAmountOnlyFromHand);
+                Dictionary<string, int> diceAmountByType = ReferenceSingleton<PlayerDiceHandHolder>.Instance.GetDiceByTypeAmount(getDiceAmountOnlyFromHand);
                 // The list returned for dice types is indexed by tier ID, so it must hold an entry
                 // for every tier ID in use.
                 diceAmount = diceAmountByType[diceTier.DiceTierID];

@@ -125,7 +125,7 @@ namespace Astrea.BattleActions
         /// Used by other systems to reroll a given set of dice. Any leftover selection is cleared
         /// first, so only these dice get rolled.
         /// </summary>
-        public void ExternalCast(List<DiceInstance> diceInstances,  RollDiceActionType rollDiceActionType, GameObject source = null)
+        public void ExternalCast(List<DiceInstance> diceInstances,  RollDiceActionType rollDiceActionType = RollDiceActionType.EXTERNALREROLL, GameObject source = null)
         {
             ResetVariables();
             diceList.AddRange(diceInstances);

@@ -152,7 +152,7 @@ namespace Astrea.BattleActions
         {
             // Nothing to choose: control goes back to choosing an action instead of entering the
             // choose-dice state.
-            if(poolToChooseFrom.GetDicesAmountWithoutDiceJustPlayed() == 0)
+            if(this.poolToChooseFrom.GetDicesAmountWithoutDiceJustPlayed() == 0)
             {
                 ReferenceSingleton<GameStateManager>.Instance.TryEnterChooseActionState();
                 return;

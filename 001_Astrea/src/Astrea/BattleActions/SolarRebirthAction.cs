@@ -88,14 +88,14 @@ namespace Astrea.BattleActions
 
             // Added as starting effects with apply not triggered, so their on-apply logic does not
             // run again.
-            unitEffects.AddEffect(omniSoulEffect, EffectsValues.NO_VALUE, isConsideredStartingEffect: true, doNotTriggerApply: true);
+            unitEffects.AddEffect(omniSoulEffect, EffectsValues.NO_VALUE, callEffectsCallbacks: false);
 
             // This relies on PopulateAstreaReturnPreviewEffects having run for this source
             // earlier. If no snapshot exists, the lookup returns null and this line throws.
             StartingEffect[] previousEffects = GetAstreaReturnPreviewEffects(source).previousEffects;
             for (int i = 0; i < previousEffects.Length; i++)
             {
-                unitEffects.AddEffect(previousEffects[i].Effect, previousEffects[i].EffectAmount, isConsideredStartingEffect: true, doNotTriggerApply: true);
+                unitEffects.AddEffect(previousEffects[i].Effect, previousEffects[i].EffectAmount, callEffectsCallbacks: false);
             }
 
             CorruptedAnimalCorruptionStats corruptedAnimalCorruptionStats = source.GetComponent<CorruptedAnimalCorruptionStats>();

@@ -7,7 +7,7 @@ namespace Astrea.GameStates {
         public override void Execute(float d) {
             // Clicking picks up the action instance under the cursor, only once the minimum time
             // since the last click has passed.
-            inputManager.MouseInput(PickUpDice, null, checkAfterClickMinTimePassed: true);
+            inputManager.MouseInput(PickUpDice, null);
 
             void PickUpDice(GameObject gameObject) {
                 // Searches parents so clicks on child graphics still find the action instance.

@@ -236,7 +236,7 @@ namespace Astrea.GameStates
         public void CalculateScoresXP()
         {
             // There can be non boss battles on Astrea's heart if player wandered around while corrupted oracle is present.
-            if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLE ||
+            if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLENORMAL ||
                 mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEHARD ||
                 mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEBOSS ||
                 mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLECORRUPTEDORACLE ||
@@ -402,7 +402,7 @@ namespace Astrea.GameStates
             // END TURN BUTTON AFTER Astrea's Heart BATTLE, MUST CALL ASTREA'S GATE STATE
             if (mapHandler.CurrentAreaIndex == 2 && mapHandler.BossBattle)
             {
-                battleVictoryPanel.GoToAstreasGate();
+                battleVictoryPanel.GoToAstreasGate(false);
             }
             else
             {
@@ -415,7 +415,7 @@ namespace Astrea.GameStates
         /// to MapState, then raises the map events. If enterAstreasHeart is true,
         /// destroyAstreasGateAction must not be null.
         /// </summary>
-        private IEnumerator GoToMapCoroutine(bool enterAstreasHeart = false, Action destroyAstreasGateAction = null)
+        private IEnumerator GoToMapCoroutine(bool enterAstreasHeart = false, System.Action destroyAstreasGateAction = null)
         {
             // Check If It Should Go Back To Events Panel
             if (GoBackToEventsPanelInsteadOfMap)
@@ -516,7 +516,7 @@ namespace Astrea.GameStates
             GoToMapCoroutineWithoutDelays = false;
         }
 
-        public void EnterAstreasHeart(Action destroyAstreasGateAction)
+        public void EnterAstreasHeart(System.Action destroyAstreasGateAction)
         {
             ReferenceSingleton<CoroutineHandler>.Instance.Run(
                 GoToMapCoroutine(true, destroyAstreasGateAction)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Astrea.BattleActions;
+using Astrea.RunModifiers;
 using FMODUnity;
 using GalreNia;
 using GalreNia.Events;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Astrea.BattleActions;
 using UnityEngine;
 using GalreNia;
 

@@ -54,7 +54,7 @@ namespace Astrea.GameStates
 
                     // Passing false to the draggable-state check is taken as a hover query rather
                     // than a click.
-                    if (diceAction.CheckCondition(diceInstance) && diceInstance.CheckPointAndClickDraggableStates(diceActionLogic_ChooseDiceState,false))
+                    if (diceAction.CheckCondition(diceInstance) && diceInstance.CheckPointAndClickDraggableStates(diceActionLogic_ChooseDiceState.ChooseDicesState,false))
                     {
                         currentobjectmouseOn = diceInstance.gameObject;
                     }

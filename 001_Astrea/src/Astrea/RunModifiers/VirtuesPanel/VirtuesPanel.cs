@@ -441,7 +441,7 @@ namespace Astrea.RunModifiers.VirtuesPanel
                         }
 
                         RuneInstanceVirtuesPanel runeInstance = ReferenceSingleton<PoolHandler>.Instance.GetObject(runeInstanceVirtuesPanelPrefab.name, contentTransform).GetComponent<RuneInstanceVirtuesPanel>();
-                        runeInstance.Initialize(rune, runesPanel, activateOnMouseEvents: false, realTimeInitialization: true);
+                        runeInstance.Initialize(rune, runesPanel, false, true);
 
 						actionsZoomableListList[currentActionsZoomableListIndex].Add(runeInstance.GetComponent<ZoomableInstance>());
                         currentConstraintCount++;
@@ -473,7 +473,7 @@ namespace Astrea.RunModifiers.VirtuesPanel
 
             // An ActionValue of -2 marks the empty-slot rune, just as in PopulateCorruptionMeter.
             Rune emptyActionRune = new Rune("", -2, emptyVirtueSlotAction, currentSelectedSlotIndex);
-            runeInstance.Initialize(emptyActionRune, runesPanel, activateOnMouseEvents: false, realTimeInitialization: true);
+            runeInstance.Initialize(emptyActionRune, runesPanel, false, true);
 
             ZoomableInstance zoomableInstance = runeInstance.GetComponent<ZoomableInstance>();
 
@@ -687,7 +687,7 @@ namespace Astrea.RunModifiers.VirtuesPanel
         {
             RuneInstance runeInstance = runesPanelInitializer.RuneInstances[currentSelectedSlotIndex];
 
-            runeInstance.Initialize(rune, runesPanel, activateOnMouseEvents: false);
+            runeInstance.Initialize(rune, runesPanel, false);
             runeInstance.SetEnabledPosition(runeInstance.transform.localPosition);
             runeInstance.OnToggleActionButton(true);
 
@@ -839,7 +839,7 @@ namespace Astrea.RunModifiers.VirtuesPanel
 
 			RuneInstance runeInstance = runesPanelInitializer.RuneInstances[currentSelectedSlotIndex];
 
-			runeInstance.Initialize(randomVirtuesPool.GetRandomVirtue(currentSelectedSlotIndex), runesPanel, activateOnMouseEvents: false);
+			runeInstance.Initialize(randomVirtuesPool.GetRandomVirtue(currentSelectedSlotIndex), runesPanel, false);
 			runeInstance.SetEnabledPosition(runeInstance.transform.localPosition);
 			runeInstance.OnToggleActionButton(true);
         }
