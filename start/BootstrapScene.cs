@@ -5,6 +5,8 @@ using GalreNia;
 using GalreNia.Events;
 using TMPro;
 using UnityEngine;
+using Rewired.Integration.UnityUI;
+using UnityEngine.EventSystems;
 using UnityEngine.Localization;
 using UnityEngine.UI;
 
@@ -49,7 +51,12 @@ public static class BootstrapScene
         LocalizationManager localization = scene.Add<LocalizationManager>();
         localization.Set("battleTable", new LocalizedStringTable(BattleTableName));
 
+        EventSystem eventSystem = scene.Add<EventSystem>();
+        eventSystem.currentInputModule = scene.Track(eventSystem.gameObject.AddComponent<RewiredStandaloneInputModule>());
+        scene.Add<InputManager>();
+        scene.StartDisabled<BaseJoystickInput>();
         AnalyticsAgreementPanel agreement = scene.Add<AnalyticsAgreementPanel>();
+        Listen(scene, "OnEnterAnalyticsAgreementPanel", agreement.OnEnterAnalyticsAgreementPanel);
 
         Setup setup = scene.Add<Setup>();
         setup.Set("enableGameObjectsForAgreement", new[] { agreement.gameObject })

@@ -13,6 +13,7 @@ public class SceneContent
     static readonly Dictionary<(Type, string), ScriptableObject> assets = new Dictionary<(Type, string), ScriptableObject>();
     readonly List<GameObject> roots = new List<GameObject>();
     readonly List<Component> components = new List<Component>();
+    readonly List<Type> startDisabled = new List<Type>();
 
     /// <summary>The asset a serialized field names: one per type and field name, its own fields filled the same way.</summary>
     public static T Asset<T>(string name = null) where T : ScriptableObject => (T)Asset(typeof(T), name ?? typeof(T).Name);
@@ -74,6 +75,9 @@ public class SceneContent
 
     public T Find<T>() where T : Component => components.OfType<T>().FirstOrDefault();
 
+    /// <summary>Components of this type are saved disabled in the scene: they wake but don't run until enabled.</summary>
+    public void StartDisabled<T>() where T : Behaviour => startDisabled.Add(typeof(T));
+
     /// <summary>
     /// Fills what the scene file would: assets by type and field name; a field that names one of the project's components
     /// gets the one the scene holds, else a child object holding one; a field of an engine or UI component or a
@@ -109,6 +113,8 @@ public class SceneContent
                 }
             }
         }
+        foreach (Behaviour b in components.OfType<Behaviour>())
+            if (startDisabled.Any(t => t.IsInstanceOfType(b))) b.enabled = false;
         foreach (GameObject root in roots) root.SetActive(true);
     }
 }
