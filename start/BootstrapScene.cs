@@ -1,13 +1,18 @@
 // The Bootstrap scene's objects, as the scene file holds them: the Bootstrap, the splash canvas, Setup and the managers
 // it starts, the transition canvas, localization and the analytics consent panel.
+using System;
+using System.Reflection;
 using Astrea;
 using GalreNia;
 using GalreNia.Events;
+using GalreNia.Variables;
 using TMPro;
 using UnityEngine;
 using Rewired.Integration.UnityUI;
 using UnityEngine.EventSystems;
 using UnityEngine.Localization;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class BootstrapScene
@@ -19,6 +24,13 @@ public static class BootstrapScene
 
     public static SceneContent Build()
     {
+        RunRuntimeInitializers();
+        FillRewiredActions();
+        // The input flags are set by the code at run time (their asset files tick externalSet).
+        SceneContent.Asset<BoolReference>("isPaused").Set("externalSet", true);
+        SceneContent.Asset<BoolReference>("isJoystickBeingUsedBoolReference").Set("externalSet", true);
+        SceneManager.SetSceneContent(GameScenesUtils.INTRO_CUTSCENE_NAME, () => IntroCutscene());
+        SceneManager.SetSceneContent(GameScenesUtils.MAIN_MENU_NAME, () => MainMenu());
         SceneContent scene = new SceneContent();
         scene.Add<AssetsReference>();
         scene.Add<CoroutineHandler>();
@@ -42,6 +54,7 @@ public static class BootstrapScene
 
         scene.Add<GameInitializer>();
         scene.Add<AnalyticsManager>();
+        scene.Add<BackgroundMusic>();
 
         GameObject settings = scene.Add<GraphicsSettings>("SettingsCanvas").gameObject;
         scene.Track(settings.AddComponent<AudioSettings>());
@@ -51,10 +64,7 @@ public static class BootstrapScene
         LocalizationManager localization = scene.Add<LocalizationManager>();
         localization.Set("battleTable", new LocalizedStringTable(BattleTableName));
 
-        EventSystem eventSystem = scene.Add<EventSystem>();
-        eventSystem.currentInputModule = scene.Track(eventSystem.gameObject.AddComponent<RewiredStandaloneInputModule>());
-        scene.Add<InputManager>();
-        scene.StartDisabled<BaseJoystickInput>();
+        AddInput(scene);
         AnalyticsAgreementPanel agreement = scene.Add<AnalyticsAgreementPanel>();
         Listen(scene, "OnEnterAnalyticsAgreementPanel", agreement.OnEnterAnalyticsAgreementPanel);
 
@@ -69,6 +79,106 @@ public static class BootstrapScene
         localization.gameObject.SetActive(false);
         agreement.gameObject.SetActive(false);
         return scene;
+    }
+
+    /// <summary>The main menu scene, as far as the menu needs: its initializer and debug handler.</summary>
+    public static SceneContent MainMenu()
+    {
+        SceneContent scene = new SceneContent();
+        scene.Add<CoroutineHandler>();
+        AddInput(scene);
+        scene.Add<MainMenuInitializer>();
+        scene.Add<MainMenuDebugHandler>();
+        SettingsPanel settings = scene.Add<SettingsPanel>();
+        scene.Load();
+        settings.Get("canvasAccessibility").Set("locales", System.Array.ConvertAll(LocaleCodes, Locale.CreateLocale));
+        // Each DropdownLocalizer sits on its dropdown; a serialized list is never null once loaded.
+        foreach (DropdownLocalizer localizer in settings.GetComponentsInChildren<DropdownLocalizer>(true))
+        {
+            if (!localizer.GetComponent<TMP_Dropdown>()) localizer.gameObject.AddComponent<TMP_Dropdown>();
+            if (localizer.DropdownOptions == null) localizer.Set("dropdownOptions", new System.Collections.Generic.List<LocalizedString>());
+        }
+        // The audio sliders and toggles call their setters, as the settings canvas wires them.
+        AudioSettings audio = (AudioSettings)settings.Get("audioSettings");
+        ((Slider)audio.Get("masterSlider")).onValueChanged.AddListener(audio.SetMasterVolume);
+        ((Slider)audio.Get("bgmSlider")).onValueChanged.AddListener(audio.SetBGMVolume);
+        ((Slider)audio.Get("sfxSlider")).onValueChanged.AddListener(audio.SetSFXVolume);
+        ((Toggle)audio.Get("masterToggle")).onValueChanged.AddListener(audio.ToggleMaster);
+        ((Toggle)audio.Get("bgmToggle")).onValueChanged.AddListener(audio.ToggleBgm);
+        ((Toggle)audio.Get("sfxToggle")).onValueChanged.AddListener(audio.ToggleSfx);
+        return scene;
+    }
+
+    public const string IntroTextID = "IntroCutscene";
+    public const int IntroPages = 3;
+
+    /// <summary>
+    /// The intro scene: its handler pages through IntroPages texts (its text animations call NextCutsceneText and
+    /// InvokeAfterTextAnimationAction); after each page but the last the action lets a click move on, after the last it
+    /// goes to the main menu.
+    /// </summary>
+    public static SceneContent IntroCutscene()
+    {
+        SceneContent scene = new SceneContent();
+        scene.Add<CoroutineHandler>();
+        AddInput(scene);
+        Camera camera = scene.Add<Camera>("Main Camera");
+        scene.Track(camera.gameObject.AddComponent<UniversalAdditionalCameraData>());
+        IntroCutsceneHandler handler = scene.Add<IntroCutsceneHandler>();
+        UnityEngine.Events.UnityEvent[] actions = new UnityEngine.Events.UnityEvent[IntroPages];
+        for (int i = 0; i < IntroPages; i++)
+        {
+            actions[i] = new UnityEngine.Events.UnityEvent();
+            if (i < IntroPages - 1) actions[i].AddListener(handler.SetCanExecuteTextFade);
+            else actions[i].AddListener(() => SceneContent.Asset<GameController>().GoToMainMenu());
+        }
+        handler.Set("MainCamera", camera).Set("cutsceneTextID", IntroTextID).Set("afterTextAnimationAction", actions)
+            .Set("setingsButtonImages", new Image[0]);
+        SkipButtonJoystickKeyboardGlyph skip = scene.AddChild<SkipButtonJoystickKeyboardGlyph>(handler);
+        skip.Set("fadeCanvasGroup", FadeOn(scene, skip));
+        scene.Load();
+        return scene;
+    }
+
+    /// <summary>The event system with Rewired's input module and the InputManager, which every scene holds.</summary>
+    public static InputManager AddInput(SceneContent scene)
+    {
+        EventSystem eventSystem = scene.Add<EventSystem>();
+        eventSystem.currentInputModule = scene.Track(eventSystem.gameObject.AddComponent<RewiredStandaloneInputModule>());
+        scene.StartDisabled<BaseJoystickInput>();
+        scene.StartDisabled<DropdownJoystickInput>();
+        scene.StartDisabled<RunstatsJoystickInput>();
+        scene.StartDisabled<UpperHUDJoystickInput>();
+        return scene.Add<InputManager>();
+    }
+
+    /// <summary>A fading canvas on the object of owner, as the scene's canvases carry them.</summary>
+    public static FadeCanvasGroup FadeOn(SceneContent scene, Component owner)
+    {
+        scene.Track(owner.gameObject.AddComponent<Canvas>());
+        scene.Track(owner.gameObject.AddComponent<CanvasGroup>());
+        return scene.Track(owner.gameObject.AddComponent<FadeCanvasGroup>());
+    }
+
+    /// <summary>The actions of the Rewired input manager asset: one per constant of RewiredConsts.Action.</summary>
+    static void FillRewiredActions()
+    {
+        Rewired.ReInput.mapping.Actions.Clear();
+        foreach (FieldInfo field in typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            Rewired.InputAction action = new Rewired.InputAction((int)field.GetRawConstantValue(), field.Name);
+            action.descriptiveName = field.GetCustomAttribute<Rewired.Dev.ActionIdFieldInfoAttribute>()?.friendlyName ?? field.Name;
+            Rewired.ReInput.mapping.Actions.Add(action);
+        }
+    }
+
+    /// <summary>What the engine runs at the program's start, before the first scene: the [RuntimeInitializeOnLoadMethod]s.</summary>
+    static void RunRuntimeInitializers()
+    {
+        foreach (Type type in typeof(Setup).Assembly.GetTypes())
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() is { loadType: not RuntimeInitializeLoadType.AfterSceneLoad })
+                    method.Invoke(null, null);
     }
 
     /// <summary>A VoidListener in the scene, its response wired to action.</summary>

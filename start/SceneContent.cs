@@ -27,6 +27,10 @@ public class SceneContent
             so.name = name;
             assets[key] = so;
             FillAssets(so);
+            // An asset file keeps its own ID: an empty one takes the asset's name.
+            foreach (FieldInfo f in SerializedFields(so))
+                if (f.FieldType == typeof(string) && f.Name.Equals("ID", StringComparison.OrdinalIgnoreCase) && string.IsNullOrEmpty((string)f.GetValue(so)))
+                    f.SetValue(so, name);
         });
     }
 

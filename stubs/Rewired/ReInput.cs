@@ -10,12 +10,25 @@ namespace Rewired
 {
     public static class ReInput
     {
-        internal static readonly Keyboard keyboard = new Keyboard();
-        internal static readonly Mouse mouse = new Mouse();
+        internal static Keyboard keyboard = new Keyboard();
+        internal static Mouse mouse = new Mouse();
 
-        public static PlayerHelper players { get; } = new PlayerHelper();
-        public static MappingHelper mapping { get; } = new MappingHelper();
-        public static UserDataStore userDataStore { get; } = new UserDataStore();
+        public static PlayerHelper players { get; private set; } = new PlayerHelper();
+        public static MappingHelper mapping { get; private set; } = new MappingHelper();
+        public static UserDataStore userDataStore { get; private set; } = new UserDataStore();
+
+        // A fresh start of the program: no button down, no device, no subscriber, the mapping as the asset loads it.
+        static ReInput() => EngineLoop.Resetting += () =>
+        {
+            keyboard = new Keyboard();
+            mouse = new Mouse();
+            players = new PlayerHelper();
+            mapping = new MappingHelper();
+            userDataStore = new UserDataStore();
+            ControllerConnectedEvent = null;
+            ControllerPreDisconnectEvent = null;
+            ControllerDisconnectedEvent = null;
+        };
 
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent;

@@ -11,7 +11,11 @@ namespace UnityEngine.UI
         [SerializeField] private Vector4 m_RaycastPadding;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
+        static Material s_DefaultUI;
+
+        // With no material set, a graphic uses the UI's default material.
+        public static Material defaultGraphicMaterial => s_DefaultUI ??= new Material((Shader)null) { name = "Default UI Material" };
+        public virtual Material material { get => m_Material != null ? m_Material : defaultGraphicMaterial; set => m_Material = value; }
         public virtual Material materialForRendering => material;
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public Vector4 raycastPadding { get => m_RaycastPadding; set => m_RaycastPadding = value; }

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -17,11 +20,32 @@ public abstract class EngineTest : IDisposable
         Restart();
     }
 
-    /// <summary>A restart of the program: every object gone, caches cleared; what was saved to disk stays.</summary>
+    /// <summary>A restart of the program: every object gone, caches and the game's static state cleared; what was saved to disk stays.</summary>
     protected static void Restart()
     {
         EngineLoop.Reset();
         SceneContent.ForgetAssets();
+        ResetStatics(typeof(Astrea.Setup).Assembly);
+    }
+
+    static Dictionary<FieldInfo, object> staticsAtStart;
+
+    /// <summary>The game's static fields as a new process has them: each type's initial values, taken once at the first start.</summary>
+    static void ResetStatics(Assembly assembly)
+    {
+        if (staticsAtStart == null)
+        {
+            staticsAtStart = new Dictionary<FieldInfo, object>();
+            foreach (Type type in assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) staticsAtStart[f] = f.GetValue(null);
+            }
+            return;
+        }
+        foreach (KeyValuePair<FieldInfo, object> field in staticsAtStart) field.Key.SetValue(null, field.Value);
     }
 
     public virtual void Dispose()

@@ -19,12 +19,17 @@ namespace UnityEngine
             List<FieldInfo> fields = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component)
                  && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            {
+                // The engine keeps all the state of its own components and values, whatever their access.
+                bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(CompilerGeneratedAttribute))) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized) continue;
                     bool marked = f.GetCustomAttributes().Any(a => a.GetType().Name.StartsWith("SerializeField") || a.GetType().Name.StartsWith("SerializeReference"));
-                    if ((f.IsPublic || marked) && IsSerializable(f.FieldType)) fields.Add(f);
+                    if (!engineType && !marked && f.IsDefined(typeof(CompilerGeneratedAttribute))) continue;
+                    if ((f.IsPublic || marked || engineType) && IsSerializable(f.FieldType)) fields.Add(f);
                 }
+            }
             return fieldCache[type] = fields.ToArray();
         }
 
@@ -34,7 +39,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            return t.IsSerializable || t.Namespace != null && t.Namespace.StartsWith("UnityEngine") && t.IsValueType;
+            return t.IsSerializable || t.IsValueType && t.Assembly == typeof(Object).Assembly;
         }
 
         internal static Object Clone(Object original, Transform parent, bool worldSpace)
@@ -45,6 +50,15 @@ namespace UnityEngine
                 CopyFields(so, copy, new Dictionary<Object, Object>(), 0);
                 copy.name = so.name + "(Clone)";
                 return ScriptableObject.Load(copy);
+            }
+            if (!(original is GameObject) && !(original is Component))
+            {
+                Type type = original.GetType();
+                ConstructorInfo copier = type.GetConstructor(new[] { type });
+                Object copy = copier != null ? (Object)copier.Invoke(new object[] { original }) : (Object)Activator.CreateInstance(type, true);
+                if (copier == null) CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
+                copy.name = original.name + "(Clone)";
+                return copy;
             }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -142,7 +156,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CopyValue(item, map, depth));
                 return copy;
             }
-            if (!t.IsSerializable && !(t.IsValueType && t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) return value;
+            if (!t.IsSerializable && !(t.IsValueType && t.Assembly == typeof(Object).Assembly)) return value;
             object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 ? Activator.CreateInstance(t, true)
                 : RuntimeHelpers.GetUninitializedObject(t);

@@ -1,5 +1,7 @@
 // Stand-in for the engine's player loop: one static frame loop that the start program and the tests call.
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,6 +36,13 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            using (MainThread.Enter())
+                RunFrame();
+        }
+
+        static void RunFrame()
+        {
+            MainThread.RunPosted();
             Time.Advance();
             SceneManagement.SceneManager.ProcessPendingLoads();
             behaviours.RemoveAll(b => b.destroyed);
@@ -92,6 +101,44 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Reload();
             Resetting?.Invoke();
+        }
+    }
+
+    /// <summary>
+    /// The engine's main-thread synchronization context: work posted to it runs at the start of the next frame. It is
+    /// current while the engine runs the project's code (messages, coroutines, frames).
+    /// </summary>
+    internal sealed class MainThread : SynchronizationContext
+    {
+        static readonly MainThread context = new MainThread();
+        static readonly ConcurrentQueue<(SendOrPostCallback, object)> posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
+
+        public override void Post(SendOrPostCallback d, object state) => posted.Enqueue((d, state));
+        public override void Send(SendOrPostCallback d, object state) => d(state);
+        public override SynchronizationContext CreateCopy() => this;
+
+        internal static void RunPosted()
+        {
+            int count = posted.Count;
+            for (int i = 0; i < count && posted.TryDequeue(out var work); i++)
+            {
+                try { work.Item1(work.Item2); }
+                catch (Exception e) { EngineLoop.Report(e); }
+            }
+        }
+
+        internal static IDisposable Enter()
+        {
+            SynchronizationContext previous = Current;
+            SetSynchronizationContext(context);
+            return new Restore(previous);
+        }
+
+        sealed class Restore : IDisposable
+        {
+            readonly SynchronizationContext previous;
+            public Restore(SynchronizationContext previous) { this.previous = previous; }
+            public void Dispose() => SetSynchronizationContext(previous);
         }
     }
 

@@ -81,6 +81,9 @@ namespace UnityEngine
                 transform = rect;
                 return rect;
             }
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type required in new[] { r.m_Type0, r.m_Type1 })
+                    if (required != null && GetComponent(required) == null) AddComponent(required);
             Component c = (Component)Activator.CreateInstance(type);
             c.name = name;
             c.Attach(this);

@@ -189,11 +189,14 @@ namespace UnityEngine
 
         internal static MethodInfo Find(Type type, string name)
         {
-            if (cache.TryGetValue((type, name), out MethodInfo m)) return m;
-            for (Type t = type; t != null && m == null; t = t.BaseType)
-                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(mi => mi.Name == name && mi.GetParameters().Length == 0);
-            return cache[(type, name)] = m;
+            lock (cache)
+            {
+                if (cache.TryGetValue((type, name), out MethodInfo m)) return m;
+                for (Type t = type; t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(mi => mi.Name == name && mi.GetParameters().Length == 0);
+                return cache[(type, name)] = m;
+            }
         }
 
         internal static bool Has(object target, string name) => Find(target.GetType(), name) != null;
@@ -202,6 +205,7 @@ namespace UnityEngine
         {
             MethodInfo m = Find(target.GetType(), name);
             if (m == null) return;
+            using (MainThread.Enter())
             try
             {
                 object result = m.Invoke(target, null);

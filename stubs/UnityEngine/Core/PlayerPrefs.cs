@@ -66,6 +66,20 @@ namespace UnityEngine
         protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             => Cloner.SerializedFields(objectType).Cast<MemberInfo>().ToList();
 
+        // The engine runs no constructor: it makes the object and fills its fields.
+        protected override JsonObjectContract CreateObjectContract(Type objectType)
+        {
+            JsonObjectContract contract = base.CreateObjectContract(objectType);
+            if (!objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+            {
+                contract.CreatorParameters.Clear();
+                contract.OverrideCreator = null;
+                contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                contract.DefaultCreatorNonPublic = false;
+            }
+            return contract;
+        }
+
         protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
         {
             JsonProperty p = base.CreateProperty(member, memberSerialization);

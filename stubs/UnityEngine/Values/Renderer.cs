@@ -19,7 +19,7 @@ namespace UnityEngine
             }
             set { material_ = value; instanced = false; }
         }
-        private bool instanced;
+        [NonSerialized] private bool instanced;
 
         public Bounds bounds { get; set; }
         public int sortingOrder { get; set; }

@@ -10,7 +10,8 @@ namespace Astrea.GameStates
     // Runs queued battle coroutines one at a time. Each step takes the head of the first non-empty
     // queue in the order below, so an action queued while another runs waits for it. When every
     // queue is empty and no die is rolling, the game goes back to the turn state that sent it here
-    // (that state then queues its next activation), or else to choosing an action.
+    // (that state then queues its next activation), or else, after the draw, to the player's turn, and in the player's
+    // turn to choosing an action.
     [CreateAssetMenu(fileName = "ActionsQueueState", menuName = "Data/Battle/Game States/Actions Queue State")]
     public class ActionsQueueState : GameState
     {
@@ -213,8 +214,11 @@ namespace Astrea.GameStates
             }
             else
             {
+                // The draw turn ends once its draw and roll are done: the player's turn follows.
                 TurnManager turnManager = ReferenceSingleton<TurnManager>.Instance;
-                if (turnManager.CurrentTurn == turnManager.PlayerTurn)
+                if (turnManager.CurrentTurn == turnManager.DrawTurn)
+                    turnManager.StartNextTurn();
+                else if (turnManager.CurrentTurn == turnManager.PlayerTurn)
                     gameStateManager.SetChooseActionState();
             }
         }
