@@ -72,6 +72,13 @@ namespace UnityEngine
                     if (c.Ready(endOfFrame)) c.Step(true);
         }
 
+        /// <summary>Calls into the project as the engine does: on its main thread, whose posted work runs on the frames.</summary>
+        public static void Call(Action action)
+        {
+            using (MainThread.Enter())
+                action();
+        }
+
         public static void Run(int frames)
         {
             for (int i = 0; i < frames; i++) Frame();
