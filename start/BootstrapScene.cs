@@ -25,7 +25,7 @@ public static class BootstrapScene
     public static SceneContent Build()
     {
         RunRuntimeInitializers();
-        FillRewiredActions();
+        FillRewired();
         // The input flags are set by the code at run time (their asset files tick externalSet).
         SceneContent.Asset<BoolReference>("isPaused").Set("externalSet", true);
         SceneContent.Asset<BoolReference>("isJoystickBeingUsedBoolReference").Set("externalSet", true);
@@ -81,17 +81,29 @@ public static class BootstrapScene
         return scene;
     }
 
-    /// <summary>The main menu scene, as far as the menu needs: its initializer and debug handler.</summary>
+    /// <summary>The main menu scene, as far as the menu needs: its initializer, SFX handler, settings, credits and debug tools.</summary>
     public static SceneContent MainMenu()
     {
         SceneContent scene = new SceneContent();
         scene.Add<CoroutineHandler>();
         AddInput(scene);
         scene.Add<MainMenuInitializer>();
-        scene.Add<MainMenuDebugHandler>();
+        scene.Add<SFXHandler>();
         SettingsPanel settings = scene.Add<SettingsPanel>();
+        scene.Add<CreditsCanvas>();
+        // The debug tools sit on one object, which demo builds remove; their panels are saved closed.
+        MainMenuDebugHandler debug = scene.Add<MainMenuDebugHandler>();
+        SFXMixingDebug mixing = scene.AddChild<SFXMixingDebug>(debug, "SFXMixingDebug");
+        mixing.gameObject.SetActive(false);
+        GameObject playButton = GameObject.Prefab("PlaySFXButton", typeof(RectTransform), typeof(Button));
+        new GameObject("Text", typeof(TextMeshProUGUI)).transform.SetParent(playButton.transform, false);
+        mixing.Set("playSFXButtonPrefab", playButton);
+        debug.Set("gameObjectToDestroyOnDemo", debug.gameObject).Set("sfxMixingDebugGameObject", mixing.gameObject);
         scene.Load();
+        foreach (string panel in new[] { "effectsAndActionsDescriptionDebugGameObject", "runModifiersDebugGameObject" })
+            ((GameObject)debug.Get(panel)).SetActive(false);
         settings.Get("canvasAccessibility").Set("locales", System.Array.ConvertAll(LocaleCodes, Locale.CreateLocale));
+        DrawControlMapper((ControlMapperManager)settings.Get("canvasControls").Get("controlMapperManager"));
         // Each DropdownLocalizer sits on its dropdown; a serialized list is never null once loaded.
         foreach (DropdownLocalizer localizer in settings.GetComponentsInChildren<DropdownLocalizer>(true))
         {
@@ -113,9 +125,10 @@ public static class BootstrapScene
     public const int IntroPages = 3;
 
     /// <summary>
-    /// The intro scene: its handler pages through IntroPages texts (its text animations call NextCutsceneText and
-    /// InvokeAfterTextAnimationAction); after each page but the last the action lets a click move on, after the last it
-    /// goes to the main menu.
+    /// The intro scene: its handler pages through IntroPages texts. The text's fade-out animation plays first and on its
+    /// end shows the next page (NextCutsceneText); the page's fade-in animation on its end runs the page's action
+    /// (InvokeAfterTextAnimationAction): after each page but the last it lets a click move on, after the last it goes to
+    /// the main menu.
     /// </summary>
     public static SceneContent IntroCutscene()
     {
@@ -132,8 +145,16 @@ public static class BootstrapScene
             if (i < IntroPages - 1) actions[i].AddListener(handler.SetCanExecuteTextFade);
             else actions[i].AddListener(() => SceneContent.Asset<GameController>().GoToMainMenu());
         }
+        TextMeshProUGUI text = scene.AddChild<TextMeshProUGUI>(handler, "CutsceneText");
+        DG.Tweening.DOTweenAnimation fadeIn = scene.Track(text.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
+        DG.Tweening.DOTweenAnimation fadeOut = scene.Track(text.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
+        fadeIn.onComplete.AddListener(() => handler.InvokeAfterTextAnimationAction(0.5f));
+        fadeOut.duration = 0.5f;
+        fadeOut.autoPlay = true;
+        fadeOut.onComplete.AddListener(() => handler.NextCutsceneText(0.5f));
         handler.Set("MainCamera", camera).Set("cutsceneTextID", IntroTextID).Set("afterTextAnimationAction", actions)
-            .Set("setingsButtonImages", new Image[0]);
+            .Set("setingsButtonImages", new Image[0]).Set("cutsceneText", text).Set("cutsceneTextDoTween", fadeIn)
+            .Set("fadeOutCutsceneTextDoTweenAnimation", fadeOut);
         SkipButtonJoystickKeyboardGlyph skip = scene.AddChild<SkipButtonJoystickKeyboardGlyph>(handler);
         skip.Set("fadeCanvasGroup", FadeOn(scene, skip));
         scene.Load();
@@ -160,8 +181,12 @@ public static class BootstrapScene
         return scene.Track(owner.gameObject.AddComponent<FadeCanvasGroup>());
     }
 
-    /// <summary>The actions of the Rewired input manager asset: one per constant of RewiredConsts.Action.</summary>
-    static void FillRewiredActions()
+    /// <summary>
+    /// What the Rewired input manager asset holds: one action per constant of RewiredConsts.Action, the map categories of
+    /// RewiredConsts.Category, player 0's keyboard map of each and the joystick map a pad gets when it connects; then
+    /// Rewired's user data store puts back the bindings saved last.
+    /// </summary>
+    static void FillRewired()
     {
         Rewired.ReInput.mapping.Actions.Clear();
         foreach (FieldInfo field in typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static))
@@ -170,6 +195,82 @@ public static class BootstrapScene
             action.descriptiveName = field.GetCustomAttribute<Rewired.Dev.ActionIdFieldInfoAttribute>()?.friendlyName ?? field.Name;
             Rewired.ReInput.mapping.Actions.Add(action);
         }
+        Rewired.ReInput.mapping.MapCategories.Add(new Rewired.InputMapCategory(RewiredConsts.Category.Default, "Default"));
+        Rewired.ReInput.mapping.MapCategories.Add(new Rewired.InputMapCategory(RewiredConsts.Category.MouseWithKeyboard, "MouseWithKeyboard"));
+        Rewired.Player.ControllerHelper controllers = Rewired.ReInput.players.GetPlayer(0).controllers;
+        controllers.maps.AddMap(Bind(new Rewired.KeyboardMap(controllers.Keyboard, RewiredConsts.Category.Default, 0),
+            (RewiredConsts.Action.MoveVertical, "MoveUp", (int)Rewired.KeyboardKeyCode.W), (RewiredConsts.Action.MoveVertical, "MoveDown", (int)Rewired.KeyboardKeyCode.S),
+            (RewiredConsts.Action.MoveHorizontal, "MoveLeft", (int)Rewired.KeyboardKeyCode.A), (RewiredConsts.Action.MoveHorizontal, "MoveRight", (int)Rewired.KeyboardKeyCode.D),
+            (RewiredConsts.Action.Select, "Select", (int)Rewired.KeyboardKeyCode.Space), (RewiredConsts.Action.Cancel, "Cancel", (int)Rewired.KeyboardKeyCode.Backspace),
+            (RewiredConsts.Action.Start, "Start", (int)Rewired.KeyboardKeyCode.Escape)));
+        controllers.maps.AddMap(Bind(new Rewired.KeyboardMap(controllers.Keyboard, RewiredConsts.Category.MouseWithKeyboard, 0),
+            (RewiredConsts.Action.SettingsBack, "SettingsBack", (int)Rewired.KeyboardKeyCode.Escape), (RewiredConsts.Action.Map, "Map", (int)Rewired.KeyboardKeyCode.M)));
+        Rewired.ReInput.ControllerConnectedEvent += args =>
+        {
+            if (args.controller is Rewired.Joystick pad)
+                controllers.maps.AddMap(Bind(new Rewired.JoystickMap(pad, RewiredConsts.Category.Default, 0),
+                    (RewiredConsts.Action.Select, "Select", 0), (RewiredConsts.Action.Cancel, "Cancel", 1), (RewiredConsts.Action.Start, "Start", 7)));
+        };
+        Rewired.ReInput.userDataStore.Load();
+    }
+
+    /// <summary>A controller map holding the given bindings: for a keyboard the element is a key code, for a pad a button id.</summary>
+    static Rewired.ControllerMap Bind(Rewired.ControllerMap map, params (int action, string name, int element)[] bindings)
+    {
+        foreach (var (action, name, element) in bindings)
+        {
+            bool key = map is Rewired.KeyboardMap;
+            map.AddElementMap(new Rewired.ActionElementMap
+            {
+                actionId = action, actionDescriptiveName = name, elementType = Rewired.ControllerElementType.Button,
+                keyboardKeyCode = key ? (Rewired.KeyboardKeyCode)element : Rewired.KeyboardKeyCode.None,
+                elementIdentifierId = key ? 0 : element, elementIdentifierName = key ? ((Rewired.KeyboardKeyCode)element).ToString() : "Button " + element,
+            });
+        }
+        return map;
+    }
+
+    /// <summary>
+    /// The control mapper's screen as Rewired's ControlMapper draws it: the two map category buttons (mouse first), the
+    /// headers, and the input grid (an action column, a keyboard column of two fields a row, a joystick column of one),
+    /// a row per binding of player 0's first keyboard map. The glyph assets hold a fallback entry for unknown pads.
+    /// </summary>
+    static void DrawControlMapper(ControlMapperManager manager)
+    {
+        SceneContent screen = new SceneContent();
+        foreach (int category in new[] { RewiredConsts.Category.MouseWithKeyboard, RewiredConsts.Category.Default })
+            screen.AddChild<Rewired.UI.ControlMapper.ButtonInfo>((Transform)manager.Get("mapCategoriesGroupTransform")).intData = category;
+        foreach (string header in new[] { "Actions", "Keyboard", "Joystick" })
+            screen.AddChild<RectTransform>((Transform)manager.Get("headersGroupTransform"), header);
+        Transform grid = (Transform)manager.Get("inputGridInnerGroupControlMapperManagerTransform");
+        screen.AddChild<RectTransform>(grid, "Actions");
+        RectTransform keyboard = screen.AddChild<RectTransform>(grid, "Keyboard"), joystick = screen.AddChild<RectTransform>(grid, "Joystick");
+        Rewired.ControllerMap map = Rewired.ReInput.players.GetPlayer(0).controllers.maps.GetMaps(Rewired.ControllerType.Keyboard, 0)[0];
+        foreach (Rewired.ActionElementMap binding in map.GetElementMaps())
+        {
+            RectTransform keys = screen.AddChild<RectTransform>(keyboard, binding.actionDescriptiveName), pad = screen.AddChild<RectTransform>(joystick, binding.actionDescriptiveName);
+            Field(screen, keys, binding.id);
+            Field(screen, keys, -1);
+            Field(screen, pad, -1);
+        }
+        screen.Load();
+
+        JoystickGlyphs glyphs = SceneContent.Asset<JoystickGlyphs>("joystickGlyphs");
+        Type entryType = typeof(JoystickGlyphs).GetNestedType("ControllerEntry", BindingFlags.NonPublic);
+        object unknown = Activator.CreateInstance(entryType);
+        unknown.Set("name", "Unknown").Set("joystick", glyphs.Get("unknownJoystick"));
+        Array entries = Array.CreateInstance(entryType, 1);
+        entries.SetValue(unknown, 0);
+        glyphs.Set("controllerEntries", entries);
+    }
+
+    static void Field(SceneContent screen, Transform row, int elementMapId)
+    {
+        InputGridFieldButtonControlMapperManager field = screen.AddChild<InputGridFieldButtonControlMapperManager>(row);
+        Rewired.UI.ControlMapper.InputFieldInfo info = screen.Track(field.gameObject.AddComponent<Rewired.UI.ControlMapper.InputFieldInfo>());
+        info.actionElementMapId = elementMapId;
+        field.Set("inputFieldInfo", info).Set("button", screen.Track(field.gameObject.AddComponent<Button>()));
+        screen.Track(field.gameObject.AddComponent<ZoomableInstance>());
     }
 
     /// <summary>What the engine runs at the program's start, before the first scene: the [RuntimeInitializeOnLoadMethod]s.</summary>

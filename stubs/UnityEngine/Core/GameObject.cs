@@ -134,8 +134,8 @@ namespace UnityEngine
                 if (c is Behaviour b && wasActive) b.Deactivate();
                 c.DestroyComponent();
             }
-            transform.SetParent(null, false);
             destroyed = true;
+            transform.SetParent(null, false);
             All.Remove(this);
         }
     }

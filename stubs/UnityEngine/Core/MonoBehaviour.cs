@@ -23,6 +23,8 @@ namespace UnityEngine
             }
             Coroutine c = new Coroutine(this, routine);
             coroutines.Add(c);
+            // A disabled behaviour's coroutines run too.
+            EngineLoop.Register(this);
             c.Step(false);
             return c;
         }
@@ -43,8 +45,12 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList()) StopCoroutine(c);
         }
 
-        public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate));
+        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            invokes.Add((methodName, Time.time + time, repeatRate));
+            EngineLoop.Register(this);
+        }
         public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
         public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);

@@ -10,18 +10,9 @@ namespace Astrea.Tests.Battle
     public class BattleJobTests : EngineTest
     {
         /// <summary>The battle scene with the player's dice, one battle package on the player's node, the battle started.</summary>
-        static BattleScene Started(int dice, params string[] enemies)
-        {
-            BattleScene battle = new BattleScene().Load();
-            BattleScene.DicePool.SetInventoryItems(new List<InventoryItem> { new InventoryItem(BattleScene.PlayerDie("Starter", 1, 2, 3, 4, 5, 6), dice) });
-            BattleScene.Package("Pack", NodeEnum.BATTLENORMAL, enemies.Select(e => BattleScene.EnemyData(e, 5)).ToArray());
-            EngineLoop.Frame();
-            battle.Battle.InitializeBattle(false, true);
-            return battle;
-        }
+        static BattleScene Started(int dice, params string[] enemies) => BattleScene.Started(dice, enemies.Select(e => BattleScene.EnemyData(e, 5)).ToArray());
 
-        static bool PlayerTurnReached(BattleScene battle) => EngineLoop.RunUntil(() =>
-            battle.Turns.CurrentTurn == battle.Turns.PlayerTurn && battle.States.CurrentState == battle.States.ChooseActionState, 5000);
+        static bool PlayerTurnReached(BattleScene battle) => battle.PlayerTurnReached();
 
         static List<DiceInstance> Hand => PlayerDiceHandHolder.Instance.handDices;
 

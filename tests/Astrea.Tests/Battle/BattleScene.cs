@@ -40,6 +40,7 @@ namespace Astrea.Tests.Battle
         public static MapHandler Maps => Asset<MapHandler>("mapHandler");
         public static SaveSystem Save => Asset<SaveSystem>("saveSystem");
         public static PlayerRunData RunData => Asset<PlayerRunData>("playerRunData");
+        public static ClearingReward NormalBattleReward => Asset<ClearingReward>("normalBattleReward");
         public static CurrentCorruptedAnimals Enemies => Asset<CurrentCorruptedAnimals>("currentCorruptedAnimals");
 
         /// <summary>A battle package of the given enemies, on the map node the player stands on.</summary>
@@ -142,6 +143,36 @@ namespace Astrea.Tests.Battle
             return die;
         }
 
+        /// <summary>
+        /// The end-of-run panel prefab: its lose panel, buttons, final victory and score panels saved hidden, each shown by
+        /// the panel when its step comes; the continue button fades through its own canvas group.
+        /// </summary>
+        static GameObject LosePanel()
+        {
+            GameObject panel = GameObject.Prefab("PlayerLosePanel", typeof(PlayerLoseVictoryPanel));
+            SceneContent content = new SceneContent();
+            PlayerLoseVictoryPanel lose = content.Track(panel.GetComponent<PlayerLoseVictoryPanel>());
+            lose.Set("continueButton", content.AddChild<FadeCanvasGroup>(lose, "ContinueButton").gameObject);
+            content.Load();
+            foreach (string part in new[] { "losePanel", "continueButton", "tryAgainButton", "newRunButton" }) ((GameObject)lose.Get(part)).SetActive(false);
+            foreach (string part in new[] { "victoryDefeatScorePanel", "finalVictoryPanel" }) ((Component)lose.Get(part)).gameObject.SetActive(false);
+            return panel;
+        }
+
+        /// <summary>The battle victory panel prefab: it fades as a whole; its two buttons and the fade to Astrea's Gate saved hidden.</summary>
+        static GameObject VictoryPanel()
+        {
+            GameObject panel = GameObject.Prefab("BattleVictoryPanel", typeof(BattleVictoryPanel), typeof(FadeCanvasGroup));
+            SceneContent content = new SceneContent();
+            BattleVictoryPanel victory = content.Track(panel.GetComponent<BattleVictoryPanel>());
+            FadeCanvasGroup gate = content.AddChild<FadeCanvasGroup>(victory, "TransitionToAstreasGate");
+            victory.Set("fadeCanvasGroup", content.Track(panel.GetComponent<FadeCanvasGroup>())).Set("transitionToAstreasGateFadeCanvasGroup", gate);
+            content.Load();
+            foreach (string part in new[] { "continueButton", "collectRewardsButton" }) ((GameObject)victory.Get(part)).SetActive(false);
+            gate.gameObject.SetActive(false);
+            return panel;
+        }
+
         static GameObject SkeletonPrefab()
         {
             GameObject root = GameObject.Prefab("Skeleton");
@@ -195,10 +226,22 @@ namespace Astrea.Tests.Battle
             enemy.GetComponent<CorruptedAnimalActivation>().Set("diceInstance3DPrefab", dice).Set("diceOwnerEnum", DiceOwnerEnum.ENEMY);
             GameObject reshuffled = Prefab("ReceiveDiceAnimation", typeof(ReceiveDiceAnimation));
             reshuffled.GetComponentInChildren<DiceVisuals>(true).Set("spinDuration", 1f);
+            // The flight ends after the shrinking starts, as the prefab's timings have it.
+            reshuffled.GetComponent<ReceiveDiceAnimation>().Set("movementDuration", 0.1f).Set("startScallingDelay", 0.05f).Set("scaleDuration", 0.05f);
             Asset<ReshuffleDiscardedDicesHandler>("reshuffleDiscardedDicesHandler").Set("receiveDiceAnimationPrefab", reshuffled);
             Scene.Find<DiceDrawingHandler>().Set("diceInstance3DPrefab", dice);
+            // The battle's victory panel and, for the normal battle reward, the holder it shows the reward in.
+            GameObject victory = VictoryPanel(), rewardHolder = Prefab("NormalBattleRewardHolder");
+            victory.GetComponent<BattleVictoryPanel>().Set("battleVictoryPanelRewardHolders", new[]
+                { new BattleVictoryPanel.BattleVictoryPanelRewardHolder { clearingReward = NormalBattleReward, rewardHolderPrefab = rewardHolder } });
+            Asset<Astrea.GameStates.EndOfBattleState>("endOfBattleState").Set("battleVictoryPrefab", victory);
+            Asset<ClearingRewardsList>("clearingRewardsList").ClearingRewards.Add(NormalBattleReward);
+            // Star shards gained fly from the HUD's counter.
+            GameObject shards = Prefab("GainStarShardsVFX", typeof(ParticleSystem));
+            RunData.Set("gainStarShardsVFX", shards);
+            Asset<TransformReference>("starShardsTransformReference").value = Scene.Add<Transform>("StarShardsCounter");
             Scene.Add<PoolHandler>().Set("prefabsToPool", new System.Collections.Generic.List<GameObject>
-                { enemy, dice, model, trail, vfx, reshuffled, Feedback, EffectIcon, DragTrail });
+                { enemy, dice, model, trail, vfx, reshuffled, Feedback, EffectIcon, DragTrail, victory, rewardHolder, shards });
             CorruptedAnimalsPanel panel = Scene.Add<CorruptedAnimalsPanel>();
             Transform[] holders = new Transform[3];
             for (int i = 0; i < 3; i++) holders[i] = Scene.AddChild<Transform>(panel, "Holder" + i);
@@ -214,7 +257,7 @@ namespace Astrea.Tests.Battle
             EndTurn = Scene.Add<EndTurnButton>();
             PlayerHearts hearts = Scene.Add<PlayerHearts>();
             hearts.Set("hearts", new[] { Scene.AddChild<UnityEngine.UI.Image>(hearts), Scene.AddChild<UnityEngine.UI.Image>(hearts), Scene.AddChild<UnityEngine.UI.Image>(hearts) })
-                .Set("playerLosePanelPrefab", Prefab("PlayerLosePanel", typeof(PlayerLoseVictoryPanel)))
+                .Set("playerLosePanelPrefab", LosePanel())
                 .Set("loseHeartVFXPrefab", Prefab("LoseHeartVFX", typeof(LoseHeartVFX)));
             BootstrapScene.Listen(Scene, "OnPlayerLoseHeart", hearts.OnPlayerLoseHeart);
             BootstrapScene.Listen(Scene, "OnResetPlayerCurrentCorruption", () => Player.GetComponent<PlayerCorruptionStats>().OnResetPlayerCurrentCorruption());
@@ -226,6 +269,7 @@ namespace Astrea.Tests.Battle
             Turns = Scene.Add<TurnManager>();
             Turns.Set("turns", new Turn[] { Asset<DrawTurn>("drawTurn"), Asset<PlayerTurn>("playerTurn"), Asset<EnemyTurn>("enemyTurn"), Asset<EndOfAllTurn>("endOfAllTurn") });
             States = Scene.Add<GameStateManager>();
+            BootstrapScene.Listen(Scene, "OnBossDefeated", States.OnBossDefeated);
             States.Set("alwaysActiveActions", new Astrea.GameStates.Action[0])
                 .Set("alwaysActiveDuringBattleSceneButOnPauseMenuActions", new Astrea.GameStates.Action[0]);
         }
@@ -238,6 +282,19 @@ namespace Astrea.Tests.Battle
             response.AddListener(action);
             Scene.Add<TL>(eventName + "Listener").Set("_GameEvent", Asset<GE>(eventName)).Set("_UnityEventResponse", response);
         }
+
+        /// <summary>The battle scene with the player's dice, one battle package of these enemies on the player's node, the battle started.</summary>
+        public static BattleScene Started(int dice, params CorruptedAnimalData[] enemies)
+        {
+            BattleScene battle = new BattleScene().Load();
+            DicePool.SetInventoryItems(new System.Collections.Generic.List<InventoryItem> { new InventoryItem(PlayerDie("Starter", 1, 2, 3, 4, 5, 6), dice) });
+            Package("Pack", NodeEnum.BATTLENORMAL, enemies);
+            EngineLoop.Frame();
+            battle.Battle.InitializeBattle(false, true);
+            return battle;
+        }
+
+        public bool PlayerTurnReached() => EngineLoop.RunUntil(() => Turns.CurrentTurn == Turns.PlayerTurn && States.CurrentState == States.ChooseActionState, 5000);
 
         public BattleScene Load()
         {

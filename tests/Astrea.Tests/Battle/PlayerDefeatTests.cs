@@ -23,10 +23,16 @@ namespace Astrea.Tests.Battle
 
             Assert.Equal(hearts - 1, BattleScene.RunData.CurrentPlayerHearts);
             Assert.Equal(defeat, died);
-            Assert.Equal(defeat, Object.FindObjectOfType<PlayerLoseVictoryPanel>() != null);
+            PlayerLoseVictoryPanel panel = Object.FindObjectOfType<PlayerLoseVictoryPanel>();
+            Assert.Equal(defeat, panel != null);
+            if (defeat)
+            {
+                Assert.True(battle.States.IsOnDeathState);
+                Assert.All(new[] { "losePanel", "continueButton", "tryAgainButton" }, part => Assert.True(((GameObject)panel.Get(part)).activeSelf));
+                Assert.False(((GameObject)panel.Get("newRunButton")).activeSelf);
+            }
             Assert.Equal(defeat ? 7 : 0, battle.Player.GetComponent<CorruptionStats>().CurrentCorruption);
-            // The defeat panel's own UI (fading canvases, score panel) isn't built here; up to the panel the path runs clean.
-            if (!defeat) Assert.Empty(EngineLoop.Exceptions);
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

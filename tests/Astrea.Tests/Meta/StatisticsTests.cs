@@ -36,7 +36,9 @@ namespace Astrea.Tests.Meta
 
             Assert.Equal(1, Count("totalDeaths").Set("ID", "totalDeaths").GetCurrentValue("Kyr"));
             Assert.Equal(1, Count("totalDeaths").GetCurrentValue(""));
-            Assert.True(Save.HasRunStats());
+            Save.LoadRunStats();
+            RunStatsData.RunData run = Assert.Single(Asset<RunStatsData>("runStatsData").datas);
+            Assert.Equal(("Kyr", "Defeat"), (run.character, run.winLose));
             Assert.Empty(EngineLoop.Exceptions);
         }
 

@@ -159,5 +159,94 @@ namespace Astrea.Tests.Run
             scene.Load();
             return scene;
         }
+
+        /// <summary>A prefab asset: its components' fields filled the way its file holds them, kept out of the scene.</summary>
+        public static GameObject UiPrefab(string name, params System.Type[] types)
+        {
+            GameObject go = GameObject.Prefab(name, types);
+            Load(go);
+            return go;
+        }
+
+        /// <summary>A UI element's object has a RectTransform, as the editor gives every graphic.</summary>
+        public static void UiRects(GameObject root)
+        {
+            foreach (UnityEngine.UI.Graphic g in root.GetComponentsInChildren<UnityEngine.UI.Graphic>(true)) g.gameObject.AddComponent<RectTransform>();
+        }
+
+        /// <summary>A track of difficulty tiers (the last one hidden), each tier of the given kind and corruption increase.</summary>
+        public static DifficultyLevel Track(string name, bool anomaly, params (DifficultyLevelEnum kind, int corruption)[] tiers)
+            => A<DifficultyLevel>(name).Set("anomalyLevel", anomaly).Set("difficultyLevelDatas", tiers.Select(t =>
+                new DifficultyLevel.DifficultyLevelData { DifficultyLevelEnum = t.kind }.Set("increaseMaxCorruptionPercentage", t.corruption)).ToArray());
+
+        /// <summary>The main menu's character selection: the screen, its pooled planet and mist, and the anomaly level panel.</summary>
+        public static (CharacterSelectionScreen screen, DifficultyLevelPanel panel) CharacterSelection()
+        {
+            Track("anomalyLevel", true, (DifficultyLevelEnum.LEVELZERO, 0), (DifficultyLevelEnum.INCREASEMAXCORRUPTION, 10),
+                (DifficultyLevelEnum.DONTRECOVERHEARTS, 0), (DifficultyLevelEnum.INCREASEMAXCORRUPTION, 15), (DifficultyLevelEnum.INCREASECOSTS, 0));
+            Track("astreaLevel", false, (DifficultyLevelEnum.LEVELZERO, 0), (DifficultyLevelEnum.INCREASEMAXCORRUPTION, 50), (DifficultyLevelEnum.NONE, 0));
+            foreach (Character hero in A<CharactersList>("charactersList").charactersList)
+            {
+                string address = "Skeleton" + System.Guid.NewGuid();
+                hero.Set("animationData", A<AnimationData>(hero.name + "Animation"));
+                hero.AnimationData.SkeletonDataAssetRef = new UnityEngine.AddressableAssets.AssetReferenceT<Spine.Unity.SkeletonDataAsset>(address);
+                UnityEngine.AddressableAssets.Addressables.Register(address, A<Spine.Unity.SkeletonDataAsset>(hero.name + "Skeleton"));
+            }
+            SceneContent scene = Shell(new SceneContent());
+            GameObject planet = UiPrefab("Planet", typeof(RectTransform), typeof(PlanetCharSelectionScreen));
+            GameObject mist = UiPrefab("Mist", typeof(RectTransform), typeof(PlanetMist));
+            scene.Add<PoolHandler>().Set("prefabsToPool", new List<GameObject> { planet, mist });
+            scene.Add<SFXHandler>();
+            CharacterSelectionScreen screen = scene.Add<CharacterSelectionScreen>()
+                .Set("characterAvatarSlots", new CharacterAvatarSlot[0]).Set("planetCharSelectionScreenPrefab", planet).Set("planetMistPrefab", mist);
+            FadeCanvasGroup fade = scene.AddChild<FadeCanvasGroup>(screen, "PlanetPanel");
+            scene.Track(fade.gameObject.GetComponent<CanvasGroup>());
+            screen.Set("planetPanelFadeCanvasGroup", fade);
+            DifficultyLevelPanel panel = scene.Add<DifficultyLevelPanel>().Set("difficultyLevel", A<DifficultyLevel>("anomalyLevel"))
+                .Set("objectsToHideIfHidden", new GameObject[0]);
+            scene.Load();
+            UiRects(screen.gameObject);
+            UiRects(panel.gameObject);
+            return (screen, panel);
+        }
+
+        /// <summary>A modifier's icon as its prefab holds it: the icon panel with its zoomable tooltip on a child.</summary>
+        static GameObject ModifierIcon(Transform parent)
+        {
+            GameObject icon = parent ? new GameObject("Icon", typeof(RectTransform)) : GameObject.Prefab("ModifierIcon", typeof(RectTransform));
+            if (parent) icon.transform.SetParent(parent, false);
+            new GameObject("Zoom", typeof(RectTransform), typeof(RunModifierZoomableInstance)).transform.SetParent(icon.transform, false);
+            icon.AddComponent<ModifierLevelIconModifiersPanel>();
+            return icon;
+        }
+
+        /// <summary>The run customization's modifiers tab: the grid of every modifier (rows from the pool) and the selected strip.</summary>
+        public static ModifiersPanel ModifiersTab()
+        {
+            GameObject icon = ModifierIcon(null);
+            GameObject row = GameObject.Prefab("ModifierRow", typeof(RectTransform), typeof(ModifierHorizontalLayout));
+            ModifierIcon(row.transform);
+            foreach (GameObject prefab in new[] { icon, row }) Load(prefab);
+            SceneContent scene = Shell(new SceneContent());
+            scene.Add<PoolHandler>().Set("prefabsToPool", new List<GameObject> { icon, row });
+            ModifiersPanel panel = scene.Add<ModifiersPanel>().Set("modifierHorizontalLayoutPrefab", row).Set("modifierLevelIconModifiersPanelPrefab", icon);
+            panel.Set("scrollbarImage", scene.Track(scene.AddChild<RectTransform>(panel, "ScrollbarImage").gameObject.AddComponent<UnityEngine.UI.Image>()));
+            foreach (string grid in new[] { "gridLayoutGroup", "selectedModifiersContentGridLayoutGroup" })
+                panel.Set(grid, scene.AddChild<UnityEngine.UI.GridLayoutGroup>(panel, grid).Set("m_ConstraintCount", 3));
+            scene.Load();
+            UiRects(panel.gameObject);
+            return panel;
+        }
+
+        static void Load(GameObject prefab)
+        {
+            SceneContent content = new SceneContent();
+            foreach (Component c in prefab.GetComponentsInChildren<Component>(true)) content.Track(c);
+            content.Load();
+            UiRects(prefab);
+        }
+
+        /// <summary>The battle table has loaded (or, false, is still loading).</summary>
+        public static void TableLoaded(bool loaded) => LocalizationManager.Instance.Set("localizationTableLoaded", loaded);
     }
 }

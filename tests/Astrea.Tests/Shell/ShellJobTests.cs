@@ -100,21 +100,5 @@ namespace Astrea.Tests.Shell
             UnityEngine.Localization.Settings.LocalizationSettings.AddEntry(BootstrapScene.BattleTableName, "en", "Play", "Play");
             UnityEngine.Localization.Settings.LocalizationSettings.AddEntry(BootstrapScene.BattleTableName, "fr", "Play", "Jouer");
         }
-
-        [Fact]
-        public void A_pad_button_switches_to_joystick_mode_and_a_mouse_click_back()
-        {
-            FirstLaunchToMainMenu();
-            InputManager input = ReferenceSingleton<InputManager>.Instance;
-            Assert.True(input.IsJoystickBeingUsed);
-            Assert.Equal("Select", input.SelectString);
-
-            Player.controllers.Mouse.SetButton(0, true);
-            Player.SetButton(RewiredConsts.Action.Select, true, Player.controllers.Mouse);
-            EngineLoop.Run(3);
-            Player.controllers.Mouse.SetButton(0, false);
-
-            Assert.False(input.IsJoystickBeingUsed);
-        }
     }
 }

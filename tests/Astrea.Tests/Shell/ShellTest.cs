@@ -1,41 +1,11 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace Astrea.Tests.Shell
 {
-    /// <summary>
-    /// A program start in this process: besides the engine reset, the project's statics go back to their initial
-    /// values, as in a fresh process (GameInitializer.initialized, AnalyticsManager's, SettingsPanel's flags ...).
-    /// </summary>
+    /// <summary>Program starts of the shell tests: the Bootstrap scene up to a condition, a first launch up to the main menu.</summary>
     public abstract class ShellTest : EngineTest
     {
-        protected ShellTest() => ResetStatics();
-
-        protected static new void Restart()
-        {
-            EngineTest.Restart();
-            ResetStatics();
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            ResetStatics();
-        }
-
-        static void ResetStatics()
-        {
-            GameInitializer.ResetInitialize();
-            SettingsPanel.alreadyInitialized = false;
-            typeof(AnalyticsManager).GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            // Rewired's stand-in keeps its players across EngineLoop.Reset: a fresh process starts with no input.
-            foreach (string list in new[] { "states", "inputEventDelegates" })
-                Player.Get(list).GetType().GetMethod("Clear").Invoke(Player.Get(list), null);
-            Player.controllers.Get("joysticks").GetType().GetMethod("Clear").Invoke(Player.controllers.Get("joysticks"), null);
-        }
-
         protected static readonly Rewired.Joystick Pad = new Rewired.Joystick(0, "Gamepad", Guid.NewGuid());
         protected static Rewired.Player Player => Rewired.ReInput.players.GetPlayer(0);
 

@@ -1,0 +1,57 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Astrea.Tests.Shell
+{
+    public class ShellDebugTests : ShellTest
+    {
+        static SaveSystem Save => SceneContent.Asset<SaveSystem>("saveSystem");
+
+        static void Chord(KeyCode key)
+        {
+            foreach (KeyCode held in new[] { KeyCode.LeftControl, KeyCode.LeftShift, key }) Input.SetKey(held, true);
+            EngineLoop.Run(2);
+            foreach (KeyCode held in new[] { KeyCode.LeftControl, KeyCode.LeftShift, key }) Input.SetKey(held, false);
+            EngineLoop.Run(2);
+        }
+
+        [Fact]
+        public void In_a_debug_build_ctrl_shift_keys_set_and_clear_the_tutorial_and_open_the_sfx_mixing_panel()
+        {
+            FirstLaunchToMainMenu();
+            GameObject mixing = Field<GameObject>(Object.FindObjectOfType<MainMenuDebugHandler>(), "sfxMixingDebugGameObject");
+
+            Chord(KeyCode.F4);
+            Assert.True(Save.PlayerAlreadyPlayedTutorial());
+            Chord(KeyCode.F3);
+            Assert.False(Save.PlayerAlreadyPlayedTutorial());
+            Chord(KeyCode.F6);
+            Assert.True(mixing.activeSelf);
+            mixing.GetComponent<SFXMixingDebug>().StopAllSFXButtonPressed();
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Theory]
+        [InlineData(true, false, false, false, false)]
+        [InlineData(true, true, false, false, false)]
+        [InlineData(true, true, true, false, true)]
+        [InlineData(true, false, false, true, true)]
+        public void Demo_builds_refuse_the_debug_keys_but_an_event_demo_with_debug_or_a_release_build_with_debug(
+            bool demo, bool eventDemo, bool eventDemoWithDebug, bool releaseWithDebug, bool answers)
+        {
+            FirstLaunchToMainMenu();
+            GameController game = SceneContent.Asset<GameController>("gameController");
+            game.Set("isDemo", demo).Set("isEventDemo", eventDemo).Set("isEventDemoWithDebug", eventDemoWithDebug).Set("isReleaseBuildWithDebug", releaseWithDebug);
+            bool reloaded = false;
+            SceneManager.sceneLoaded += (scene, mode) => reloaded = true;
+            game.GoToMainMenu();
+            Assert.True(EngineLoop.RunUntil(() => reloaded, 600));
+            EngineLoop.Run(30);
+
+            Chord(KeyCode.F4);
+
+            Assert.Equal(answers, Save.PlayerAlreadyPlayedTutorial());
+        }
+    }
+}
