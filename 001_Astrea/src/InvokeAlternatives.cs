@@ -4,8 +4,8 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Delayed calls run as coroutines on the given behaviour, so they stop if it is disabled or
-/// destroyed. Frame waits count every frame when ignoreTimeScale is true; otherwise frames
-/// while the game is paused (timeScale 0) are not counted.
+/// destroyed. Frame waits count every frame, paused (timeScale 0) or not: resuming from a pause
+/// waits a frame with ignoreTimeScale false.
 /// </summary>
 public static class InvokeAlternatives
 {
@@ -40,10 +40,7 @@ public static class InvokeAlternatives
         while (counted < frames)
         {
             yield return null;
-            if (ignoreTimeScale || Time.timeScale > 0f)
-            {
-                counted++;
-            }
+            counted++;
         }
     }
 
