@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Delayed calls run as coroutines on the given behaviour, so they stop if it is disabled or
-/// destroyed. Frame waits count every frame, paused (timeScale 0) or not: resuming from a pause
-/// waits a frame with ignoreTimeScale false.
+/// Delayed calls run as coroutines on the given behaviour, so they stop if its object is
+/// deactivated or it is destroyed. Frame waits count every frame, paused (timeScale 0) or not,
+/// whatever ignoreTimeScale says: resuming from a pause waits a frame with it false.
 /// </summary>
 public static class InvokeAlternatives
 {

@@ -22,7 +22,7 @@ namespace Astrea.Tests.BattleActions
         CastButton cast;
 
         /// <summary>
-        /// The battle at the player's turn with the caster (a die whose faces are all `face`) and two purify dice in hand,
+        /// The battle at the player's turn with the caster (a die whose six faces are `action` of `value`) and two purify dice in hand,
         /// the choose-dice states, the slot panel and the cast button wired as the battle scene and the state assets hold them.
         /// </summary>
         DiceInstance Battle(ChooseDiceAction action, int value)
