@@ -139,6 +139,16 @@ namespace Astrea.Tests.BattleActions
             return data;
         }
 
+        /// <summary>The pop-up each unit shows when one of its effects triggers, pooled as the scene pools it.</summary>
+        public static void EffectFeedback(params UnitEffects[] units)
+        {
+            GameObject feedback = Astrea.Tests.Battle.BattleScene.Prefab("EffectFeedback", typeof(OmenEffectFeedback));
+            // Its texts are UI objects, each on a rect transform (the UI stand-in's Graphic doesn't add one).
+            foreach (TMPro.TMP_Text text in feedback.GetComponentsInChildren<TMPro.TMP_Text>(true)) text.gameObject.AddComponent<RectTransform>();
+            PoolHandler.Instance.AddPool(feedback);
+            foreach (UnitEffects unit in units) unit.UnitFeedbackHandler.Set("effectFeedbackPrefab", feedback);
+        }
+
         public GameObject Enemy(string name, int corruption, params StartingEffect[] effects)
         {
             CorruptedAnimalData data = ScriptableObject.CreateInstance<CorruptedAnimalData>();

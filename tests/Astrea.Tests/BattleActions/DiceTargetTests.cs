@@ -28,6 +28,9 @@ namespace Astrea.Tests.BattleActions
         DiceInstance Battle(ChooseDiceAction action, int value)
         {
             battle = new BattleScene().Load();
+            // The die prefab's hand animations take time, as its file sets them.
+            ((GameObject)battle.Scene.Find<DiceDrawingHandler>().Get("diceInstance3DPrefab")).GetComponent<DiceMovement>()
+                .Set("afterRollingAnimDuration", 0.2f).Set("diceInHandRepositioningDuration", 0.2f);
             PlayerDice caster = Asset<PlayerDice>("Caster");
             caster.DiceName = "Caster";
             caster.DiceTier = Asset<DiceTier>("StarterTier");
@@ -149,6 +152,7 @@ namespace Astrea.Tests.BattleActions
 
             Assert.Equal(4, chosen.ActionFace.ActionValue);
             Assert.Equal(1, BattleScene.RunData.EnhancedDiceAmount);
+            Assert.Same(battle.States.ChooseActionState, battle.States.CurrentState);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
