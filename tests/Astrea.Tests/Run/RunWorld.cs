@@ -220,6 +220,15 @@ namespace Astrea.Tests.Run
             return icon;
         }
 
+        /// <summary>A modifier row's prefab: the row with its icon panel and zoomable tooltip, as the daily run screen pools it.</summary>
+        public static GameObject ModifierRowPrefab()
+        {
+            GameObject row = GameObject.Prefab("ModifierRow", typeof(RectTransform), typeof(ModifierHorizontalLayout));
+            ModifierIcon(row.transform);
+            Load(row);
+            return row;
+        }
+
         /// <summary>The run customization's modifiers tab: the grid of every modifier (rows from the pool) and the selected strip.</summary>
         public static ModifiersPanel ModifiersTab()
         {
