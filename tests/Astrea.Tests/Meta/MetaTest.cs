@@ -47,6 +47,27 @@ namespace Astrea.Tests.Meta
                 if (f.GetValue(owner) is GalreNia.StatisticsData data && string.IsNullOrEmpty(data.GetID())) data.Set("ID", f.Name);
         }
 
+        /// <summary>A prefab asset: its components' fields filled the way its file holds them, kept out of the scene.</summary>
+        protected static GameObject Filled(GameObject go)
+        {
+            SceneContent content = new SceneContent();
+            foreach (Component c in go.GetComponents<Component>()) content.Track(c);
+            content.Load();
+            return go;
+        }
+
+        /// <summary>The program booted with its localization table loaded, and the main menu scene's initializer, which raises the compendium and stats event.</summary>
+        protected static SceneContent MainMenu()
+        {
+            Boot().Find<LocalizationManager>().gameObject.SetActive(true);
+            EngineLoop.RunUntil(() => ReferenceSingleton<LocalizationManager>.Instance.LocalizationTableLoaded, 60);
+            SceneContent scene = new SceneContent();
+            scene.Add<GalreNia.CoroutineHandler>();
+            BootstrapScene.AddInput(scene);
+            scene.Add<MainMenuInitializer>();
+            return scene;
+        }
+
         /// <summary>A child holding a CanvasGroup and a FadeCanvasGroup, as the prefabs have them.</summary>
         protected static FadeCanvasGroup Fader(SceneContent scene, Component parent)
         {

@@ -61,6 +61,7 @@ namespace Astrea.Tests.Meta
         {
             LoseRun(30);
             RunStatsData.RunData record = History.datas[0];
+            Assert.Empty(EngineLoop.Exceptions);
             Restart();
             Boot();
 
@@ -70,7 +71,6 @@ namespace Astrea.Tests.Meta
             Assert.False(Save.HasRunSeedKey());
             Assert.Equal(("Kyr", "Defeat", 60), (record.character, record.winLose, record.runScoreXP));
             Assert.True(Save.HasRunStats());
-            Assert.Empty(EngineLoop.Exceptions);
         }
     
         [Fact]
