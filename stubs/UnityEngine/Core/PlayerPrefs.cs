@@ -55,9 +55,13 @@ namespace UnityEngine
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint)
             => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Settings);
-        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Settings);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+        // An empty text reads as nothing: no object, and nothing overwritten.
+        public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default : JsonConvert.DeserializeObject<T>(json, Settings);
+        public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, Settings);
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (!string.IsNullOrEmpty(json)) JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+        }
     }
 
     /// <summary>The engine's serialization rules: public fields and [SerializeField] private fields, no properties.</summary>
