@@ -55,6 +55,16 @@ public class SceneContent
 
     static bool IsAsset(Type t) => typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters;
 
+    /// <summary>A prefab asset: its components' fields filled the way its file holds them, kept out of the scene.</summary>
+    public static GameObject Prefab(string name, params Type[] types)
+    {
+        GameObject go = GameObject.Prefab(name, types);
+        SceneContent content = new SceneContent();
+        foreach (Component c in go.GetComponents<Component>()) content.Track(c);
+        content.Load();
+        return go;
+    }
+
     /// <summary>A root object of the scene, inactive until Load.</summary>
     public T Add<T>(string name = null) where T : Component
     {

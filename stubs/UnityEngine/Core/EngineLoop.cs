@@ -107,6 +107,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Reload();
+            MainThread.Clear();
             Resetting?.Invoke();
         }
     }
@@ -132,6 +133,11 @@ namespace UnityEngine
                 try { work.Item1(work.Item2); }
                 catch (Exception e) { EngineLoop.Report(e); }
             }
+        }
+
+        internal static void Clear()
+        {
+            while (posted.TryDequeue(out _)) { }
         }
 
         internal static IDisposable Enter()

@@ -97,15 +97,8 @@ namespace Astrea.Tests.Battle
             return stats.gameObject;
         }
 
-        /// <summary>A prefab asset: its components' fields filled the way its file holds them, kept out of the scene.</summary>
-        public static GameObject Prefab(string name, params Type[] types)
-        {
-            GameObject go = GameObject.Prefab(name, types);
-            SceneContent content = new SceneContent();
-            foreach (Component c in go.GetComponents<Component>()) content.Track(c);
-            content.Load();
-            return go;
-        }
+        /// <summary>A prefab asset (SceneContent.Prefab).</summary>
+        public static GameObject Prefab(string name, params Type[] types) => SceneContent.Prefab(name, types);
 
         /// <summary>The 3D die: a body that physics throws, six faces on the sides of a cube, its model and trail from its tier.</summary>
         static GameObject DicePrefab(GameObject rolledVFX)

@@ -69,15 +69,7 @@ namespace Astrea.Tests.Meta
             return compendium;
         }
 
-        /// <summary>A prefab asset: its components' fields filled the way its file holds them, kept out of the scene.</summary>
-        static GameObject Prefab(string name, params System.Type[] types)
-        {
-            GameObject go = GameObject.Prefab(name, types);
-            SceneContent content = new SceneContent();
-            foreach (Component c in go.GetComponents<Component>()) content.Track(c);
-            content.Load();
-            return go;
-        }
+        static GameObject Prefab(string name, params System.Type[] types) => SceneContent.Prefab(name, types);
 
         [Fact]
         public void The_main_menu_compendium_shows_what_the_discovery_records_hold_and_hides_the_rest()

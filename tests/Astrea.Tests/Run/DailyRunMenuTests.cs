@@ -47,10 +47,12 @@ namespace Astrea.Tests.Run
 
         static string Today => System.DateTime.UtcNow.ToString("yyyyMMdd");
 
-        /// <summary>The run as it stands in battle: seed, character, active modifiers, runes and map.</summary>
+        /// <summary>
+        /// The run as it stands in battle: seed, character, active modifiers and map. Not the virtues: RandomVirtuesPool
+        /// picks their slots with PickRandom(amount, true), which reseeds from the clock.
+        /// </summary>
         static string Run() => string.Join("|", RunStats.GetSeed(), RunData.CurrentCharacter.name,
             string.Join(",", A<RunModifiersHandler>("runModifiersHandler").ActiveRunModifiers.Select(m => m.name)),
-            string.Join(",", A<PlayerCurrentRunes>("playerCurrentRunes").Runes.Select(r => r.BattleAction ? r.BattleAction.name : "-")),
             string.Join(",", Maps.Map.MapLevels.SelectMany(l => l.NodeDatas).Select(n => n.BattlePackage)));
 
         /// <summary>The daily run screen's start button; over a saved run the player confirms on the panel it opens.</summary>

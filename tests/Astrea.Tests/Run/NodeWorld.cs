@@ -48,15 +48,8 @@ namespace Astrea.Tests.Run
             return scene;
         }
 
-        /// <summary>A prefab asset: its components' fields filled the way its file holds them, kept out of the scene.</summary>
-        public static GameObject Prefab(string name, params Type[] types)
-        {
-            GameObject go = GameObject.Prefab(name, types);
-            SceneContent content = new SceneContent();
-            foreach (Component c in go.GetComponents<Component>()) content.Track(c);
-            content.Load();
-            return go;
-        }
+        /// <summary>A prefab asset (SceneContent.Prefab).</summary>
+        public static GameObject Prefab(string name, params Type[] types) => SceneContent.Prefab(name, types);
 
         public static PlayerDice Die(string name)
         {
