@@ -30,8 +30,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool IsQuitting { get; private set; }
-        public static string LastOpenedUrl { get; private set; }
+        public static bool IsQuitting { get; internal set; }
 
         public static string persistentDataPath
         {
@@ -45,7 +44,7 @@ namespace UnityEngine
         }
         public static string dataPath => Path.Combine(persistentDataPath, "Data");
 
-        public static void OpenURL(string url) => LastOpenedUrl = url;
+        public static void OpenURL(string url) { }
         public static void Quit() => IsQuitting = true;
     }
 }

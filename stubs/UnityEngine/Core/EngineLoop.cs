@@ -108,6 +108,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Reload();
             MainThread.Clear();
+            Application.IsQuitting = false;
             Resetting?.Invoke();
         }
     }
