@@ -12,7 +12,7 @@ namespace Astrea.Tests.Run
     public class CompanionRewardTests : EngineTest
     {
         /// <summary>Sentinels of the common tier: the character's own, with their five levels and die.</summary>
-        static CompanionData[] Sentinels(params string[] names)
+        internal static CompanionData[] Sentinels(params string[] names)
         {
             CompanionTier tier = CompanionTier.COMMON;
             CompanionDice die = A<CompanionDice>("SentinelDie");
@@ -59,7 +59,7 @@ namespace Astrea.Tests.Run
         }
 
         /// <summary>The battle scene's companion panel: its two holders and the battle sentinel prefab it spawns from the pool.</summary>
-        static void CompanionPanel(SceneContent scene)
+        internal static void CompanionPanel(SceneContent scene)
         {
             scene.Add<HeveliusOmensHandler>();
             GameObject sentinel = Astrea.Tests.BattleActions.BattleRig.Unit<CompanionCorruptionStats>("Sentinel", A<CompanionTargetEnum>("CompanionTargetEnum"),

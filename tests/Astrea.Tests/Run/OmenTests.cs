@@ -23,7 +23,7 @@ namespace Astrea.Tests.Run
         }
 
         /// <summary>The battle scene with its omens panel, the player holding these blessings, a battle of one enemy started.</summary>
-        static BattleRun Started(int corruption, params OmenData[] held)
+        internal static BattleRun Started(int corruption, params OmenData[] held)
         {
             BattleRun battle = new BattleRun();
             // The player prefab holds its feedback queue on its own object, where blessings look for it.
@@ -45,7 +45,7 @@ namespace Astrea.Tests.Run
             return battle;
         }
 
-        static int EnemyCorruption() => (int)BattleRun.Enemies.activeCorruptedAnimals[0].GetComponent<CorruptionStats>().CurrentCorruption;
+        internal static int EnemyCorruption() => (int)BattleRun.Enemies.activeCorruptedAnimals[0].GetComponent<CorruptionStats>().CurrentCorruption;
 
         [Fact]
         public void A_start_of_battle_blessing_fires_before_the_first_turn()
