@@ -471,13 +471,14 @@ public class SaveSystem : ScriptableObject
     [Button]
     public void DeleteFile()
     {
-        // The in-memory cache is wiped along with the file. Otherwise a later store would rewrite
-        // the deleted data.
+        // The in-memory cache and the backup are wiped along with the file. Otherwise a later store
+        // would rewrite the deleted data, or the next start would restore it from the backup.
         if(cacheES3Settings != null)
         {
             ES3.DeleteFile(cacheES3Settings);
         }
         ES3.DeleteFile();
+        ES3.DeleteFile(saveBackupFileName);
     }
     
     #endregion RUN_DATA

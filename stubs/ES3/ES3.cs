@@ -141,6 +141,8 @@ public static class ES3
 
     public static void DeleteFile() => DeleteFile(new ES3Settings(Location.File));
 
+    public static void DeleteFile(string filePath) => DeleteFile(new ES3Settings(Location.File) { path = filePath });
+
     public static void DeleteFile(ES3Settings settings)
     {
         switch (settings.location)

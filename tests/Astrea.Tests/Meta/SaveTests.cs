@@ -92,13 +92,17 @@ namespace Astrea.Tests.Meta
         }
     
         [Fact]
-        public void Erasing_the_save_wipes_the_file_and_the_player_prefs_and_starts_over_at_the_main_menu()
+        public void Erasing_the_save_wipes_the_file_its_backup_and_the_player_prefs_and_starts_over_at_the_main_menu()
         {
             SceneContent boot = Boot();
+            TimerStatistics timer = Asset<TimerStatistics>("totalPlaytime").Set("ID", "TotalPlaytimeData");
+            timer.data.value = 120f;
+            timer.SaveStatisticsData("", false);
             Omens.DiscoveredBlessings.Add("RuneOmenData");
             Save.SaveDiscoveredBlessings(true);
             PlayerPrefs.SetInt("SomeSetting", 1);
             EngineLoop.Frame();
+            Save.StoreBackupFile();
             SceneContent scene = new SceneContent();
             scene.Add<BackgroundMusic>();
             EraseSavePanel panel = scene.Add<EraseSavePanel>();
@@ -113,6 +117,9 @@ namespace Astrea.Tests.Meta
             Assert.False(PlayerPrefs.HasKey("SomeSetting"));
             Assert.False(GameInitializer.initialized);
             Assert.Empty(EngineLoop.Exceptions);
+
+            Reboot();
+            Assert.DoesNotContain("RuneOmenData", Omens.DiscoveredBlessings);
         }
     }
 }
