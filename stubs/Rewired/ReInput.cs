@@ -1,4 +1,4 @@
-// Stand-in for Rewired's ReInput (namespace Rewired): the players, the mapping data the start or a test sets up, controller connection events, and a user data store that saves the maps to a file under persistentDataPath.
+// Stand-in for Rewired's ReInput (namespace Rewired): the players, the mapping data the start or a test sets up, controller connection events, and a user data store that saves the maps to a file under persistentDataPath and puts a controller's saved maps back when it connects.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,9 +92,13 @@ namespace Rewired
         }
     }
 
-    // Saves every player's bindings to a JSON file under persistentDataPath and puts them back on Load.
+    // Saves every player's bindings to a JSON file under persistentDataPath and puts them back on Load. From the first Load
+    // (Rewired's start-up) on, it also puts back a controller's saved bindings when it connects: its handler comes after the
+    // start's, which makes the controller's map, and before the project's.
     public class UserDataStore
     {
+        bool watchingConnections;
+
         public static string FilePath => Path.Combine(Application.persistentDataPath, "RewiredUserData.json");
 
         class Binding
@@ -127,14 +131,18 @@ namespace Rewired
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(data, Formatting.Indented));
         }
 
-        public void Load()
+        public void Load() => Load(null);
+
+        void Load(Controller controller)
         {
+            if (!watchingConnections) ReInput.ControllerConnectedEvent += args => Load(args.controller);
+            watchingConnections = true;
             if (!File.Exists(FilePath)) return;
             Dictionary<string, List<Binding>> data = JsonConvert.DeserializeObject<Dictionary<string, List<Binding>>>(File.ReadAllText(FilePath));
             foreach (Player player in ReInput.players.Players)
                 foreach (ControllerMap map in player.controllers.maps.GetAllMaps())
                 {
-                    if (!data.TryGetValue(Key(player, map), out List<Binding> bindings)) continue;
+                    if (controller != null && map.controller != controller || !data.TryGetValue(Key(player, map), out List<Binding> bindings)) continue;
                     map.ClearElementMaps();
                     foreach (Binding b in bindings)
                         map.AddElementMap(new ActionElementMap

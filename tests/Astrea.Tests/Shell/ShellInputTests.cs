@@ -108,9 +108,10 @@ namespace Astrea.Tests.Shell
         }
 
         static ActionElementMap SelectKey => Player.controllers.maps.GetMap(ControllerType.Keyboard, 0, 0, 0).GetElementMaps().First(m => m.actionId == Action.Select);
+        static ActionElementMap PadSelect => Player.controllers.maps.GetMap(ControllerType.Joystick, Pad.id, 0, 0).ButtonMaps.First(m => m.actionId == Action.Select);
 
         [Fact]
-        public void A_remapped_key_is_saved_on_apply_put_back_on_revert_and_kept_after_a_restart()
+        public void A_remapped_key_is_saved_on_apply_put_back_on_revert_and_kept_with_a_remapped_pad_button_after_a_restart()
         {
             FirstLaunchToMainMenu();
             SettingsPanel panel = Object.FindObjectOfType<SettingsPanel>();
@@ -121,6 +122,7 @@ namespace Astrea.Tests.Shell
 
             // The rebinding the control mapper makes when a field is given another key.
             SelectKey.keyboardKeyCode = KeyboardKeyCode.Return;
+            PadSelect.elementIdentifierId = 2;
             panel.ApplyButtonPressed();
             SelectKey.keyboardKeyCode = KeyboardKeyCode.E;
             panel.RevertButtonPressed();
@@ -132,6 +134,8 @@ namespace Astrea.Tests.Shell
             Restart();
             Launch(GameScenesUtils.IsMainMenu);
             Assert.Equal(KeyboardKeyCode.Return, SelectKey.keyboardKeyCode);
+            ReInput.ConnectJoystick(Pad);
+            Assert.Equal(2, PadSelect.elementIdentifierId);
         }
 
         [Theory]
