@@ -37,12 +37,12 @@ public class SceneContent
     /// <summary>Forgets the assets, as a fresh start of the program does.</summary>
     public static void ForgetAssets() => assets.Clear();
 
-    /// <summary>The fields a scene or asset file sets: serialized and shown in the inspector (hidden ones keep their defaults).</summary>
+    /// <summary>The fields a scene or asset file sets: serialized (by value or by reference) and shown in the inspector (hidden ones keep their defaults).</summary>
     static IEnumerable<FieldInfo> SerializedFields(object target)
     {
         for (Type t = target.GetType(); t != null && t.Assembly.GetName().Name == "Astrea"; t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)))
+                if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))) && !f.IsDefined(typeof(HideInInspector)))
                     yield return f;
     }
 

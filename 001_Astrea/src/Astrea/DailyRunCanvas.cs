@@ -1020,6 +1020,7 @@ namespace Astrea
 
         public void OnPopulateDailyRunDebug()
         {
+            Store();
             Populate(true);
         }
 

@@ -14,7 +14,7 @@ namespace Astrea.Tests.Run
     public class DailyRunMenuTests : EngineTest
     {
         /// <summary>The main menu's daily run screen: its corruption meter (runes panel, hearts), the dice and modifier grids and their pooled items.</summary>
-        static DailyRunCanvas Screen()
+        internal static DailyRunCanvas Screen()
         {
             SceneContent prefab = new SceneContent();
             RuneInstance rune = prefab.Add<RuneInstance>("Rune");

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Astrea.BattleActions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -29,6 +31,30 @@ namespace Astrea.Tests.Shell
             Chord(KeyCode.F6);
             Assert.True(mixing.activeSelf);
             mixing.GetComponent<SFXMixingDebug>().StopAllSFXButtonPressed();
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void The_run_modifiers_debug_randomize_shows_the_daily_run_of_a_new_seed()
+        {
+            Run.RunWorld.MainMenu();
+            DailyRunCanvas screen = Run.DailyRunMenuTests.Screen();
+            SceneContent debug = new SceneContent();
+            RunModifiers.RunModifiersDebugCanvas canvas = debug.Add<RunModifiers.RunModifiersDebugCanvas>();
+            BootstrapScene.Listen(debug, "OnPopulateDailyRunDebug", screen.OnPopulateDailyRunDebug);
+            debug.Load();
+            screen.OnShowDailyRunCanvas();
+            EngineLoop.Run(3);
+            int seed = Run.RunWorld.RunStats.GetSeed();
+            List<RuneInstance> runes = ((RunesPanel)screen.Get("runesPanel")).runeInstances;
+            int slots = runes.Count;
+
+            canvas.RandomizeDailyRunButtonPressed();
+            EngineLoop.Run(3);
+
+            Assert.NotEqual(seed, Run.RunWorld.RunStats.GetSeed());
+            Assert.Equal(slots, runes.Count);
+            Assert.Equal(ReferenceSingleton<AssetsReference>.Instance.DailyRunHandler.DailyRunRunModifiers.Count, ((UnityEngine.UI.GridLayoutGroup)screen.Get("modifiersGridLayoutGroup")).transform.childCount);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

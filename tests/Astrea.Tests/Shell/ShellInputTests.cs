@@ -134,6 +134,24 @@ namespace Astrea.Tests.Shell
             Assert.Equal(KeyboardKeyCode.Return, SelectKey.keyboardKeyCode);
         }
 
+        [Fact]
+        public void With_a_pad_the_controls_tab_is_entered_and_left_and_the_mapper_lets_the_pad_go()
+        {
+            FirstLaunchToMainMenu();
+            SettingsPanel panel = Object.FindObjectOfType<SettingsPanel>();
+            panel.Initialize();
+            CanvasControls controls = Field<CanvasControls>(panel, "canvasControls");
+            controls.ControlsTabPressed();
+            EngineLoop.Run(5);
+
+            controls.OtherTabPressed();
+            EngineLoop.Run(5);
+
+            Assert.True(Input.IsJoystickBeingUsed);
+            Assert.False(Input.IsEnabledControlMapperManagerJoystickInput());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         [Theory]
         [InlineData(0, false)]
         [InlineData(1, true)]
