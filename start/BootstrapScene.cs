@@ -36,6 +36,9 @@ public static class BootstrapScene
         scene.Add<CoroutineHandler>();
 
         Bootstrap bootstrap = scene.Add<Bootstrap>();
+        // The scene's camera, put in the main camera slot that the pad's highlight cursor places itself by.
+        Camera camera = scene.Add<Camera>("Main Camera");
+        scene.Track(camera.gameObject.AddComponent<AssignCamera>()).Set("cameraReference", SceneContent.Asset<CameraReference>("mainCameraReference")).Set("cam", camera);
         OnForceResolutionModifyOverlayCanvas overlay = scene.Add<OnForceResolutionModifyOverlayCanvas>("OverlayCanvas");
         scene.Track(overlay.gameObject.AddComponent<Canvas>());
 
@@ -66,6 +69,11 @@ public static class BootstrapScene
 
         AddInput(scene);
         AnalyticsAgreementPanel agreement = scene.Add<AnalyticsAgreementPanel>();
+        // Its yes and no buttons, in the order the pad moves through them, each a zoomable instance with a Button.
+        ZoomableInstance[] answers = { scene.AddChild<ZoomableInstance>(agreement, "YesButton"), scene.AddChild<ZoomableInstance>(agreement, "NoButton") };
+        scene.Track(answers[0].gameObject.AddComponent<Button>()).onClick.AddListener(agreement.OnAgreementButtonYes);
+        scene.Track(answers[1].gameObject.AddComponent<Button>()).onClick.AddListener(agreement.OnAgreementButtonNo);
+        agreement.Set("zoomableInstances", answers);
         Listen(scene, "OnEnterAnalyticsAgreementPanel", agreement.OnEnterAnalyticsAgreementPanel);
 
         Setup setup = scene.Add<Setup>();

@@ -65,6 +65,27 @@ namespace Astrea.Tests.Shell
             Assert.Equal(yes, AnalyticsService.Instance.IsCollecting);
             Assert.Equal("production", UnityServices.Options.Values["com.unity.services.core.environment-name"]);
         }
+
+        [Fact]
+        public void With_a_pad_the_consent_panel_moves_between_its_buttons_and_presses_one()
+        {
+            AnalyticsAgreementPanel agreement = null;
+            Launch(() => (agreement = Object.FindObjectOfType<AnalyticsAgreementPanel>()) && agreement.gameObject.activeInHierarchy);
+            Rewired.ReInput.ConnectJoystick(Pad);
+            // The first tilt only switches to pad mode; then right, left and right again rest on the second button, no.
+            foreach (float tilt in new[] { 1f, 1f, -1f, 1f })
+            {
+                Player.SetAxis(RewiredConsts.Action.MoveHorizontal, tilt, Pad);
+                EngineLoop.Run(2);
+                Player.SetAxis(RewiredConsts.Action.MoveHorizontal, 0f, Pad);
+                EngineLoop.Run(3);
+            }
+            Tap(RewiredConsts.Action.Select);
+
+            Assert.True(EngineLoop.RunUntil(GameScenesUtils.IsIntroCutscene, 600));
+            Assert.False(SceneContent.Asset<SaveSystem>("saveSystem").LoadAgreement());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
 namespace Astrea.Tests.Shell
