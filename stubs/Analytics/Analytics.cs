@@ -1,4 +1,4 @@
-// Stand-in for Unity Gaming Services Core and Analytics (Unity.Services.Core, Unity.Services.Analytics): initialization succeeds at once; the analytics service records what it is given and sends nothing.
+// Stand-in for Unity Gaming Services Core and Analytics (Unity.Services.Core, Unity.Services.Analytics): initialization succeeds at once; the analytics service records what it is given while data collection is started, drops it otherwise, and sends nothing.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -67,7 +67,7 @@ namespace Unity.Services.Analytics
 
         public void StartDataCollection() => IsCollecting = true;
         public void StopDataCollection() => IsCollecting = false;
-        public void RecordEvent(Event e) => RecordedEvents.Add(e);
+        public void RecordEvent(Event e) { if (IsCollecting) RecordedEvents.Add(e); }
         public void Flush() => FlushCount++;
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the FMOD Studio API (FMOD, FMOD.Studio): a silent device; instances, buses and VCAs keep their state, parameters and volumes.
+// Stand-in for the FMOD Studio API (FMOD, FMOD.Studio): a silent device; instances, buses and VCAs keep their state, parameters and volumes;
+// a bank lists the events that the start or a test registers for it.
 using System.Collections.Generic;
 
 namespace FMOD
@@ -55,21 +56,65 @@ namespace FMOD.Studio
         }
     }
 
+    // One event of a bank: its path and the instances made of it.
     public struct EventDescription
     {
+        sealed class State
+        {
+            public string path;
+            public readonly List<EventInstance> instances = new List<EventInstance>();
+        }
+
+        readonly State state;
+
+        internal EventDescription(string path) { state = new State { path = path }; }
+
         public RESULT getPath(out string path)
         {
-            path = "";
-            return RESULT.ERR_INVALID_HANDLE;
+            path = state?.path ?? "";
+            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+        }
+
+        internal RESULT createInstance(out EventInstance instance)
+        {
+            instance = new EventInstance(state != null);
+            state?.instances.Add(instance);
+            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
     }
 
-    // No bank holds any event description: the device has no data.
+    // The banks are FMOD Studio's build output, not in the sources: a bank lists only the events registered for it.
     public struct Bank
     {
+        static readonly Dictionary<string, List<EventDescription>> banks = new Dictionary<string, List<EventDescription>>();
+
+        static Bank() => UnityEngine.EngineLoop.Resetting += banks.Clear;
+
+        readonly List<EventDescription> events;
+
+        Bank(List<EventDescription> events) { this.events = events; }
+
+        // Content for the start or a test: the bank at bankPath ("bank:/SFX") lists an event at each of eventPaths.
+        public static void Register(string bankPath, params string[] eventPaths)
+        {
+            if (!banks.TryGetValue(bankPath, out List<EventDescription> list)) banks[bankPath] = list = new List<EventDescription>();
+            foreach (string path in eventPaths) list.Add(new EventDescription(path));
+        }
+
+        internal static Bank Find(string path) => new Bank(banks.TryGetValue(path, out List<EventDescription> list) ? list : null);
+
+        internal static bool FindEvent(string path, out EventDescription description)
+        {
+            foreach (List<EventDescription> list in banks.Values)
+                foreach (EventDescription e in list)
+                    if (e.getPath(out string p) == RESULT.OK && p == path) { description = e; return true; }
+            description = default;
+            return false;
+        }
+
         public RESULT getEventList(out EventDescription[] array)
         {
-            array = new EventDescription[0];
+            array = events?.ToArray() ?? new EventDescription[0];
             return RESULT.OK;
         }
     }
@@ -111,8 +156,11 @@ namespace FMOD.Studio
     {
         public RESULT getBank(string path, out Bank bank)
         {
-            bank = new Bank();
+            bank = Bank.Find(path);
             return RESULT.OK;
         }
+
+        internal RESULT getEvent(string path, out EventDescription description)
+            => Bank.FindEvent(path, out description) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
     }
 }

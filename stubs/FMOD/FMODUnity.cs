@@ -1,4 +1,5 @@
-// Stand-in for FMOD for Unity (FMODUnity): event references, the runtime manager and the event emitter, over the silent FMOD device.
+// Stand-in for FMOD for Unity (FMODUnity): event references, the runtime manager and the event emitter, over the silent FMOD device;
+// a one-shot by path plays only an event that a registered bank lists.
 using System;
 using System.Collections.Generic;
 using FMOD.Studio;
@@ -24,7 +25,15 @@ namespace FMODUnity
 
         public static void PlayOneShot(EventReference eventReference) { }
         public static void PlayOneShot(EventReference eventReference, Vector3 position) { }
-        public static void PlayOneShot(string path) { }
+
+        // A one-shot of an event that a registered bank lists starts an instance of it; any other path plays nothing.
+        public static void PlayOneShot(string path)
+        {
+            if (StudioSystem.getEvent(path, out EventDescription description) != FMOD.RESULT.OK) return;
+            description.createInstance(out EventInstance instance);
+            instance.start();
+            instance.release();
+        }
 
         public static Bus GetBus(string path)
         {

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using FMOD.Studio;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Astrea.Tests.Shell
@@ -31,6 +35,28 @@ namespace Astrea.Tests.Shell
             mixing.GetComponent<SFXMixingDebug>().StopAllSFXButtonPressed();
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void The_sfx_mixing_panel_has_a_button_per_event_of_a_bank_and_a_button_plays_its_event()
+        {
+            Bank.Register("bank:/SFX", "event:/SFX/Hit", "event:/SFX/Heal");
+            FirstLaunchToMainMenu();
+            Chord(KeyCode.F6);
+            Transform holder = Field<Transform>(Object.FindObjectOfType<SFXMixingDebug>(), "buttonsHolder");
+            Button[] buttons = holder.GetComponentsInChildren<Button>();
+            Assert.Equal(new[] { "event:/SFX/Heal", "event:/SFX/Hit" }, System.Array.ConvertAll(buttons, b => b.GetComponentInChildren<TextMeshProUGUI>().text));
+
+            buttons[1].onClick.Invoke();
+
+            FMODUnity.RuntimeManager.StudioSystem.getBank("bank:/SFX", out Bank bank);
+            bank.getEventList(out EventDescription[] events);
+            Assert.Single(Instances(events[0])).getPlaybackState(out PLAYBACK_STATE state);
+            Assert.Equal(PLAYBACK_STATE.PLAYING, state);
+            Assert.Empty(Instances(events[1]));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        static List<EventInstance> Instances(EventDescription description) => Field<List<EventInstance>>(description.Get("state"), "instances");
 
         [Theory]
         [InlineData(true, false, false, false, false)]

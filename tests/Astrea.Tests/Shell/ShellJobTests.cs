@@ -57,6 +57,13 @@ namespace Astrea.Tests.Shell
         {
             FirstLaunchToMainMenu(yes);
             Assert.Equal(yes, AnalyticsService.Instance.IsCollecting);
+            Battle.BattleScene.Package("Package", NodeEnum.BATTLENORMAL);
+            Battle.BattleScene.RunData.SetCurrentCharacter(SceneContent.Asset<Character>("Moonie"));
+            AnalyticsManager analytics = ReferenceSingleton<AnalyticsManager>.Instance;
+            analytics.BattleEndedAnalytics(true);
+            analytics.PlayerLostHeartOnBattleAnalytics();
+            string[] recorded = AnalyticsService.Instance.RecordedEvents.ConvertAll(e => e.Name).ToArray();
+            Assert.Equal(yes ? new[] { "BattleEnded", "PlayerLostHeartBattle" } : new string[0], recorded);
 
             Restart();
             AnalyticsService.Instance.StopDataCollection();
