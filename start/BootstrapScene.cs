@@ -81,7 +81,7 @@ public static class BootstrapScene
         return scene;
     }
 
-    /// <summary>The main menu scene, as far as the menu needs: its initializer, SFX handler, settings, credits and debug tools.</summary>
+    /// <summary>The main menu scene, as far as the menu needs: its initializer, SFX handler, options canvas and settings, credits and debug tools.</summary>
     public static SceneContent MainMenu()
     {
         SceneContent scene = new SceneContent();
@@ -90,6 +90,9 @@ public static class BootstrapScene
         scene.Add<MainMenuInitializer>();
         scene.Add<SFXHandler>();
         SettingsPanel settings = scene.Add<SettingsPanel>();
+        // The options canvas opens the settings panel; its Start loads and applies the saved settings.
+        OptionsCanvas options = scene.Add<OptionsCanvas>();
+        options.Set("settingsPanel", settings).Set("optionsPanel", settings.gameObject).Set("fadeCanvasGroup", FadeOn(scene, options));
         scene.Add<CreditsCanvas>();
         // The debug tools sit on one object, which demo builds remove; their panels are saved closed.
         MainMenuDebugHandler debug = scene.Add<MainMenuDebugHandler>();
@@ -104,12 +107,27 @@ public static class BootstrapScene
             ((GameObject)debug.Get(panel)).SetActive(false);
         settings.Get("canvasAccessibility").Set("locales", System.Array.ConvertAll(LocaleCodes, Locale.CreateLocale));
         DrawControlMapper((ControlMapperManager)settings.Get("canvasControls").Get("controlMapperManager"));
-        // Each DropdownLocalizer sits on its dropdown; a serialized list is never null once loaded.
-        foreach (DropdownLocalizer localizer in settings.GetComponentsInChildren<DropdownLocalizer>(true))
+        // Each DropdownLocalizer sits on the dropdown it fills, one option per index the code reads: the quality levels,
+        // GraphicsSettings' screen modes, GameplayHandler's battle speeds, CanvasControls' schemes (0 mouse, 1 keyboard
+        // or joystick); the scheme dropdown's change calls CanvasControls.OnValueChanged.
+        System.Collections.Generic.List<LocalizedString> Options(params string[] keys) =>
+            new System.Collections.Generic.List<LocalizedString>(System.Array.ConvertAll(keys, key => new LocalizedString("Settings", key)));
+        DropdownLocalizer Localize(Component owner, string dropdown, params string[] keys) =>
+            ((TMP_Dropdown)owner.Get(dropdown)).gameObject.AddComponent<DropdownLocalizer>().Set("dropdownOptions", Options(keys));
+        void Replace(Component owner, string field, DropdownLocalizer localizer)
         {
-            if (!localizer.GetComponent<TMP_Dropdown>()) localizer.gameObject.AddComponent<TMP_Dropdown>();
-            if (localizer.DropdownOptions == null) localizer.Set("dropdownOptions", new System.Collections.Generic.List<LocalizedString>());
+            UnityEngine.Object.Destroy(((DropdownLocalizer)owner.Get(field)).gameObject);
+            owner.Set(field, localizer);
         }
+        GraphicsSettings graphics = (GraphicsSettings)settings.Get("graphicsSettings");
+        graphics.Set("dropdownLocalizers", new[] { Localize(graphics, "qualityDropdown", QualitySettings.names),
+            Localize(graphics, "screenDropdown", ((System.Collections.Generic.List<FullScreenMode>)graphics.Get("modeOptions")).ConvertAll(m => m.ToString()).ToArray()) });
+        CanvasGameplay gameplay = (CanvasGameplay)settings.Get("canvasGameplay");
+        Replace(gameplay, "battleSpeedDropdownLocalizer", Localize(gameplay, "battleSpeedTMPDropdown", "Default", "Fast", "Faster", "UltraFast"));
+        CanvasControls controls = (CanvasControls)settings.Get("canvasControls");
+        Replace(controls, "controlsDropdownHandler", Localize(controls, "dropDownLocalizer", "Mouse", "KeyboardOrJoystick"));
+        controls.Set("dropdownJoystickAndKeyboardAndMouse", Options("Mouse", "KeyboardOrJoystick")).Set("dropdownJoystickAndMouse", Options("Mouse", "Joystick"));
+        ((TMP_Dropdown)controls.Get("dropDownLocalizer")).onValueChanged.AddListener(controls.OnValueChanged);
         // The audio sliders and toggles call their setters, as the settings canvas wires them.
         AudioSettings audio = (AudioSettings)settings.Get("audioSettings");
         ((Slider)audio.Get("masterSlider")).onValueChanged.AddListener(audio.SetMasterVolume);

@@ -12,7 +12,7 @@ namespace Astrea.Tests.Shell
         static InputManager Input => ReferenceSingleton<InputManager>.Instance;
         static ActionElementMap PadStart => Player.controllers.maps.GetMap(ControllerType.Joystick, Pad.id, 0, 0).ButtonMaps.First(m => m.actionId == Action.Start);
 
-        static void Click()
+        internal static void Click()
         {
             Player.controllers.Mouse.SetButton(0, true);
             Player.SetButton(Action.Select, true, Player.controllers.Mouse);
