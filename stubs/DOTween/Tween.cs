@@ -222,12 +222,11 @@ namespace DG.Tweening
     static class TweenManager
     {
         static readonly List<Tween> tweens = new List<Tween>();
-        static int lastFrame;
+
+        static TweenManager() => EngineLoop.Resetting += tweens.Clear;
 
         internal static void Add(Tween tween)
         {
-            if (Time.frameCount < lastFrame) tweens.Clear(); // the engine loop was reset
-            lastFrame = Time.frameCount;
             EngineLoop.OnFrame -= Update;
             EngineLoop.OnFrame += Update;
             tweens.Add(tween);
@@ -241,7 +240,6 @@ namespace DG.Tweening
 
         static void Update()
         {
-            lastFrame = Time.frameCount;
             foreach (Tween tween in Live())
             {
                 if (tween.target is UnityEngine.Object o && o == null) { tween.Kill(); continue; }
