@@ -82,6 +82,10 @@ namespace Astrea
             // A sprite on the action itself overrides the one from its base data.
             actionImage.sprite = battleAction.BattleActionSprite ? battleAction.BattleActionSprite : baseBattleActionData.ActionSprite;
 
+            // In a daily run every icon is shown, whatever the compendium state.
+            if (ReferenceSingleton<AssetsReference>.Instance.GameController.IsDailyRun)
+                compendiumItemState = CompendiumItemState.Discovered;
+
             if (compendiumItemState == CompendiumItemState.Discovered)
             {
                 actionImage.color = defaultActionImageColor;
