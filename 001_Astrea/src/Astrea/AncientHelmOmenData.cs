@@ -29,7 +29,7 @@ namespace Astrea
                 {
                     omenInstance.PlayBlinkingFeedback();
                 }
-                else if(counter == TriggerAmount)
+                else if(counter >= TriggerAmount)
                 {
                     omenInstance.EnqueueOmenFeedbackAndPlay();
                     omenInstance.StopBlinkingFeedback();
