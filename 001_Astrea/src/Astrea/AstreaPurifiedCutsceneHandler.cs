@@ -307,6 +307,7 @@ namespace Astrea
         public void SkipFinalCutsceneButtonPressed()
         {
             finalCutsceneEnded = true;
+            skipCutsceneButtonPressed = true;
             ReferenceSingleton<SFXHandler>.Instance.StopSFX(ref finalCutsceneSFXEventInstance);
 
             fadeCanvasGroup.Fade(true, () =>
