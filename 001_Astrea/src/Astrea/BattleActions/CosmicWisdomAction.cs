@@ -70,10 +70,11 @@ namespace Astrea.BattleActions {
                     // down instead of per die.
                     if (enableVFXDelay && !chooseDice)
                     {
+                        int handIndex = i;
                         ReferenceSingleton<GalreNia.CoroutineHandler>.Instance.Invoke(vfxDelay, () => {
-                            // The closure captures the loop variable, so by the time the delay
-                            // elapses i holds diceList.Count for every die.
-                            SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, i, diceInstance);
+                            // The closure captures a per-iteration copy of the index, so each die
+                            // keeps its own hand position when the delay elapses.
+                            SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, handIndex, diceInstance);
                         });
                     }
                     else
