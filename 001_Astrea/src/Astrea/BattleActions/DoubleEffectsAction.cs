@@ -60,8 +60,8 @@ namespace Astrea.BattleActions
 
                 UnitEffects unitEffects = target.GetComponent<UnitEffects>();
 
-                // Each listed effect is checked, but the gain always goes to the first entry. With
-                // two active entries, the first effect receives both amounts.
+                // Each listed effect is checked, and each active entry gains its own current
+                // amount.
                 for (int i = 0; i < actionDoubleEffects.Length; i++)
                 {
                     int effectAmount = unitEffects.IsEffectActiveGetAmount(actionDoubleEffects[i]);
@@ -84,11 +84,11 @@ namespace Astrea.BattleActions
                             // With VFX on, the gain effects are hidden because this action's own
                             // VFX already played. With VFX off, the gain feedback is shown
                             // instead.
-                            unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount, gainingEffectVFXAndSFX: !vfxEnabled);
+                            unitEffects.AddEffect(actionDoubleEffects[i], effectAmount, gainingEffectVFXAndSFX: !vfxEnabled);
                         }
                         else
                         {
-                            unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount);
+                            unitEffects.AddEffect(actionDoubleEffects[i], effectAmount);
                         }
 
                         if (fortify)
@@ -154,11 +154,11 @@ namespace Astrea.BattleActions
 
                     if (disableGainingEffectVFXAndSFX)
                     {
-                        unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount, gainingEffectVFXAndSFX: !vfxEnabled);
+                        unitEffects.AddEffect(actionDoubleEffects[i], effectAmount, gainingEffectVFXAndSFX: !vfxEnabled);
                     }
                     else
                     {
-                        unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount);
+                        unitEffects.AddEffect(actionDoubleEffects[i], effectAmount);
                     }
 
                     if (fortify)
