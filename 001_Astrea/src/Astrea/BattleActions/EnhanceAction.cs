@@ -293,14 +293,14 @@ namespace Astrea.BattleActions
                         // refreshes all dice together in the delayed callback further down.
                         if (enableEnhanceDelay && !brightEnhancement)
                         {
+                            int diceIndex = i;
                             ReferenceSingleton<CoroutineHandler>.Instance.Invoke(enhanceDelay,
                                 delegate
                                 {
-                                    // The lambda captures the loop variable i, which C# shares
-                                    // across iterations of a for loop, so by the time the delay
-                                    // fires it holds diceList.Count; diceInstance is captured per
-                                    // iteration.
-                                    SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, i, diceInstance, diceRefinedAmount, diceEnhancedList);
+                                    // The lambda captures a per-iteration copy of i, so the delay
+                                    // uses this die's index; diceInstance is captured per
+                                    // iteration too.
+                                    SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, diceIndex, diceInstance, diceRefinedAmount, diceEnhancedList);
                                 });
                         }
                         else
@@ -364,7 +364,7 @@ namespace Astrea.BattleActions
                 {
                     // In this case the final reset happens in the delayed callback inside
                     // SpawnVFXAndUpdateDiceInstance, so it must not run here too.
-                    if (amplifyInsight && amplifyInsightVFXDelay > 0f)
+                    if (amplifyInsight && amplifyInsightVFXDelay > 0f && goBackToDiceTray)
                     {
                         ReferenceSingleton<PlayerDiceHandPositioningAnimationManager>.Instance.UpdateDiceInHandPosition();
                     }
@@ -408,6 +408,10 @@ namespace Astrea.BattleActions
                         SetDiceInstanceGoBackToOriginalPositionAnimation(goBackToDiceTray, i, diceInstance, delegate { GetVFX(4f).GetComponent<ParticleFollower>().Initialize(diceInstance); ReferenceSingleton<CoroutineHandler>.Instance.Invoke(amplifyInsightVFXDelay,
                             delegate
                             {
+                                if (diceList.Count == 0)
+                                {
+                                    return;
+                                }
                                 for (int new_i = 0; new_i < diceList.Count; new_i++)
                                 {
                                     diceList[new_i].UpdateDiceFace();
