@@ -28,10 +28,9 @@ namespace Astrea.BattleActions
                 {
                     actionFace.SetSecondActionModifierLock(false);
                     actionFace.TurnSecondActionValueIntoModifiedActionValueAndReset();
-                    // Reads the second action from the live die's face, not from actionFace; by
-                    // the time the copy is changed the live face is already converted, so the
-                    // copy's name lookup is made on a purify name.
-                    actionFace.SecondBattleAction = GetConvertedBattleAction(diceInstance.ActionFace.SecondBattleAction);
+                    // Reads the second action from the face being changed, so the copy is
+                    // converted from its own unconverted action.
+                    actionFace.SecondBattleAction = GetConvertedBattleAction(actionFace.SecondBattleAction);
                 }
                 // The New* fields record the converted state as the face to keep.
                 actionFace.KeepChanges = true;
