@@ -69,11 +69,13 @@ namespace Astrea.BattleActions {
                 dice.GetDiceFaces(false)[i].KeepChanges = false;
                 dice.GetDiceFaces(false)[i].KeepChangesForBattle = true;
             }
+            dice.RemoveAfterBattle = true;
             this.invokeAction.Spawn3DDice(dice, amount, true, true);
+            ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().DecreaseEffect(this.playerEffectsList.AstriumEffect, this.decreaseAstriumAmount, true);
             base.CheckCancelAutoOnDiceCastedOnRuneCasted(source);
         }
         /// <summary>
-        /// The delayed path also marks the copy to be removed after battle, fixes its face actions
+        /// The delayed path marks the copy to be removed after battle, fixes its face actions
         /// and values, and spends astrium.
         /// </summary>
         private IEnumerator VFXCoroutine(int amount, GameObject source) {
@@ -96,7 +98,7 @@ namespace Astrea.BattleActions {
             }
             dice.RemoveAfterBattle = true;
             this.invokeAction.Spawn3DDice(dice, amount, true, true);
-            // Astrium is spent only on this VFX path.
+            // Astrium is spent after the copy is spawned.
             ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().DecreaseEffect(this.playerEffectsList.AstriumEffect, this.decreaseAstriumAmount, true);
             base.CheckCancelAutoOnDiceCastedOnRuneCasted(source);
             yield break;
