@@ -1125,11 +1125,11 @@ public class SaveSystem : ScriptableObject
         var runeSaves = new RuneSaves();
         JsonUtility.FromJsonOverwrite(LoadKey<string>(runesSaveString), runeSaves);
 
-        // Seven rune slots. Slots with no saved entry stay null, and each rune is built with its
-        // slot index.
-        var loadedRunes = new Rune[7];
+        // One slot per saved entry, up to the seven rune slots, each rune built with its slot
+        // index.
+        var loadedRunes = new Rune[Mathf.Min(runeSaves.RuneActionFaceSaves.Count, 7)];
 
-        for (var i = 0; i < runeSaves.RuneActionFaceSaves.Count; i++)
+        for (var i = 0; i < loadedRunes.Length; i++)
         {
             var runeActionFaceSave = runeSaves.RuneActionFaceSaves[i];
             

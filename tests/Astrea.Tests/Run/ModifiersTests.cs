@@ -114,6 +114,26 @@ namespace Astrea.Tests.Run
             Assert.Equal(customized, Save.HasVirtuesRunCustomizationBattleSaveKey("Moonie"));
             if (customized) Assert.Equal("Reroll0", Save.LoadVirtuesRunCustomizationBattle("Moonie").RuneActionFaceSaves[0].BattleActionName);
             Assert.Empty(Save.LoadModifiersRunCustomizationBattle("Moonie"));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void A_run_started_with_a_virtues_customization_of_fewer_slots_continues_after_a_restart()
+        {
+            MainMenu();
+            RuneSaves virtues = new RuneSaves();
+            virtues.RuneActionFaceSaves.Add(new RuneActionFaceSave("Reroll", "Reroll0", 1));
+            Save.SaveVirtuesRunCustomization(virtues, "Moonie");
+            StartRun();
+
+            Restart();
+            MainMenu();
+            Controller.ContinueGame();
+            Assert.True(EngineLoop.RunUntil(GameScenesUtils.IsBattleScene, 600));
+            EngineLoop.Run(5);
+
+            Assert.Single(A<PlayerCurrentRunes>("playerCurrentRunes").Runes);
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

@@ -146,11 +146,10 @@ namespace Astrea.BattleActions
                 return;
             }
 
-            // Fixed at seven slots whatever the save holds; more than seven saved entries would
-            // overflow, and slots past the saved count stay null, which the null-action checks
-            // elsewhere do not guard against.
-            Rune[] runes = new Rune[7];
-            for (int i = 0; i < runeActionFaceSaves.Count; i++)
+            // Sized to the saved entry count, up to the seven rune slots, so every slot is filled
+            // from the save.
+            Rune[] runes = new Rune[Mathf.Min(runeActionFaceSaves.Count, 7)];
+            for (int i = 0; i < runes.Length; i++)
             {
                 RuneActionFaceSave runeActionFaceSave = runeActionFaceSaves[i];
                 // A null action name yields a rune with no action, which the loops treat as an

@@ -726,11 +726,11 @@ namespace Astrea.RunModifiers.VirtuesPanel
             if (runeActionFaceSaveList.Count == 0)
                 return null;
 
-            // The array is sized for seven slots. A save with more than seven entries would
-            // overrun it, and one with fewer leaves null slots.
-            Rune[] runes = new Rune[7];
+            // Sized to the saved entry count, up to the seven slots, so every slot is filled from
+            // the save.
+            Rune[] runes = new Rune[Mathf.Min(runeActionFaceSaveList.Count, 7)];
 
-            for (int i = 0; i < runeActionFaceSaveList.Count; i++)
+            for (int i = 0; i < runes.Length; i++)
             {
                 RuneActionFaceSave runeActionFaceSave = runeActionFaceSaveList[i];
 
