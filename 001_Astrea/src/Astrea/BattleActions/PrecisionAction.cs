@@ -77,7 +77,7 @@ namespace Astrea.BattleActions
         }
         
         /// <summary>
-        /// When the action is skipped, no panel opens and this coroutine changes no state.
+        /// When the action is skipped, no panel opens and this coroutine changes no game state.
         /// </summary>
         private IEnumerator PrecisionActionCoroutine()
         {
@@ -125,6 +125,11 @@ namespace Astrea.BattleActions
                     precisionPanel = precisionPanelObj.GetComponent<DicePreviewPrecisionActionCanvas>();
                 }
                 precisionPanel.ShowDiceFaceChoosePanel(diceList[0], this);
+            }
+            else
+            {
+                ResetVariables();
+                playerEffectsList.SandsOfTimeEffect.PrecisionActionPlayed = false;
             }
         }
 
