@@ -138,6 +138,7 @@ namespace Astrea.BattleActions
         {
             // For an area cast, the purify amount is computed once and applied to every target.
             // VFX and sound follow afterward.
+            this.BeforePurify(source);
             purifyCorruptAction.AreaCastTargetAmount(targets, PurifyAmount(amount), source);
 
             if (vfxOnSource)
@@ -163,7 +164,8 @@ namespace Astrea.BattleActions
 
         public override void Cast(GameObject source)
         {
-            // These casts skip BeforePurify.
+            // BeforePurify runs before the amount is computed.
+            this.BeforePurify(source);
             purifyCorruptAction.CastAmount(this.PurifyAmount(0), source);
             AfterPurify(source);
         }
@@ -171,6 +173,7 @@ namespace Astrea.BattleActions
         public override void CastAmount(int amount, GameObject source)
         {
             // The amount is passed through as given, with no multiplier or base applied.
+            this.BeforePurify(source);
             purifyCorruptAction.CastAmount(amount, source);
             AfterPurify(source);
         }
