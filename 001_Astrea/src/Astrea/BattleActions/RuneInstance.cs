@@ -237,8 +237,9 @@ namespace Astrea.BattleActions
         }
         public void OnToggleActionButton(bool toggle)
         {
-            // Asking for the state the rune is already in does nothing, so no animation restarts.
-            if (actionEnabled == toggle)
+            // Asking for the state the rune is already in, with no slide running, does nothing,
+            // so no animation restarts.
+            if (actionEnabled == toggle && movementCoroutine == null)
                 return;
 
             if (!isInitialized) isInitialized = true;
