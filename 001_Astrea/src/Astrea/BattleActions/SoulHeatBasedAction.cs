@@ -21,9 +21,8 @@ namespace Astrea.BattleActions
 
         public override bool CheckConditionToBeCasted(bool playerHand, DiceOwnerEnum diceOwnerEnum)
         {
-            // This always checks the normal soul heat, even when the action is evil-soul-heat
-            // based.
-            return soulHeat.SoulHeatCounter > 0;
+            // This checks the same heat counter that GetAmount reads from.
+            return (isEvilSoulHeatBased ? evilSoulHeat.EvilSoulHeatCounter : soulHeat.SoulHeatCounter) > 0;
         }
 
         public int GetAmount(int amount)
