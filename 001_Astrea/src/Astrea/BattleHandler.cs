@@ -590,10 +590,12 @@ namespace Astrea
                         virtuousWarriorAchievementData.Unlock(true);
                     }
                 }
-
-                // This increment also runs after the achievement is unlocked, so while locked each
-                // virtue adds 2 to VirtuesUsedAmount.
-                AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount++;
+                else
+                {
+                    // This increment runs after the achievement is unlocked, so each virtue still
+                    // adds 1 to VirtuesUsedAmount.
+                    AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount++;
+                }
             }
         }
 

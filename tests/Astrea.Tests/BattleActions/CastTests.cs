@@ -72,6 +72,8 @@ namespace Astrea.Tests.BattleActions
 
             Assert.Equal(7, enemy.GetComponent<CorruptionStats>().CurrentCorruption);
             Assert.Contains(0, BattleRig.Asset<PlayerCurrentRunes>("playerCurrentRunes").usedRuneIndexes);
+            // The run's statistic counts the virtue once.
+            Assert.Equal(1, BattleRig.Asset<PlayerRunData>("playerRunData").VirtuesUsedAmount);
             Assert.Null(ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance);
             Assert.Empty(EngineLoop.Exceptions);
         }
