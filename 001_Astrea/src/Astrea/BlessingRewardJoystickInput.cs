@@ -140,7 +140,7 @@ namespace Astrea
             // by one. The cursor goes back to the first omen (the middle one when there are
             // three).
             NonRewardButtonsConfirmButtonPressed(true);
-            if (zoomableInstances.Count > 3)
+            if (omenRewardPanel.IsThreeOmensOptions)
             {
                 currentIndex = 1;
             }
