@@ -76,8 +76,8 @@ namespace Astrea
                 string characterName = blessingsSetModInfo.CharacterCustomBlessings.Character.Replace(" ", "");
                 characterName = characterName.ToLower();
 
-                // Dictionary keys are lower-cased but keep their spaces, so a character name
-                // containing spaces never matches here.
+                // Dictionary keys are lower-cased with spaces removed, in the same form as
+                // this name.
                 if (!characterDictionary.ContainsKey(characterName) && !(characterName == "neutral"))
                     continue;
 
@@ -176,7 +176,7 @@ namespace Astrea
                 if (charactersList[i].CharacterRunes == null)
                     continue;
             
-                characterDictionary.Add(charactersList[i].CharacterName.ToLower(), charactersList[i]);
+                characterDictionary.Add(charactersList[i].CharacterName.Replace(" ", "").ToLower(), charactersList[i]);
             }
 
             return characterDictionary;
