@@ -1157,6 +1157,7 @@ namespace Astrea
                 // existing key.
                 InitializeCharacterDropdown(false);
                 FilterRunStats();
+                InitializeDateDropDown();
                 LoadCurrentRun();
             }
         }
