@@ -127,19 +127,21 @@ namespace Astrea
                 // replaced right after this call, and the completion callback must store the old
                 // object.
                 GameObject oldPlanetCharSelectionScreen = currentPlanetCharSelectionScreen;
+                currentPlanetCharSelectionScreen = null;
 
                 TweenParams tweenParams;
-                // Both tweens share one TweenParams, so each of them stores the same object to the
-                // pool on completion.
+                // Only the first tween stores the object to the pool on completion; the pivot
+                // tween uses the same ease.
                 tweenParams = new TweenParams().SetEase(planetLeavingTweenEase).OnComplete(delegate { ReferenceSingleton<PoolHandler>.Instance.StoreObject(oldPlanetCharSelectionScreen); });
                 oldPlanetCharSelectionScreen.GetComponent<RectTransform>().DOLocalRotate(new Vector3(0, 0, leavingRotation), planetMovementDuration, RotateMode.FastBeyond360).SetAs(tweenParams); //SpriteParallax - PlanetRectTransform
                 // The pivot turns by the opposite angle so the planet sprite keeps its orientation
                 // while its parent swings around.
-                oldPlanetCharSelectionScreen.GetComponent<PlanetCharSelectionScreen>().PlanetPivotRectTransform.DOLocalRotate(new Vector3(0, 0, -leavingRotation), planetMovementDuration).SetAs(tweenParams); //Planet
+                oldPlanetCharSelectionScreen.GetComponent<PlanetCharSelectionScreen>().PlanetPivotRectTransform.DOLocalRotate(new Vector3(0, 0, -leavingRotation), planetMovementDuration).SetEase(planetLeavingTweenEase); //Planet
 
                 if (currentPlanetMist != null)
                 {
                     GameObject oldPlanetMist = currentPlanetMist;
+                    currentPlanetMist = null;
 
                     tweenParams = new TweenParams().SetEase(planetLeavingTweenEase).OnComplete(delegate { ReferenceSingleton<PoolHandler>.Instance.StoreObject(oldPlanetMist); });
                     oldPlanetMist.GetComponent<PlanetMist>().MistImage.DOFade(0, mistFadeOutDuration).SetAs(tweenParams); //PlanetMistImage
@@ -218,6 +220,7 @@ namespace Astrea
             if (charSelectionAstrariumInstance != null)
             {
                 ReferenceSingleton<PoolHandler>.Instance.StoreObject(charSelectionAstrariumInstance);
+                charSelectionAstrariumInstance = null;
             }
 
             if (character.EnableCharSelectionAstrariumPrefab)
