@@ -218,6 +218,10 @@ namespace Astrea
 
 		private void ToggleLinksNoFeedback(bool value)
         {
+			if (companionEffectsList == null)
+			{
+				return;
+			}
 			companionEffectsList.ThornLinkEffect.NoFeeback = value;
 			companionEffectsList.SkinLinkEffect.NoFeeback = value;
 			companionEffectsList.BoostLinkEffect.NoFeeback = value;
