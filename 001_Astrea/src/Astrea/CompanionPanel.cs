@@ -283,8 +283,17 @@ namespace Astrea
             gameStateManager.SetPlayerRewardStateState();
             if (IsAnyCompanionAndCompanionNotMaxLevel())
             {
-                // The pick may land on a max-level companion even when another one is below max.
-                currentCompanions.ActiveCompanions.PickRandom(true).GetComponent<CompanionInitializer>().UpgradeCompanionXTimes(companionUpgradeAmount);
+                // Only companions below the level cap, 4, are candidates for the pick.
+                int eligibleCount = 0;
+                for (int i = 0; i < currentCompanions.ActiveCompanions.Count; i++)
+                    if (currentCompanions.ActiveCompanions[i].GetComponent<CompanionInitializer>().CompanionLevel < 4) eligibleCount++;
+                ExtRandom.RandomizeSeed();
+                int pick = UnityEngine.Random.Range(0, eligibleCount);
+                for (int i = 0; i < currentCompanions.ActiveCompanions.Count; i++)
+                {
+                    CompanionInitializer companionInitializer = currentCompanions.ActiveCompanions[i].GetComponent<CompanionInitializer>();
+                    if (companionInitializer.CompanionLevel < 4 && pick-- == 0) { companionInitializer.UpgradeCompanionXTimes(companionUpgradeAmount); break; }
+                }
             }
 
             gameStateManager.SetEndOfBattleStateWithQueueLockFalse();
