@@ -537,9 +537,8 @@ namespace Astrea
 
             if (!sentinelPicked)
             {
-                // This always spawns the die of GetCompanionLevel, not of the level being
-                // previewed.
-                Spawn3DDice(companionData.GetCompanionLevels()[GetCompanionLevel()].CompanionDice, !companionPreview, compendiumItemState);
+                // This spawns the die of the level currently being previewed.
+                Spawn3DDice(companionData.GetCompanionLevels()[currentLevel].CompanionDice, !companionPreview, compendiumItemState);
             }
         }
 
