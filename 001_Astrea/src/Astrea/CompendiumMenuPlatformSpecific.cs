@@ -208,7 +208,10 @@ namespace Astrea
             // the cached diceItems stale, so they are fetched again. The check only runs once
             // diceItems has been built.
             if (currentActiveTabIndex == DICE_TAB && diceCanvasState.IsDiceListPopulated() && diceItems != null && diceItems.Length != diceCanvasState.GetCurrentDiceItems())
+            {
+                diceItemsIndex = 0;
                 UpdateDiceCanvasCache();
+            }
 
             else if (currentActiveTabIndex == DICE_TAB)
             {
@@ -333,9 +336,8 @@ namespace Astrea
                         {
                             // The scrollbar runs from 1 at the top to 0 at the bottom, so the
                             // index is inverted. With 5 items, index 0 gives 1, index 2 gives 0.5
-                            // and index 4 gives 0. With a single item the divisor is zero and the
-                            // float division yields NaN or infinity.
-                            float newValue = 1f - ((float)diceItemsIndex / (float)(diceItems.Length - 1));
+                            // and index 4 gives 0. With a single item the value stays at 1.
+                            float newValue = diceItems.Length > 1 ? 1f - ((float)diceItemsIndex / (float)(diceItems.Length - 1)) : 1f;
                             ChangeActiveScrollBarValue(newValue);
                         }
 
