@@ -107,12 +107,13 @@ namespace Astrea
             mouseControlsButtonListList = new List<List<ZoomableInstance>>();
             GetHiddenCategoryButtons();
             GetGridButtons();
-            // Player selection and the controller-connected subscription happen only once, so a
-            // later Reset does not subscribe the handler twice.
+            // Any earlier controller-connected subscription is removed first, so a later Reset
+            // does not subscribe the handler twice.
             if (initialized == false)
             {
                 controlMapper.SetCurrentPlayerId(0);
                 initialized = true;
+                ReInput.ControllerConnectedEvent -= OnJoystickConnected;
                 ReInput.ControllerConnectedEvent += OnJoystickConnected;
             }
             restoreDefaultsButtonControlMapperManager.gameObject.SetActive(false);
