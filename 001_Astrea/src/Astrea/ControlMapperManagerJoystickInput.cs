@@ -45,12 +45,10 @@ namespace Astrea
             this.OnLeaveDownAction = OnLeaveDownAction;
             this.settingsMenuPlatformSpecific = settingsMenuPlatformSpecific;
 
-            ChangeActiveScrollBarValue();
-
             if (currentControlsButtonListList != null)
             {
                 // The saved row and column are kept from the last session when still in range;
-                // otherwise they reset to 0,0 and nothing is highlighted until the first move.
+                // otherwise they reset to 0,0 and are highlighted once the scroll finishes.
                 if (currentRowIndex < this.currentControlsButtonListList.Count && this.currentColumnIndex < this.currentControlsButtonListList[this.currentRowIndex].Count)
                 {
                     this.currentControlsButtonListList[this.currentRowIndex][this.currentColumnIndex].OnMouseOver();
@@ -60,6 +58,8 @@ namespace Astrea
                     currentRowIndex = 0;
                     currentColumnIndex = 0;
                 }
+
+                ChangeActiveScrollBarValue();
             }
 
             // Disable removes this subscription, so Initialize and Disable must stay paired to
@@ -93,8 +93,7 @@ namespace Astrea
             {
                 currentControlsButtonListList[currentRowIndex][currentColumnIndex].OnMouseExit();
                 currentColumnIndex++;
-                // Rows can differ in length; a row change does not clamp the column, so a longer
-                // row's column can exceed a shorter one.
+                // Rows can differ in length, so the column is clamped to the current row.
                 if (currentColumnIndex >= currentControlsButtonListList[currentRowIndex].Count)
                     currentColumnIndex = currentControlsButtonListList[currentRowIndex].Count - 1;
 
@@ -114,6 +113,7 @@ namespace Astrea
                 }
                 else
                 {
+                    currentColumnIndex = Math.Min(currentColumnIndex, currentControlsButtonListList[currentRowIndex].Count - 1);
                     ChangeActiveScrollBarValue();
                 }
             }
@@ -130,6 +130,7 @@ namespace Astrea
                 }
                 else
                 {
+                    currentColumnIndex = Math.Min(currentColumnIndex, currentControlsButtonListList[currentRowIndex].Count - 1);
                     ChangeActiveScrollBarValue();
                 }
             }
