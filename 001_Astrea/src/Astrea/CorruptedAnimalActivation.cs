@@ -62,7 +62,7 @@ namespace Astrea
             if (corruptedAnimalEffects.IsEffectActive(corruptedAnimalEffectsList.HatchingChrysalisEffect, false, true)
                 || corruptedAnimalEffects.IsEffectActive(corruptedAnimalEffectsList.CollapsedSunEffect, false, true)) return diceInstancesToRoll;
 
-            return base.GetDiceInstancesToRoll();
+            return base.GetDiceInstancesToRoll(ignoreDisabledActions);
         }
 
         public void HideDiceFace(bool hideDiceFace)
