@@ -110,8 +110,8 @@ namespace Astrea
                 {
                     int currentAreaLevel = mapHandler.CurrentAreaLevelIndex;
                     // Count minus one, so the last battle index maps to 1; a single battle index
-                    // gives 0 and a division by zero below.
-                    float maxAreaLevels = (float)(mapHandler.BattleIndexes.Count - 1);
+                    // is kept at 1 so it uses the minimum starting corruption.
+                    float maxAreaLevels = (float)Mathf.Max(mapHandler.BattleIndexes.Count - 1, 1);
                     float battleNumber = 0;
 
                     for (int i = 0; i < mapHandler.BattleIndexes.Count; i++)
@@ -342,7 +342,7 @@ namespace Astrea
             {
                 // Once defeated, any corruption gain forces corruption back to 0 and skips
                 // overcorruption gain.
-                if (enemyDefeated && currentCorruption > 0)
+                if (enemyDefeated)
                 {
                     currentCorruption = 0;
                     return;

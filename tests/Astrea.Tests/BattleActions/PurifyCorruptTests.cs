@@ -59,6 +59,16 @@ namespace Astrea.Tests.BattleActions
         }
 
         [Fact]
+        public void An_enemy_in_an_area_with_a_single_battle_starts_with_its_corruption()
+        {
+            BattleRig.Asset<MapHandler>("mapHandler").BattleIndexes.Add(0);
+
+            GameObject enemy = battle.Enemy("Crab", 10);
+
+            Assert.Equal(10, enemy.GetComponent<CorruptionStats>().CurrentCorruption);
+        }
+
+        [Fact]
         public void Hits_in_one_window_are_clamped_together()
         {
             GameObject enemy = battle.Enemy("Crab", 10);
