@@ -42,9 +42,11 @@ namespace Astrea
                         localizedTarget = localizationManager.GetLocalizedString(corruptedSentinelID);
                     }
 
-                    // Assumes a corruption source exists while in battle; GetCorruptionSource is
-                    // not null-checked here.
-                    localizedCorruptionSource = currentCorruptedAnimals.GetCorruptionSource().GetComponent<CorruptedAnimalInitializer>().CorruptedAnimalData.GetLocalizedName();
+                    // When no corruption source is present in battle, the default name above is kept.
+                    GameObject corruptionSource = currentCorruptedAnimals.GetCorruptionSource();
+
+                    if (corruptionSource != null)
+                        localizedCorruptionSource = corruptionSource.GetComponent<CorruptedAnimalInitializer>().CorruptedAnimalData.GetLocalizedName();
                 }
             }
             else
