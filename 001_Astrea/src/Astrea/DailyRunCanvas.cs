@@ -727,7 +727,7 @@ namespace Astrea
         /// </summary>
         public void SetNewDiceZoomable(DiceItem diceItem)
         {
-            currentZoomableInstance.OnMouseExit();
+            currentZoomableInstance?.OnMouseExit();
 
             indexCurrentElement = diceItem.ElementIndex;
             indexCurrentLine = diceItem.LineIndex;

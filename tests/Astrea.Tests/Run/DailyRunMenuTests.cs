@@ -75,6 +75,23 @@ namespace Astrea.Tests.Run
         }
 
         [Fact]
+        public void A_die_picked_with_the_mouse_right_after_the_screen_opens_takes_the_highlight()
+        {
+            MainMenu();
+            DailyRunCanvas screen = Screen();
+            screen.OnShowDailyRunCanvas();
+            EngineLoop.Run(3);
+            // The day's first die, in the grid's first row.
+            DiceItem die = Object.Instantiate(SceneContent.Prefab("DailyRunDiceItem", typeof(DailyRunDiceItem)), screen.transform).GetComponent<DiceItem>();
+            die.gameObject.SetActive(true);
+            screen.DiceZoomableInstanceList[0].Add(die);
+
+            screen.SetNewDiceZoomable(die);
+
+            Assert.Same(die, screen.Get("currentZoomableInstance"));
+        }
+
+        [Fact]
         public void The_daily_run_screen_starts_the_days_run_and_a_second_start_that_day_over_the_saved_one_gives_the_same_run()
         {
             string first = StartDailyRun(false);
