@@ -89,6 +89,7 @@ namespace Astrea
             if (hideCoroutine is not null)
             {
                 StopCoroutine(hideCoroutine);
+                hideCoroutine = null;
             }
 
             PopulateDialogueBoxAndToggleIt(dialogueString);
