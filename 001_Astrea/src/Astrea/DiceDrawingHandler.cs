@@ -161,11 +161,15 @@ namespace Astrea
             }
             else // Special actions that grant additional drawing
             {
-                // This is not awaited, so EndedDrawingResetVariables runs at once. It clears
-                // overrideDiceDrawList while the started coroutine may still be waiting on
-                // shufflingDice. An override list set just before an extra draw is therefore only
-                // used if the drawing coroutine reaches its override check in the same frame.
+                // This is not awaited, so overrideDiceDrawList is cleared at once while the
+                // started coroutine may still be waiting on shufflingDice. An override list set
+                // just before an extra draw is therefore only used if the drawing coroutine
+                // reaches its override check in the same frame.
                 StartCoroutine(DrawDiceNormalActionOrStartOfTurn(drawDiceActionAmount));
+
+                // shufflingDice is left to the started draw, which clears it once its reshuffle ends.
+                overrideDiceDrawList.Clear();
+                yield break;
             }
 
             EndedDrawingResetVariables();
@@ -304,9 +308,8 @@ namespace Astrea
 
                         // Example: with 2 dice left in the pool and a draw of 5, the 2 leftovers
                         // stay in diceDrawList and 3 more are picked from the reshuffled pool.
-                        // This counts the snapshot, so any risky dice it excluded earlier are not
-                        // counted.
-                        int leftoverDicesAmount = duplicatedGeneralDices.Count;
+                        // This counts the dice already picked, risky dice included.
+                        int leftoverDicesAmount = diceDrawList.Count;
 
                         // Reconstruct the draw pool as we cleared it before
                         duplicatedGeneralDices = ReferenceSingleton<AssetsReference>.Instance.DrawPool.GetAllDices();
