@@ -74,6 +74,8 @@ namespace Astrea
 
         protected int elementIndex;
 
+        protected bool compendium;
+
         public PlayerDice Dice => dice;
         public CompendiumItemState CompendiumItemState => compendiumItemState;
         public int LineIndex => lineIndex;
@@ -163,6 +165,7 @@ namespace Astrea
             this.lineIndex = lineIndex;
             this.elementIndex = elementIndex;
             this.isForged = isForged;
+            this.compendium = compendium;
 
             // Only a PlayerDice works here; any other Dice gives null, and the next line then
             // fails.
@@ -227,12 +230,12 @@ namespace Astrea
         }
 
         /// <summary>
-        /// The third argument passed is isForged, which lands in the compendium parameter;
-        /// isForged, the line and element indexes and forceDiscovered fall back to their defaults.
+        /// The stored compendium flag, isForged and the line and element indexes are passed again;
+        /// forceDiscovered falls back to its default.
         /// </summary>
         public void Reload()
         {
-            SetDice(dice, count, isForged);
+            SetDice(dice, count, compendium, isForged, lineIndex, elementIndex);
         }
 
         public void OnClick()
