@@ -87,7 +87,17 @@ namespace Astrea
                 // new die is built from tier and character.
                 if (diceToModify != null)
                 {
-                    SetDiceFacesModded(diceToModify, diceModification);
+                    var previousFacesModded = diceToModify.DiceFacesModded;
+                    try
+                    {
+                        SetDiceFacesModded(diceToModify, diceModification);
+                    }
+                    catch
+                    {
+                        diceToModify.DiceFacesModded = previousFacesModded;
+                        Debug.Log("MOD ERROR - publishedId: " + publishedId);
+                        Debug.Log("MOD ERROR - diceModification.DieName: " + diceModification.DieName);
+                    }
                 }
                 else
                 {
