@@ -251,7 +251,7 @@ namespace Astrea
             SetupAnimationVariables(afterPositionedAction);
 
             // Runs on the shared CoroutineHandler so it survives this object. The stop in
-            // SetupAnimationVariables uses this component, so it may not stop it.
+            // SetupAnimationVariables uses the same handler, so it stops it.
             animationVariables.AnimationCoroutine = ReferenceSingleton<CoroutineHandler>.Instance.StartCoroutine(CoroutineUtility.CurveRoutine(animationDuration, animCurve, (t, v) =>
             {
                 animationAction.Invoke(t, v);
@@ -289,7 +289,7 @@ namespace Astrea
         {
             if (animationVariables.AnimationCoroutine != null)
             {
-                StopCoroutine(animationVariables.AnimationCoroutine);
+                ReferenceSingleton<CoroutineHandler>.Instance.StopCoroutine(animationVariables.AnimationCoroutine);
 
                 if (animationVariables.AfterPositionedAction == null)
                 {
