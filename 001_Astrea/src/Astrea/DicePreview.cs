@@ -86,6 +86,7 @@ namespace Astrea
                 if (cardDetailInstance != null)
                 {
                     ReferenceSingleton<PoolHandler>.Instance.StoreObject(cardDetailInstance);
+                    cardDetailInstance = null;
                 }
 
                 if (dice.DiceTier.EnableCardDetailPrefab)
