@@ -35,9 +35,8 @@ namespace Astrea
             diceInstance.ToggleOutline(false);
 
             Vector3 startPosition = diceInstance.transform.position;
-            // The target is an absolute world position straight up from the origin, not an offset
-            // from startPosition.
-            Vector3 targetPosition = Vector3.up * upMovementAmount;
+            // The target is an offset straight up from startPosition.
+            Vector3 targetPosition = startPosition + Vector3.up * upMovementAmount;
 
             StartCoroutine(CoroutineUtility.CurveRoutine(upMovementDuration, (t, v) =>
             {
