@@ -176,9 +176,9 @@ namespace Astrea
                         void AddNeutralDiceToDiceList(bool ignoreNeutralAmountToCheck)
                         {
                             // Neutral cap is 1 in the shop and 2 otherwise; once reached, further
-                            // neutral picks come from the character pool instead.
+                            // neutral picks come from the character pool instead while it has dice.
                             int neutralToCheckAmount = shop ? 1 : 2;
-                            if (neutralAmount == neutralToCheckAmount && !ignoreNeutralAmountToCheck)
+                            if (neutralAmount == neutralToCheckAmount && !ignoreNeutralAmountToCheck && charDiceList.Count > 0)
                             {
                                 dicePicked = charDiceList.PopRandom();
                                 if (diceList.Contains(dicePicked))
@@ -231,10 +231,13 @@ namespace Astrea
                 else
                 {
                     // Without percent-based rewards, both pools are combined and amount dice are
-                    // removed at random from the result.
-                    diceList.AddRange(anyDiceList);
-                    diceList.AddRange(charDiceList);
-                    diceList.PopRandom(amount);
+                    // drawn at random from the result.
+                    List<Dice> tierDiceList = new List<Dice>(anyDiceList);
+                    tierDiceList.AddRange(charDiceList);
+                    for (int k = 0; k < amount && tierDiceList.Count > 0; k++)
+                    {
+                        diceList.Add(tierDiceList.PopRandom());
+                    }
                 }
             }
             // Cleared here; the caller stores the new offers afterwards.
