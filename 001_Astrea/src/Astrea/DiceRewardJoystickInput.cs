@@ -164,8 +164,8 @@ namespace Astrea
                 CurrentZoomableInstanceOnMouseOverExit(false);
 
                 // With three dice, index 4 with shuffle and index 3 without are the confirm
-                // button.
-                currentIndex = IsShuffleButtonActive() ? 4 : 3;
+                // button; with two dice, index 3 with shuffle and index 2 without.
+                currentIndex = (threeDiceReward ? 3 : 2) + (IsShuffleButtonActive() ? 1 : 0);
 
                 CurrentZoomableInstanceOnMouseOverExit(true);
 
