@@ -478,9 +478,12 @@ namespace Astrea
             }
 
             diceToDiscover.AddRange(dices);
-            // Throws when no die in either list has the face; a name can be added twice, unlike in
+            // Skipped when no die in either list has the face; a name can be added twice, unlike in
             // DiceDiscovered.
-            DiscoveredDice.Add(GetDieNameWithoutPlusAndSpaces(dices.First()));
+            if (dices.Count > 0)
+            {
+               DiscoveredDice.Add(GetDieNameWithoutPlusAndSpaces(dices.First()));
+            }
          }
 
          for (int i = 0; i < diceToDiscover.Count; i++)

@@ -114,6 +114,29 @@ namespace Astrea.Tests.Meta
         }
 
         [Fact]
+        public void A_level_up_whose_face_no_reward_die_carries_still_saves_the_levels_blessing_as_discovered()
+        {
+            LoseRun(60);
+            ((CharacterLevelUnlockables[])Asset<CharacterProgression>("KyrProgression").Get("characterLevelUnlockables"))[0].diceFaces =
+                new[] { new DiceFace("Hex1", 1, Asset<Astrea.BattleActions.CorruptAction>("CorruptAction")) };
+            GameObject face = GameObject.Prefab("DiceFaceUnlockable", typeof(RectTransform), typeof(DiceFaceInstance2D));
+            Filled(face.GetComponent<DiceFaceInstance2D>().Set("unlockable", true).gameObject);
+            unlockables.Set("diceFaceInstance2DUnlockablePrefab", face);
+            ReferenceSingleton<PoolHandler>.Instance.AddPool(face);
+            Asset<DicesRewardsListsList>("dicesRewardsListsList").Set("dicesRewardsLists", new[] {
+                Asset<DicesRewardsList>("KyrDice").Set("character", Run.CurrentCharacter).Set("diceTierDiceLists", new DiceTierDiceList[0]),
+                Asset<DicesRewardsList>("AnyDice").Set("character", Run.AnyCharacter).Set("diceTierDiceLists", new DiceTierDiceList[0]) });
+            LevelUp();
+            Continue();
+            Assert.True(EngineLoop.RunUntil(() => !Save.HasRunSeedKey(), 600));
+            Assert.Empty(EngineLoop.Exceptions);
+            Reboot();
+
+            Save.LoadDiscoveredBlessings();
+            Assert.Contains("WardOmenData", Asset<OmensListsList>("omensListsList").DiscoveredBlessings);
+        }
+
+        [Fact]
         public void Xp_for_two_levels_levels_up_twice_and_a_character_unlocking_level_takes_two_presses_then_unlocks_the_character()
         {
             LoseRun(165);
