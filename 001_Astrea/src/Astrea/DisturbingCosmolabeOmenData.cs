@@ -35,12 +35,15 @@ namespace Astrea
         IEnumerator ActivateReroll(GameObject target)
         {
             // The wait lets the corruption result settle, so the defeat check reads current stats.
-            // A defeated target returns early, so alreadyActivated stays true until Initialize
-            // runs again.
+            // A defeated target returns early and clears alreadyActivated, so later corrupt
+            // events can still queue a reroll.
             yield return InvokeAlternatives.WaitForFrames(3);
 
             if (target.GetComponent<CorruptionStats>().IsDefeated())
+            {
+                alreadyActivated = false;
                 yield break;
+            }
 
             CorruptedAnimalActivation corruptedAnimalActivation = target.GetComponent<CorruptedAnimalActivation>();
 
