@@ -204,6 +204,10 @@ namespace Astrea
             {
                 if (RightOmenInput()) return true;
             }
+            else if (currentIndex == GetSkipOrLeaveButtonIndex())
+            {
+                if (LeaveButtonInput()) return true;
+            }
             else if (currentIndex == GetShuffleButtonIndex())
             {
                 if (ShuffleInput()) return true;
