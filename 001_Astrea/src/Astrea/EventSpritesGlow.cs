@@ -40,9 +40,8 @@ namespace Astrea
             }
             else
             {
-                // The non-custom position is always zero. glowImageDefaultPosition is not read
-                // here.
-                glowImage.rectTransform.anchoredPosition = Vector2.zero;
+                // The non-custom position is glowImageDefaultPosition.
+                glowImage.rectTransform.anchoredPosition = glowImageDefaultPosition;
             }
         }
     }
