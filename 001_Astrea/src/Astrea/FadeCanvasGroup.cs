@@ -267,11 +267,18 @@ namespace Astrea
         }
 
         /// <summary>
-        /// WaitForSeconds uses scaled time, even when the fade itself runs in realtime.
+        /// The wait uses realtime when the fade runs in realtime, and scaled time otherwise.
         /// </summary>
         private IEnumerator BlocksRaycastsCoroutine(float targetDuration)
         {
-            yield return new WaitForSeconds(targetDuration / 4f);
+            if (isRealtime)
+            {
+                yield return new WaitForSecondsRealtime(targetDuration / 4f);
+            }
+            else
+            {
+                yield return new WaitForSeconds(targetDuration / 4f);
+            }
             canvasGroup.blocksRaycasts = false;
         }
     }
