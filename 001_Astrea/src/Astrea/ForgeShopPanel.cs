@@ -111,6 +111,7 @@ namespace Astrea {
             var _jointList = _shuffledArray;
             _jointList.AddRange(_randomTierTwoForgeShopItems.PickRandom(forgeActionTierTwoAmount));
             _jointList.AddRange(_randomTierOneForgeShopItems.PickRandom(forgeActionTierOneAmount));
+            this.justShuffledForgeDiceRewards.Clear();
             this.justShuffledForgeDiceRewards.AddRange(_jointList);
             // There must be at least as many slots as picked items, or indexing fails.
             for(int i = 0; i < _jointList.Count; ++i) {
