@@ -139,6 +139,7 @@ namespace Astrea.GameStates
             if (hasDiceOnHand&& actionInstanceReference.Value.DiceOwnerEnum == DiceOwnerEnum.PLAYER)
             {
                 inputManager.verticalZoomableInstanceList.First().Remove(actionInstanceReference.Value);
+                playerOriginalHorizontalZoomableList.Remove(actionInstanceReference.Value);
             }
             else if (actionInstanceReference.Value.DiceOwnerEnum == DiceOwnerEnum.COMPANION)
             {
