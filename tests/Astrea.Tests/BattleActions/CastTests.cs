@@ -77,5 +77,26 @@ namespace Astrea.Tests.BattleActions
             Assert.Null(ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void A_grabbed_rune_whose_target_list_is_empty_waits_in_target_choice_and_select_throws_nothing()
+        {
+            BattleRig.Asset<BoolReference>("isJoystickBeingUsedBoolReference").Set("value", true);
+            PurifyAction action = PurifyLeadingToChooseTarget();
+            BattleRig.Asset<ChooseTargetStateJoystickAction>("ChooseTargetStateJoystickAction")
+                .Set("targetUnits", new List<TargetEnum> { BattleRig.Asset<CompanionTargetEnum>("CompanionTargetEnum") }); // no companion in the battle
+            RuneInstance rune = Rune(action, 3);
+            battle.States.Set("currentState", battle.States.ChooseActionState);
+
+            rune.JoystickActionSelected();
+            Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
+            pad.SetButton(Select, true);
+            EngineLoop.Frame();
+            pad.SetButton(Select, false);
+            EngineLoop.Run(10);
+
+            Assert.Equal("ChooseTargetState", battle.States.CurrentState.name);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }

@@ -39,7 +39,8 @@ namespace Astrea.GameStates
 
             // The first target is chosen after the lists are filled. With empty lists there may be
             // no current target.
-            inputManager.GoToFirstTargetInstance();
+            if (inputManager.horizontalTargetInstanceList.Count > 0)
+                inputManager.GoToFirstTargetInstance();
 
             OnStartAnyChooseTargetStateJoystick.Raise();
         }
@@ -48,7 +49,7 @@ namespace Astrea.GameStates
         {
             inputManager.TargetInstanceInput();
 
-            if (inputManager.GetSelectButtonUp())
+            if (inputManager.GetSelectButtonUp() && inputManager.horizontalTargetInstanceList.Count > 0)
             {
                 // The move tween is stopped before the cast, so it does not keep moving the
                 // instance.
