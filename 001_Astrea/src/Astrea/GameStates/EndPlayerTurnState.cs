@@ -186,10 +186,10 @@ namespace Astrea.GameStates
                 {
                     endTurnActivations.Add(HiddenAnomalyLevelFirstBossDefeated());
                 }
-                else if (currentCorruptedAnimals.activeCorruptedAnimals.Count == 0)
+                else if (!nextTurn || currentCorruptedAnimals.activeCorruptedAnimals.Count == 0)
                 {
-                    // Victory is reported only when no enemy remains; the phase and boss
-                    // transitions take priority.
+                    // Victory is reported when no enemy remains or the corruption source has been
+                    // purged; the phase and boss transitions take priority.
                     endTurnActivations.Add(BattleWonActivation());
                 }
             }
