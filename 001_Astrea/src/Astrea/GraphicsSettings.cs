@@ -53,7 +53,7 @@ namespace Astrea
 
         private Resolution GetCurrentResolution()
         {
-            if (Screen.fullScreenMode == FullScreenMode.ExclusiveFullScreen || Screen.fullScreenMode == FullScreenMode.FullScreenWindow)
+            if (Screen.fullScreenMode == FullScreenMode.ExclusiveFullScreen)
             {
                 return Screen.currentResolution;
             }
@@ -74,9 +74,9 @@ namespace Astrea
 
             InitializeDropdownsLocalizers();
 
+            LoadScreenModes(onlyVisual);
             LoadResolutions(onlyVisual);
             LoadQuality(onlyVisual);
-            LoadScreenModes(onlyVisual);
             LoadVSync(onlyVisual);
             LoadFps(onlyVisual);
 
@@ -322,6 +322,7 @@ namespace Astrea
                 {
                     if (Screen.fullScreenMode == FullScreenMode.FullScreenWindow)
                     {
+                        fullScreenMode = FullScreenMode.FullScreenWindow;
                         return;
                     }
                     else
@@ -357,7 +358,8 @@ namespace Astrea
             // Later runs use the saved dropdown index.
             bool isFirstTime = !saveSystem.HasFpsIndexSaveKey();
 
-            int refreshRate = (int)Screen.currentResolution.refreshRateRatio.numerator;
+            RefreshRate refreshRateRatio = Screen.currentResolution.refreshRateRatio;
+            int refreshRate = refreshRateRatio.denominator == 0 ? 0 : (int)Math.Round(refreshRateRatio.value);
 
             if (refreshRate == 0)
                 refreshRate = 60;
