@@ -69,6 +69,11 @@ namespace Rewired
             inputEventDelegates.Add(callback);
         }
 
+        public void RemoveInputEventDelegate(Action<InputActionEventData> callback)
+        {
+            inputEventDelegates.Remove(callback);
+        }
+
         // Once a frame: the input events of the actions whose state changed this frame.
         internal void RaiseInputEvents()
         {

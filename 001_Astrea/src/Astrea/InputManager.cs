@@ -168,6 +168,7 @@ namespace Astrea
         private ControllerMap[] joystickControllerMaps;
 
         private Player player;
+        private Action<InputActionEventData> inputTypeChangedDelegate;
         public bool IsPaused { get => isPaused.Value; }
         public float TouchStartDraggingRange { get => startDraggingRange; }
         public float TouchHoldingTimeForDicePreview { get => touchHoldingTimeForDicePreview; }
@@ -574,6 +575,11 @@ namespace Astrea
         {
             ReInput.ControllerConnectedEvent -= OnControllerConnected;
             ReInput.ControllerDisconnectedEvent -= OnControllerDisconnected;
+
+            if (player != null && inputTypeChangedDelegate != null)
+            {
+                player.RemoveInputEventDelegate(inputTypeChangedDelegate);
+            }
         }
 
         private void OnControllerDisconnected(ControllerStatusChangedEventArgs obj)
@@ -688,6 +694,7 @@ namespace Astrea
                 }
             };
             player.AddInputEventDelegate(inputAction, UpdateLoopType.Update);
+            inputTypeChangedDelegate = inputAction;
         }
         
         private void VerifyIfNeedsToChangeController(InputActionEventData updateLoop)
