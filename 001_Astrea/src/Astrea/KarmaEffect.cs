@@ -84,10 +84,8 @@ namespace Astrea
         }
         public override void EffectIncreased(int effectAmount, GameObject effectOwner, GameObject source)
         {
-            // Guilt lowers the threshold. If guilt reaches or exceeds the threshold,
-            // amountToTrigger becomes zero or negative and the division below stops producing a
-            // sensible count.
-            int amountToTrigger = amountToTriggerKarma - GetGuiltEffectAmount(false);
+            // Guilt lowers the threshold, but never below one stack per trigger.
+            int amountToTrigger = Mathf.Max(1, amountToTriggerKarma - GetGuiltEffectAmount(false));
             if (effectAmount >= amountToTrigger)
             {
                 // Each full batch triggers once. For example, 23 stacks at a threshold of 7 give 3
