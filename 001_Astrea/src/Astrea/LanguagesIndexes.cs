@@ -115,7 +115,7 @@ namespace Astrea
                 // Any Chinese locale other than these simplified ones is shown in Traditional
                 // Chinese.
                 if (currentCulture.Name == "zh-CHS" || currentCulture.Name == "zh-CN" ||
-                    currentCulture.Name == "zh-SG")
+                    currentCulture.Name == "zh-SG" || currentCulture.Name.StartsWith("zh-Hans"))
                 {
                     return CHINESE_SIMPLIFIED_INDEX;
                 }
