@@ -34,6 +34,7 @@ namespace Astrea
         /// earlier ones, so the last successful hide wins.
         /// </summary>
         private GameObject menuStack;
+        private Coroutine disableScenarioCoroutine;
         public  void SetOnIsOnBattle(bool value)
         {
             isOnBattle = value;
@@ -41,7 +42,8 @@ namespace Astrea
 
         void Start()
         {
-            Destroy(gameObject);
+            if (ReferenceSingleton<MenuManagerCanvasGroup>.Instance != null && ReferenceSingleton<MenuManagerCanvasGroup>.Instance != this)
+                Destroy(gameObject);
         }
         /// <summary>
         /// The flag gates the dice camera: true turns it back on, false leaves it as it is.
@@ -233,8 +235,11 @@ namespace Astrea
                 {
                     callback("Error On DisableScenario and rewards characters");
                     // When the scenery is not yet assigned, retries every 0.2 seconds until it is,
-                    // logging an error each pass; this never stops while the reference stays null.
-                    StartCoroutine(DisableScenarioCoroutine(callback));
+                    // logging an error each pass. Only one retry is pending at a time, and
+                    // EnableScenario cancels it.
+                    if (disableScenarioCoroutine != null)
+                        StopCoroutine(disableScenarioCoroutine);
+                    disableScenarioCoroutine = StartCoroutine(DisableScenarioCoroutine(callback));
                 }
             }
             catch (Exception e)
@@ -246,6 +251,11 @@ namespace Astrea
 
         public void EnableScenario(Action<string> callback)
         {
+            if (disableScenarioCoroutine != null)
+            {
+                StopCoroutine(disableScenarioCoroutine);
+                disableScenarioCoroutine = null;
+            }
             try
             {
                 if (scenarioReference.value != null)
@@ -274,6 +284,7 @@ namespace Astrea
         private IEnumerator DisableScenarioCoroutine(Action<string> callback)
         {
             yield return new WaitForSeconds(0.2f);
+            disableScenarioCoroutine = null;
             DisableScenario(callback);
 
         }
