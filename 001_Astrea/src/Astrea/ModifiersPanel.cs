@@ -557,7 +557,7 @@ namespace Astrea
             scrollRectBaseRectTransform.sizeDelta = new Vector2(scrollRectBaseRectTransform.sizeDelta.x, newRectTransformsBaseHeight);
 
             //Scrollbar
-            float newScrollBarHeight = scrollRectBaseOriginalHeight - newModifiersPanelHeight;
+            float newScrollBarHeight = scrollbarImageOriginalHeight - newModifiersPanelHeight;
 
             scrollbarImage.rectTransform.sizeDelta = new Vector2(scrollbarImage.rectTransform.sizeDelta.x, newScrollBarHeight);
 

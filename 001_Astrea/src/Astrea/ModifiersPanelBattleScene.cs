@@ -47,8 +47,9 @@ namespace Astrea
                 ShortcutButtonPressedClosePanel();
             };
             // Everything below is joystick-only: the focus is reset to the first modifier, and
-            // battle or HUD input is suspended while the panel is open.
-            if (!inputManager.IsJoystickBeingUsed) return;
+            // battle or HUD input is suspended while the panel is open. With no active modifier
+            // the only row is empty, so there is nothing to focus.
+            if (!inputManager.IsJoystickBeingUsed || modifierHorizontalLayoutListList[0].Count == 0) return;
 
             currentModifierElementIndex = 0;
             currentModifierLineIndex = 0;

@@ -48,6 +48,21 @@ namespace Astrea.Tests.Run
             Assert.Equal((300, 1), (RunData.CurrentGold, RunData.CurrentPlayerMaxHearts));
         }
 
+        [Fact]
+        public void The_battle_view_opens_with_a_gamepad_while_no_modifier_is_active()
+        {
+            MainMenu();
+            ModifiersPanel panel = ModifiersTab(battle: true);
+            EngineLoop.Run(2);
+            A<GalreNia.Variables.BoolReference>("isJoystickBeingUsedBoolReference").Set("value", true);
+
+            panel.OnShowModifiersPanel();
+            EngineLoop.Run(2);
+
+            Assert.Empty(Handler.ActiveRunModifiers);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         static string[] Selected(ModifiersPanel panel) => panel.GetRunCustomizationActiveRunModifiers().Select(m => m.name).ToArray();
 
         [Fact]

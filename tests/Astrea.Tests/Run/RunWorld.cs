@@ -229,8 +229,9 @@ namespace Astrea.Tests.Run
             return row;
         }
 
-        /// <summary>The run customization's modifiers tab: the grid of every modifier (rows from the pool) and the selected strip.</summary>
-        public static ModifiersPanel ModifiersTab()
+        /// <summary>The run customization's modifiers tab: the grid of every modifier (rows from the pool) and the selected strip;
+        /// with battle, the battle view's panel of the active modifiers instead.</summary>
+        public static ModifiersPanel ModifiersTab(bool battle = false)
         {
             GameObject icon = ModifierIcon(null);
             GameObject row = GameObject.Prefab("ModifierRow", typeof(RectTransform), typeof(ModifierHorizontalLayout));
@@ -238,7 +239,8 @@ namespace Astrea.Tests.Run
             foreach (GameObject prefab in new[] { icon, row }) Load(prefab);
             SceneContent scene = Shell(new SceneContent());
             scene.Add<PoolHandler>().Set("prefabsToPool", new List<GameObject> { icon, row });
-            ModifiersPanel panel = scene.Add<ModifiersPanel>().Set("modifierHorizontalLayoutPrefab", row).Set("modifierLevelIconModifiersPanelPrefab", icon);
+            ModifiersPanel panel = (battle ? scene.Add<ModifiersPanelBattleScene>() : scene.Add<ModifiersPanel>()).Set("isBattleScene", battle)
+                .Set("modifierHorizontalLayoutPrefab", row).Set("modifierLevelIconModifiersPanelPrefab", icon);
             panel.Set("scrollbarImage", scene.Track(scene.AddChild<RectTransform>(panel, "ScrollbarImage").gameObject.AddComponent<UnityEngine.UI.Image>()));
             foreach (string grid in new[] { "gridLayoutGroup", "selectedModifiersContentGridLayoutGroup" })
                 panel.Set(grid, scene.AddChild<UnityEngine.UI.GridLayoutGroup>(panel, grid).Set("m_ConstraintCount", 3));
