@@ -18,6 +18,8 @@ namespace Astrea
 
         private InputManager inputManager => ReferenceSingleton<InputManager>.Instance;
 
+        private bool joystickInputSuspended;
+
         /// <summary>
         /// Counts as "in battle" only while choosing an action and the joystick map view is not
         /// open.
@@ -64,10 +66,11 @@ namespace Astrea
             {
                 inputManager.UpperHUDJoystickInput.SetModifiersPanelOn(true);
             }
-            // These subscriptions are removed in OnHideModifiersPanel, but only when the joystick
-            // is still in use at hide time.
+            // These subscriptions are removed in OnHideModifiersPanel, whenever they were added
+            // at show time.
             inputManager.OnAfterOptionPressed += OnAfterOptionPressed;
             inputManager.OnAfterResumePressed += OnAfterResumePressed;
+            joystickInputSuspended = true;
         }
 
         private void ShortcutButtonPressedClosePanel()
@@ -84,7 +87,8 @@ namespace Astrea
             isOnModifierPanel = false;
             ReferenceSingleton<InputManager>.Instance.OpenedUICloseItAction = null;
 
-            if (!ReferenceSingleton<InputManager>.Instance.IsJoystickBeingUsed) return;
+            if (!joystickInputSuspended) return;
+            joystickInputSuspended = false;
 
             currentZoomableInstance.OnMouseExit();
             inputManager.OnAfterOptionPressed -= OnAfterOptionPressed;
