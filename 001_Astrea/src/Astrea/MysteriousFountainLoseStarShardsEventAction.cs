@@ -53,13 +53,14 @@ namespace Astrea
             // first try rolls 30, the second 50, the third 80.
             if (RandomUtilities.RandomChanceWithSeed(gainStarBlessingChances[starShardsAttemptsCounter]))
             {
+                loseStarShardsReward.GetReward();
                 string buttonPressedEventDescriptionSuccess = eventButton.EventsPanel.GetButtonPressedEventDescriptionSuccess(eventButton.ButtonIndex);
                 string finalDescriptionText = Smart.Format(baseEventDescription, buttonPressedEventDescriptionSuccess);
                 eventButton.EventsPanel.EventButtonPressedUpdateEventDescriptionAndButtons(eventButton.ButtonIndex, true, customEventButtonOnUpdate, finalDescriptionText, true, false);
             }
             else
             {
-                // Shards are taken only on failure; a success ends the gamble through the button
+                // Shards are taken on every attempt; a success ends the gamble through the button
                 // update instead.
                 loseStarShardsReward.GetReward();
                 starShardsAttemptsCounter++;
