@@ -115,11 +115,19 @@ namespace Astrea
 
             {
 
+                line1.positionCount = positions.Length;
+
                 line1.SetPositions(positions);
+
+                line2.positionCount = positions.Length;
 
                 line2.SetPositions(positions);
 
+                fillLine.positionCount = positions.Length;
+
                 fillLine.SetPositions(positions);
+
+                backgroundLine.positionCount = positions.Length;
 
                 backgroundLine.SetPositions(positions);
 
@@ -190,11 +198,19 @@ namespace Astrea
 
 
 
+            line1.positionCount = line1Points.Count;
+
             line1.SetPositions(line1Points.ToArray());
+
+            line2.positionCount = line2Points.Count;
 
             line2.SetPositions(line2Points.ToArray());
 
+            fillLine.positionCount = fillLinePoints.Count;
+
             fillLine.SetPositions(fillLinePoints.ToArray());
+
+            backgroundLine.positionCount = fillLinePoints.Count;
 
             backgroundLine.SetPositions(fillLinePoints.ToArray());
 
