@@ -79,6 +79,8 @@ namespace Astrea
         public override void Initialize(OmenInstance omenInstance)
         {
             RunesPanelInitializer t_RunesPanelIntilporizer = runesPanelGameObjectReference.value.GetComponent<RunesPanelInitializer>();
+            oldRune = null;
+            oldRuneLoseRune = null;
             // Runes are reset to their non-shuffled order first, so the indices found below refer
             // to the same layout that OmenRemoved resets to before restoring.
             t_RunesPanelIntilporizer.ResetRunesToNonShuffledRunes();
@@ -185,6 +187,13 @@ namespace Astrea
 
         public override void OmenRemoved()
         {
+            // The chained omen is undone first, the reverse of the order in which they were
+            // applied.
+            if(enableSecondVirtueChange)
+            {
+                secondVirtueChange.OmenRemoved();
+            }
+
             RunesPanelInitializer t_RunesPanelIntilporizer = runesPanelGameObjectReference.value.GetComponent<RunesPanelInitializer>();
             t_RunesPanelIntilporizer.ResetRunesToNonShuffledRunes();
 
@@ -195,11 +204,11 @@ namespace Astrea
                     t_RunesPanelIntilporizer.GoBackToOldRune(oldRunes[i]);
                 }
             }
-            else
+            else if(oldRune != null)
             {
                 // If the replacement rune has moved, its current slot is used instead. When
                 // several slots hold the same action, the last match wins.
-                if(oldRune.ReplacedBattleAction)
+                if(oldRune.ReplacedBattleAction && t_RunesPanelIntilporizer.Runes[oldRune.index].BattleAction != oldRune.ReplacedBattleAction)
                 {
                     Rune[] runes = t_RunesPanelIntilporizer.Runes;
                     for (int i = 0; i < runes.Length; i++)
@@ -216,17 +225,11 @@ namespace Astrea
 
             // Restored after oldRune, so for AddRune with loseRune the lost rune goes back into
             // its own slot last.
-            if(AddRune && loseRune)
+            if(AddRune && loseRune && oldRuneLoseRune != null)
             {
                 t_RunesPanelIntilporizer.GoBackToOldRune(oldRuneLoseRune);
             }
 
-            // The chained omen is undone after this one, which is not the reverse of the order in
-            // which they were applied.
-            if(enableSecondVirtueChange)
-            {
-                secondVirtueChange.OmenRemoved();
-            }
         }
 
         /// <summary>
