@@ -182,10 +182,7 @@ namespace Astrea
             }
 
             // Hides the events section when this character has no event tiles.
-            if(eventsContent.childCount == 0)
-            {
-                eventsParentGO.SetActive(false);
-            }
+            eventsParentGO.SetActive(eventsContent.childCount > 0);
         }
 
         public void Refresh()
