@@ -39,7 +39,7 @@ namespace Astrea
 
             // Place to rightmost
             int emptyRightmostIndex = GetEmptyRightmostIndex();
-            if (emptyRightmostIndex != -1)
+            if (leftmostVirtueIndex != -1 && emptyRightmostIndex != -1)
             {
                 Rune RightmostVirtue = runesPanelInitializer.Runes[emptyRightmostIndex];
                 oldRuneLoseRuneRightmost = new Rune(RightmostVirtue.FaceName, RightmostVirtue.ActionValue, RightmostVirtue.BattleAction, RightmostVirtue.index, null);
