@@ -38,6 +38,7 @@ namespace Astrea
 
         private List<DiceInstance> diceInHandAux = new List<DiceInstance>();
         private List<DiceInstance> diceToBeDiscardedFromHandLimit = new List<DiceInstance>();
+        private bool handLimitDiscardQueued;
 
         private Vector3[] diceFaceRotation;
         public Vector3[] DiceFaceRotation => diceFaceRotation;
@@ -71,14 +72,16 @@ namespace Astrea
                 DiceState diceState = diceInstance.DiceState;
                 
 
-                if (diceState != DiceState.Rolling && !((diceInstance.Dice as PlayerDice).DiceJustPlayed))
+                bool countsForHand = diceState != DiceState.Rolling && !((diceInstance.Dice as PlayerDice).DiceJustPlayed);
+                if (countsForHand)
                     diceInHand++;
 
-                if (diceInHand > handLimit)
+                if (countsForHand && diceInHand > handLimit)
                 {
                     // This list is not cleared here; it is emptied only when the discard coroutine
-                    // runs, so repeated calls before then can add the same die twice.
-                    diceToBeDiscardedFromHandLimit.Add(diceInstance);
+                    // runs, so a die already listed is not added again.
+                    if (!diceToBeDiscardedFromHandLimit.Contains(diceInstance))
+                        diceToBeDiscardedFromHandLimit.Add(diceInstance);
                     continue;
                 }
 
@@ -186,8 +189,10 @@ namespace Astrea
 
         private void CheckHandLimitAfterDraw(Action afterPositionedAction)
         {
-            if (diceToBeDiscardedFromHandLimit.Count == 0)
+            if (diceToBeDiscardedFromHandLimit.Count == 0 || handLimitDiscardQueued)
                 return;
+
+            handLimitDiscardQueued = true;
 
             // The discard runs as a queued action rather than immediately, so it fits in with
             // other queued battle actions.
@@ -203,6 +208,7 @@ namespace Astrea
             List<DiceInstance> tempDiceToBeDiscardedFromHandLimit = diceToBeDiscardedFromHandLimit.Duplicate();
            
             diceToBeDiscardedFromHandLimit.Clear();
+            handLimitDiscardQueued = false;
 
             PlayerEffects playerEffects = ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>();
 
