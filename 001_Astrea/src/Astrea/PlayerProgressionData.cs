@@ -307,6 +307,7 @@ namespace Astrea
                     // The milestone is saved as sent before the event is recorded, so a failure
                     // later in this branch cannot cause a duplicate.
                     saveSystem.SavePercentProgressionEventSent(true, percentageEventSents[i].percentage);
+                    percentageEventSents[i].percentageEventSent = true;
 
                     // The playtime statistic is reloaded so the event carries the current total
                     // playtime.
