@@ -585,7 +585,8 @@ namespace Astrea
                 if (!virtuousWarriorAchievementData.IsUnlocked())
                 {
                     AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount++;
-                    if (AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount >= virtuousWarriorAchievementData.AchievementVariableAmount)
+                    AssetsReference.Instance.PlayerRunData.VirtuesUsedAmountAchievement++;
+                    if (AssetsReference.Instance.PlayerRunData.VirtuesUsedAmountAchievement >= virtuousWarriorAchievementData.AchievementVariableAmount)
                     {
                         virtuousWarriorAchievementData.Unlock(true);
                     }

@@ -292,9 +292,9 @@ namespace Astrea
             }
             
           
-            // This stat is also reset in OnResetToStartRunState, but it is zeroed every turn here
-            // as well.
-            VirtuesUsedAmount = 0;
+            // The run statistic VirtuesUsedAmount is reset in OnResetToStartRunState; only the
+            // per-turn achievement counter is zeroed here.
+            VirtuesUsedAmountAchievement = 0;
             AstriumActivatedAmount = 0;
         }
 
