@@ -31,7 +31,7 @@ namespace Astrea
                     ReferenceSingleton<BattleHandler>.Instance.PurgingIncenseActivated();
                     omenInstance.EnqueueOmenFeedbackAndPlay();
 
-                    (ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance as DiceInstance).DestroyDiceDisposeAction();
+                    (ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance as DiceInstance)?.DestroyDiceDisposeAction();
                 }
 
                 omenInstance.UpdateOmenCounter();
@@ -40,7 +40,7 @@ namespace Astrea
             {
                 ReferenceSingleton<BattleHandler>.Instance.PurgingIncenseActivated();
 
-                (ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance as DiceInstance).DestroyDiceDisposeAction();
+                (ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance as DiceInstance)?.DestroyDiceDisposeAction();
             }
         }
 
