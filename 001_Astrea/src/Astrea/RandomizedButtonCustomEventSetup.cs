@@ -80,9 +80,9 @@ namespace Astrea
                 {
                     return new EventButtonData[] { skipButton };
                 }
-                // The array is no longer than what is left: 2 remaining with 3 to pick gives
-                // length 2. Fixed buttons get no room here.
-                finalEventButtonDatas = new EventButtonData[Mathf.Min(tmpEventButtonDataList.Count, randomButtonAmountToPick)];
+                // The picked part is no longer than what is left: 2 remaining with 3 to pick gives
+                // 2 picks. Fixed buttons follow the picks.
+                finalEventButtonDatas = new EventButtonData[Mathf.Min(tmpEventButtonDataList.Count, randomButtonAmountToPick) + fixedEventButtonDatas.Length];
                 //then, pick random
                 previousCopy = tmpEventButtonDataList.PickRandom(randomButtonAmountToPick);
             }

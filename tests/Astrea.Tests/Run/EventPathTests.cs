@@ -67,6 +67,18 @@ namespace Astrea.Tests.Run
             Assert.Equal(States.MapState, States.CurrentState);
         }
 
+        [Fact]
+        public void An_amphitheater_event_offers_its_blessing_picks_and_then_its_fixed_buttons()
+        {
+            Node();
+            EventButtonData blessing = new EventButtonData { eventAction = A<DustyAmphitheaterOmenDataEventAction>("Lyre").Set("omenData", Omen<OnStartOfTurnOmenData>("Lyre")) };
+            EventButtonData leave = new EventButtonData { eventAction = A<SkipEventAction>("Leave") };
+            RandomizedButtonCustomEventSetup amphitheater = A<RandomizedButtonCustomEventSetup>("Amphitheater").Set("dustyAmphitheater", true)
+                .Set("randomButtonAmountToPick", 3).Set("eventButtonDatas", new[] { blessing }).Set("fixedEventButtonDatas", new[] { leave });
+
+            Assert.Equal(new[] { blessing, leave }, amphitheater.GetEventButtonDatas());
+        }
+
         [Theory]
         [InlineData(3, false)]   // hearts full: a heal would be wasted
         [InlineData(2, true)]
