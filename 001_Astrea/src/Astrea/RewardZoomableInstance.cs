@@ -75,6 +75,7 @@ namespace Astrea
         {
             if (CheckIfZoom() == false)
             {
+                base.OnMouseExit();
                 return;
             }
             base.OnMouseExit();
