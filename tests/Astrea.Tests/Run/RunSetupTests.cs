@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using Astrea.BattleActions;
 using Astrea.DailyRun;
 using Astrea.RunModifiers;
 using UnityEngine;
@@ -45,6 +48,28 @@ namespace Astrea.Tests.Run
             Assert.True(Controller.IsDailyRun);
             Assert.Equal(first, (RunStats.GetSeed(), RunData.CurrentCharacter, daily.DailyRunRunModifiers.ToArray()), new DailyComparer());
             Assert.Equal(daily.DailyRunRunModifiers, A<RunModifiersHandler>("runModifiersHandler").ActiveRunModifiers);
+        }
+
+        [Fact]
+        public void A_daily_run_whose_virtue_pools_offer_one_unrepeatable_virtue_gives_it_once_and_leaves_the_other_slots_empty()
+        {
+            MainMenu();
+            RerollAction only = A<RerollAction>("OnlyVirtue");
+            List<DailyRunVirtuesPoolSlotIndex> slots = A<RandomVirtuesPool>("randomVirtuesPool").RandomVirtuesPoolCharacter[0].DailyRunVirtuesPoolSlotIndexes;
+            foreach (DailyRunVirtuesPoolSlotIndex slot in slots)
+                slot.RandomVirtuesRunes = new List<RandomVirtuesRune> { new RandomVirtuesRune(new Rune("Only", 1, only, slot.SlotIndex), true) };
+            Rune[] free = slots.Select(s => new Rune("Free", 1, A<RerollAction>("Free" + s.SlotIndex), s.SlotIndex)).ToArray();
+
+            // On a thread of its own, so a setup that never ends fails the test instead of holding it.
+            Thread setup = new Thread(() => A<DailyRunHandler>("dailyRunHandler").SetupDailyRun(false)) { IsBackground = true };
+            setup.Start();
+            bool ended = setup.Join(10000);
+            // A setup caught in the pools is let out (each slot then offers a virtue of its own), so it leaves the next tests alone.
+            for (int i = 0; i < slots.Count; i++) slots[i].RandomVirtuesRunes[0].Rune = free[i];
+            setup.Join();
+
+            Assert.True(ended, "the daily run's virtues were never picked");
+            Assert.Equal(new[] { 0 }, A<PlayerCurrentRunes>("playerCurrentRunes").Runes.Select((r, i) => (r, i)).Where(p => p.r.BattleAction == only).Select(p => p.i));
         }
 
         class DailyComparer : System.Collections.Generic.IEqualityComparer<(int, Character, RunModifier[])>

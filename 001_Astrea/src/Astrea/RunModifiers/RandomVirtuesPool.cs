@@ -80,6 +80,13 @@ namespace Astrea.RunModifiers
                 if (_randomSlotIndex.Contains(i))
                 {
                     List<RandomVirtuesRune> _possibleDailyRunVirtuesPoolSlotIndexes = GetPossibleDailyRunVirtuesPoolSlotIndexes(_randomVirtuesPoolCharacter, _randomVirtuesPoolAny, i);
+
+                    if (!_possibleDailyRunVirtuesPoolSlotIndexes.Exists(randomVirtuesRune => !((randomVirtuesRune.CantRepeat && _pickedBattleActions.Contains(randomVirtuesRune.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(_pickedBattleActions, randomVirtuesRune.Rune.BattleAction))))
+                    {
+                        // No rune in the pool can be accepted, so the slot gets an empty Rune.
+                        _result[i] = new Rune("", 0, null, i, null);
+                        continue;
+                    }
                     RandomVirtuesRune _possibleDailyRunVirtuesPoolSlotIndex = _possibleDailyRunVirtuesPoolSlotIndexes.PickRandom(true);
 
                     // Redraws until the rune fits two rules: a CantRepeat rune's action must not
