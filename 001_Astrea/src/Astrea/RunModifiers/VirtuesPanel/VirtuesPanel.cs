@@ -586,7 +586,8 @@ namespace Astrea.RunModifiers.VirtuesPanel
                 .OnComplete(() =>
                 {
 					activeScrollbar.value = newScrollValue;
-                    actionsZoomableListList[currentActionLineIndex][currentActionElementIndex].OnMouseOver();
+                    if (currentState == StateEnum.Actions && actionsZoomableListList.Count > 0)
+                        actionsZoomableListList[currentActionLineIndex][currentActionElementIndex].OnMouseOver();
 
 					tweenerNavigation = null;
 				});
