@@ -62,6 +62,11 @@ public class SentinelModificationAndNewSentinelMod : ModBaseJson<SentinelModific
 
             if (getModCompanion != null)
             {
+                if (sentinelModification.SentinelLevels == null || sentinelModification.SentinelLevels.Count < 5)
+                {
+                    Debug.LogWarning("Sentinel modification for " + sentinelModification.SentinelName + " needs at least 5 SentinelLevels and was skipped.");
+                    continue;
+                }
                 // Modify previous companion from game, without having to duplicate it
                 SetCompanionLevelsModded(getModCompanion, sentinelModification);
                 isModLoaded = true;
@@ -110,13 +115,14 @@ public class SentinelModificationAndNewSentinelMod : ModBaseJson<SentinelModific
                 {
                     companionsTierListsList.GetCompanionsTierList(CompanionTier.CHARACTER).Companions.Add(newCompanionData);
                 }
+                isModLoaded = true;
 
             }
-            catch
+            catch (Exception e)
             {
-                // Just passing because it found that a Companion with the same name already exists on sentinelsList of Character/AllCompanions
+                // The companion could not be built from this entry, so it is skipped
+                Debug.LogException(e);
             }
-            isModLoaded = true;
         }
         return isModLoaded;
     }

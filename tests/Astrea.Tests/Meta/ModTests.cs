@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
@@ -91,6 +92,30 @@ namespace Astrea.Tests.Meta
 
             Assert.Equal(muted, FireDie.MuteForMod);
             Assert.Equal(muted, Ward.MuteForMod);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void A_sentinel_modification_with_fewer_than_five_levels_is_skipped_and_the_other_modifications_still_load()
+        {
+            Boot();
+            CompanionData owl = Asset<CompanionData>("Owl"), cat = Asset<CompanionData>("Cat");
+            Asset<CompanionsListsList>("companionsListsList").Set("companionsLists", new[] { Asset<CompanionsList>("Sentinels").Set("companions", new List<CompanionData> { owl, cat }) });
+            string mod = Path.Combine(Projects, "Mod 1"), part = mod + @"\SentinelsModifications";
+            Directory.CreateDirectory(mod);
+            Directory.CreateDirectory(part);
+            File.WriteAllText(mod + ModBase.manifestjsonPartPath, "{\"publishedId\":\"0\",\"title\":\"Sentinels\"}");
+            string level = "{\"MaxCorruption\":\"7\",\"DieName\":\"Owl\",\"SentinelStartingEffects\":[]}";
+            foreach ((string name, int levels) in new[] { ("Owl", 3), ("Cat", 5) })
+                File.WriteAllText(Path.Combine(part, name + ".json"), "{\"SentinelName\":\"" + name + "\",\"SentinelLevels\":[" + string.Join(",", Enumerable.Repeat(level, levels)) + "]}");
+
+            ModCanvas canvas = OpenModCanvas();
+            File.WriteAllText(DataFolder + ModLoaderMod.modProjectsDisabledPartPath, "");
+
+            Asset<SentinelModificationAndNewSentinelMod>("sentinelModificationAndNewSentinelMod").Initialize(canvas, true);
+
+            Assert.Equal(new[] { 7, 7, 7, 7, 7 }, cat.CompanionLevelsModded.Select(l => l.MaxCorruption));
+            Assert.Empty(owl.CompanionLevelsModded);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
