@@ -129,7 +129,7 @@ namespace Astrea
             SetCompanionDiscoveredCountText();
 
             if(sentinelItem)
-                previewCanvas.OnMouseOverToShowSentinelPreview(sentinelItem.RuntimeCompanionReward, CompendiumItemState.Discovered);
+                previewCanvas.OnMouseOverToShowSentinelPreview(sentinelItem.RuntimeCompanionReward, sentinelItem.CompendiumItemState);
 
             ReloadAllSentinels();
         }
