@@ -163,8 +163,8 @@ namespace Astrea
 		}
 
 		/// <summary>
-		/// Keys are lowercased names, and characters without companions are left out. Add throws if
-		/// two names differ only by case.
+		/// Keys are lowercased names with spaces removed, and characters without companions are left out. Add throws if
+		/// two names differ only by case or spaces.
 		/// </summary>
 		private Dictionary<string, Character> GetAllCharactersInDictionary()
 		{
@@ -174,7 +174,7 @@ namespace Astrea
 			{
 				if (!(charactersList[i].CharacterCompanions == null))
 				{
-					dictionary.Add(charactersList[i].CharacterName.ToLower(), charactersList[i]);
+					dictionary.Add(charactersList[i].CharacterName.Replace(" ", "").ToLower(), charactersList[i]);
 				}
 			}
 			return dictionary;
