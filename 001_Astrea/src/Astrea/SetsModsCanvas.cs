@@ -134,7 +134,7 @@ namespace Astrea
 		private void Hide()
 		{
 			HideCurrentPanel();
-			fadeCanvasGroup.Fade();
+			fadeCanvasGroup.Fade(toggle: false);
 		}
 
 		private void ShowCurrentPanel()
