@@ -757,6 +757,7 @@ namespace Astrea
             textElementsInTab.Add(ApplyButton.GetComponentInChildren<TMP_Text>());
             textElementsInTab.Add(RevertButton.GetComponentInChildren<TMP_Text>());
             textElementsInTab.Add(restoreDefaultsButton.GetComponentInChildren<TMP_Text>());
+            textElementsInTab.RemoveAll((t) => t == null);
 
             TextElementsInTab = textElementsInTab.ToArray();
 
