@@ -149,7 +149,7 @@ namespace Astrea
             {
                 if (inputManager.GetInspectButtonUp())
                 {
-                    if (OnDetailButtonUp(zoomableInstance, showingCompanion))
+                    if (OnDetailButtonUp(zoomableInstance, showingCompanion, compendium))
                     {
                         return true;
                     }
