@@ -54,6 +54,7 @@ namespace Astrea
         protected bool enableUnitsMiscData;
 
         protected Coroutine animationCoroutine;
+        private MonoBehaviour animationCoroutineOwner;
         protected Coroutine visualEffectCoroutine;
 
         public MaterialPropertyBlock materialPropertyBlock;
@@ -220,6 +221,7 @@ namespace Astrea
                 if (!HasAnimation(animationType))
                     return;
 
+                animationCoroutineOwner = this;
                 animationCoroutine = StartCoroutine(InnerPlayAnimation(animationType, animationChangeType, callback));
             }
         }
@@ -228,6 +230,7 @@ namespace Astrea
         {
             if (HasAnimation(animationType) && animationCoroutine == null)
             {
+                animationCoroutineOwner = this;
                 animationCoroutine = StartCoroutine(InnerPlayAnimation(animationType, animationChangeType, callback));
                 yield return animationCoroutine;
             }
@@ -272,22 +275,28 @@ namespace Astrea
             if (!HasAnimation(animationType))
                 return;
 
-            if (animationCoroutine != null)
-                StopCoroutine(animationCoroutine);
+            StopAnimationCoroutine();
 
             // Runs on CoroutineHandler instead of this component, so the animation outlives this
-            // object being disabled. StopCoroutine here only stops coroutines this component
-            // started itself.
+            // object being disabled. The previous animation is stopped on whichever behaviour
+            // started it.
+            animationCoroutineOwner = CoroutineHandler.Instance;
             animationCoroutine = CoroutineHandler.Instance.StartCoroutine(InnerPlayAnimation(animationType, animationChangeType, callback));
+        }
+
+        private void StopAnimationCoroutine()
+        {
+            if (animationCoroutine != null && animationCoroutineOwner != null)
+                animationCoroutineOwner.StopCoroutine(animationCoroutine);
         }
 
         public IEnumerator PlayAnimationForcedCoroutine(AnimationType animationType, AnimationChangeType animationChangeType = AnimationChangeType.ReturnToPrevious, System.Action callback = null)
         {
             if (HasAnimation(animationType))
             {
-                if (animationCoroutine != null)
-                    StopCoroutine(animationCoroutine);
+                StopAnimationCoroutine();
 
+                animationCoroutineOwner = this;
                 animationCoroutine = StartCoroutine(InnerPlayAnimation(animationType, animationChangeType, callback));
                 yield return animationCoroutine;
             }
@@ -297,11 +306,11 @@ namespace Astrea
         {
             if (HasAnimation(animationType))
             {
-                if (animationCoroutine != null)
-                    StopCoroutine(animationCoroutine);
+                StopAnimationCoroutine();
 
-                // The caller's MonoBehaviour owns the coroutine, so StopCoroutine on this
-                // component does not halt it.
+                // The caller's MonoBehaviour owns the coroutine, so it is recorded as the owner
+                // that later stops it.
+                animationCoroutineOwner = mono;
                 animationCoroutine = mono.StartCoroutine(InnerPlayAnimation(animationType, animationChangeType, callback));
             }
         }
