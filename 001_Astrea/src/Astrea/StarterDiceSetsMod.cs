@@ -80,8 +80,7 @@ namespace Astrea
 
         protected override bool LoadModInfoFromMod(List<StarterDiceSetsModInfo> modInfoList, string publishedId)
         {
-            // The dictionary keys only characters that have CharacterRunes, even though dice are
-            // stored on CharacterDice.
+            // The dictionary keys only characters that have CharacterDice, where dice are stored.
             Dictionary<string, Character> allCharacters = GetAllCharactersInDictionary();
             bool isModLoaded = false;
 
@@ -192,8 +191,8 @@ namespace Astrea
         }
         #endregion
         /// <summary>
-        /// Keys are lowercased names with spaces kept. The mod side removes spaces, so names with
-        /// spaces never match. Two names that are equal after lowercasing throw on Add.
+        /// Keys are lowercased names with spaces removed, matching the mod side. Two names that are
+        /// equal after this throw on Add.
         /// </summary>
         private Dictionary<string, Character> GetAllCharactersInDictionary()
         {
@@ -202,9 +201,9 @@ namespace Astrea
 
             for (int i = 0; i < characterList.Length; i++)
             {
-                if (characterList[i].CharacterRunes != null)
+                if (characterList[i].CharacterDice != null)
                 {
-                    allCharacters.Add(characterList[i].CharacterName.ToLower(), characterList[i]);
+                    allCharacters.Add(characterList[i].CharacterName.Replace(" ", "").ToLower(), characterList[i]);
                 }
             }
 
