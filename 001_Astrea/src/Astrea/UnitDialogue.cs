@@ -44,6 +44,7 @@ namespace Astrea
         private DialogueData dialogueData;
         private bool hasDialogueData;
         private DialogueBox dialogueBox;
+        private DialogueBox lastShownDialogueBox;
         private FMOD.Studio.EventInstance unitTalkingEventInstance;
         private bool showingDialogueBox;
 
@@ -138,6 +139,7 @@ namespace Astrea
             // is enabled.
             dialogueBox.PopulateShowDialogueBoxThenHide(dialogueString, !enableDialogueBoxGameObject,
                 enableOverrideTimeToHideDialogueBox ? overrideTimeToHideDialogueBox : 0f);
+            lastShownDialogueBox = dialogueBox;
 
             if (!enableDialogueBoxGameObject) //if not enableDialogueBoxGameObject it's a worldspace dialogue box, meaning it's instantiated at the canvas root
                 //so we want to dettach the dialogue box from this gameobject
@@ -242,7 +244,7 @@ namespace Astrea
                 showingDialogueBox = true;
                 ShowDialogueBoxThenHide(dialogueString, true);
                 InvokeAlternatives.Invoke(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance,
-                    enableOverrideTimeToHideDialogueBox ? overrideTimeToHideDialogueBox : dialogueBox.TimeToHideDialogueBox, () => showingDialogueBox = false);
+                    enableOverrideTimeToHideDialogueBox ? overrideTimeToHideDialogueBox : lastShownDialogueBox.TimeToHideDialogueBox, () => showingDialogueBox = false);
             }
         }
         
