@@ -190,6 +190,7 @@ namespace Astrea
 					// moving down from index 3 gives 7, which is clamped to 5. When the list is
 					// empty the upper bound is -1, and Mathf.Clamp returns -1.
 					currentEffectInstanceIndex = Mathf.Clamp(currentEffectInstanceIndex, 0, unitEffects.activeEffectsList.Count - 1);
+					currentRowIndex = Mathf.Max(0, currentEffectInstanceIndex) / effectInstanceAmountPerLine;
 
 					if (update)
 					{
@@ -206,9 +207,9 @@ namespace Astrea
 
 		int RowIndexAmount()
 		{
-			// The result is always one more than the integer division, so 8 effects at 4 per line
-			// gives 3 rows, and 0 effects gives 1 row.
-			return unitEffects.activeEffectsList.Count / effectInstanceAmountPerLine + 1;
+			// The result is the integer division rounded up, so 8 effects at 4 per line
+			// gives 2 rows, and 0 effects gives 0 rows.
+			return (unitEffects.activeEffectsList.Count + effectInstanceAmountPerLine - 1) / effectInstanceAmountPerLine;
 		}
 
 		/// <summary>
