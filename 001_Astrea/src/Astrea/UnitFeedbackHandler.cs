@@ -171,6 +171,8 @@ namespace Astrea
         {
             // Runs the queue through the game's action queue instead of the CoroutineHandler, so
             // no handle is stored and SpawnFeedbackCoroutine stays null during that run.
+            if (spawnFeedbackCoroutine != null || spawnFeedbackCoroutineRunning) return;
+            spawnFeedbackCoroutineRunning = true;
             ReferenceSingleton<GameStateManager>.Instance.ActionsQueueState.EnqueueAction(FeedbacksCoroutine());
         }
 
