@@ -60,6 +60,7 @@ namespace Astrea
         private float perspectiveToOrthographicCameraAmount = 1.034f;
         private Transform skeletonTransform => spriteControl.SkeletonTransform;
         private Vector3 idlePosition;
+        private Vector3 lungedPosition = Vector3.one * 100000;
         protected virtual Vector3 GetDiceHeightAdjustment()
         {
             return Vector3.zero;
@@ -74,8 +75,10 @@ namespace Astrea
         {
             // Vector3.one * 100000 marks that the idle pose has not been captured yet.
             // ActivationAnimation records the real skeleton position the first time it runs after
-            // this reset.
-            idlePosition = Vector3.one * 100000;
+            // this reset. A skeleton still where the last lunge left it is first put back on the
+            // idle pose; one placed anew since (spawn, new slot) is left where it is.
+            if (lungedPosition != Vector3.one * 100000 && skeletonTransform.position == lungedPosition) skeletonTransform.position = idlePosition;
+            lungedPosition = idlePosition = Vector3.one * 100000;
             actionValueModifiers.Clear();
             hideDiceFace = false;
             // When asked, the boost die is pooled first. A surviving basic die is then moved back
@@ -437,8 +440,9 @@ namespace Astrea
             {
                 skeletonTransform.position = Vector3.Lerp(startingPosition, finalPosition, v);
             }));
+            lungedPosition = skeletonTransform.position;
             // The dice action fires only after the lunge finishes. The skeleton is left at the
-            // final position until the next activation resets it.
+            // final position until the next activation or initialization resets it.
             activateDiceAction?.Invoke();
         }
     }
