@@ -423,7 +423,7 @@ namespace Astrea
 					{
 						// With both difficulties the first blessing gives 1, so right wraps to the
 						// right bar every 12 items, and also wraps from the last item.
-						int horizontalIndex = upperHUDNavigationLeftIndex - totalDifficulties + 1;
+						int horizontalIndex = upperHUDNavigationLeftIndex - totalDifficulties - modifiersCount + 1;
 						//The ones that are divisible by numTotalBlessingsByLine. [12,24,36,...]
 
 						if ((horizontalIndex % totalBlessingByLine == 0) || (upperHUDNavigationLeftIndex == leftUpperHUDHorizontalZoomableInstanceList.Count - 1))
@@ -441,7 +441,7 @@ namespace Astrea
 					{
 						//0 - 11 | 12 - 23 | 24 - 35
 
-						int horizontalIndex = upperHUDNavigationLeftIndex - totalDifficulties + 1;
+						int horizontalIndex = upperHUDNavigationLeftIndex - totalDifficulties - modifiersCount + 1;
 
 						int divisionNumber = horizontalIndex / totalBlessingByLine;
 
@@ -459,7 +459,7 @@ namespace Astrea
 
 						if ((horizontalIndex % horizontalIndexModify == 0) || (horizontalIndex - 1) == 0)
 						{
-							if (totalDifficulties > 0)
+							if (totalDifficulties + modifiersCount > 0)
 							{
 								upperHUDNavigationLeftIndex = maxIndexDifficulty;
 							}
@@ -565,11 +565,11 @@ namespace Astrea
 
 		void RightUpperHUDNavigationMovement()
 		{
-			// Down cancels the focus, but execution continues. A simultaneous horizontal input
-			// then reads a null instance and would throw.
+			// Down cancels the focus and stops here, since no side is focused afterwards.
 			if (inputManager.GetVerticalAxisDown())
 			{
 				CancelUpperHUDNavigationGoToNormalNavigation();
+				return;
 			}
 
 			int intent = 0;
@@ -600,9 +600,9 @@ namespace Astrea
 
 						// Left from the first right item enters the left bar at the end of the
 						// first blessing row, or at the last item when there is a single row.
-						if (leftUpperHUDHorizontalZoomableInstanceList.Count - totalDifficulties > totalBlessingByLine)
+						if (leftUpperHUDHorizontalZoomableInstanceList.Count - totalDifficulties - modifiersCount > totalBlessingByLine)
 						{
-							upperHUDNavigationLeftIndex = totalDifficulties + totalBlessingByLine - 1;
+							upperHUDNavigationLeftIndex = totalDifficulties + modifiersCount + totalBlessingByLine - 1;
 						}
 						else
 						{
