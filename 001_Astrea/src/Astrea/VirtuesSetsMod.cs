@@ -188,7 +188,7 @@ namespace Astrea
                 if (characterList[i].CharacterRunes == null)
                     continue;
 
-                allCharacters.Add(characterList[i].CharacterName.ToLower(), characterList[i]);
+                allCharacters.Add(characterList[i].CharacterName.Replace(" ", "").ToLower(), characterList[i]);
             }
 
             return allCharacters;
