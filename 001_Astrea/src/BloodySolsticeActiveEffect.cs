@@ -37,8 +37,7 @@ public class BloodySolsticeActiveEffect : Effect
         // Pulses the effect icon before resolution.
         effectOwner.GetComponent<UnitEffects>().IsEffectActive(this, true);
 
-        // vfx stays null when no holder is found, so later VFX calls assume one exists while VFX
-        // is enabled.
+        // vfx stays null when no holder is found, so later VFX calls run only when one exists.
         GameObject vfx = null;
         if (IsVFXEnabled())
         {
@@ -56,7 +55,7 @@ public class BloodySolsticeActiveEffect : Effect
         bool soulHeatRequirementNotMatch = soulHeat.SoulHeatCounter != effectAmount && currentCorruptedAnimals.IsAnyEnemyActive();
         if (soulHeatRequirementNotMatch)
         {
-            if (IsVFXEnabled())
+            if (vfx != null)
             {
                 vfx.GetComponent<ParticleEmissionController>().SetActive(false);
             }
@@ -74,7 +73,7 @@ public class BloodySolsticeActiveEffect : Effect
             PlayEffectActivationSFX();
         }
 
-        if (IsVFXEnabled())
+        if (vfx != null)
         {
             string animatorTrigger = "";
 

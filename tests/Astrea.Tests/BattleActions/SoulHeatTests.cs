@@ -44,6 +44,20 @@ namespace Astrea.Tests.BattleActions
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        [Fact]
+        public void Bloody_solstice_with_vfx_on_but_no_vfx_held_still_resolves_and_is_removed()
+        {
+            BloodySolsticeActiveEffect solstice = PlayerEffects.PlayerEffectsList.BloodySolsticeActiveEffect.Set("enableVFX", true);
+            BattleRig.EffectFeedback(PlayerEffects);
+            PlayerEffects.AddEffect(solstice, 5);
+            heat.ModifySoulHeat(5);
+
+            solstice.ActivateEffect(5, battle.Player);
+
+            Assert.True(EngineLoop.RunUntil(() => !PlayerEffects.IsPlayerBloodySolstice(), 600));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         [Theory]
         [InlineData(8, 5, 10)]
         [InlineData(2, -5, 0)]
