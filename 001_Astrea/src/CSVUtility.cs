@@ -1,3 +1,4 @@
+using System.Globalization;
 using Astrea;
 using UnityEngine;
 
@@ -36,9 +37,9 @@ public static class CSVUtility
         output = new float[split.Length];
         for (int i = 0; i < split.Length; i++)
         {
-            // float.TryParse uses the current culture, so the accepted decimal separator depends
-            // on the machine.
-            float.TryParse(split[i], out output[i]);
+            // float.TryParse uses the invariant culture, so the accepted decimal separator is '.'
+            // on every machine.
+            float.TryParse(split[i], NumberStyles.Float, CultureInfo.InvariantCulture, out output[i]);
         }
     }
 
