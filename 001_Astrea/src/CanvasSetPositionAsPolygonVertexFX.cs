@@ -41,10 +41,10 @@ public class CanvasSetPositionAsPolygonVertexFX : BaseRectTransformFX
     {
         if (vertexCount >= 3)
         {
-            SetFromAngle(rectTransform, i * 2f * Mathf.PI / vertexCount);
             // Adding vertexCount keeps the result non-negative, so 0 steps back to vertexCount -
             // 1.
             i = (i - 1 + vertexCount) % vertexCount;
+            SetFromAngle(rectTransform, ((i - 1 + vertexCount) % vertexCount) * 2f * Mathf.PI / vertexCount);
             OnComplete?.Invoke();
         }
 
