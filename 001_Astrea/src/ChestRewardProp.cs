@@ -57,12 +57,9 @@ public class ChestRewardProp : MonoBehaviour
         skeletonAnimation.AnimationState.TimeScale = 0f;
         shadow.gameObject.SetActive(!epicDie);
         
-        if (epicDie)
-        {
-            // Resets alpha to opaque because a previous golden use of this pooled object faded it
-            // to transparent.
-            skeletonMeshRenderer.SetRendererColor(mpb, Color.white);
-        }
+        // Resets alpha to opaque because a previous golden use of this pooled object faded it
+        // to transparent.
+        skeletonMeshRenderer.SetRendererColor(mpb, Color.white);
 
         // A corrupted chest battle leaves the chest closed; a caller has to start the coroutine
         // later.
@@ -135,6 +132,11 @@ public class ChestRewardProp : MonoBehaviour
 
     public void OnEnteredMap()
     {
+        if (playChestRewardPropAnimationCoroutine != null)
+        {
+            StopCoroutine(playChestRewardPropAnimationCoroutine);
+            playChestRewardPropAnimationCoroutine = null;
+        }
         ReferenceSingleton<PoolHandler>.Instance.StoreObject(gameObject);
     }
 }
