@@ -328,8 +328,8 @@ public class DiceCanvas : MonoBehaviour
 
     /// <summary>
     /// Spawns countSpawns items per frame. With 45 dice and 20 per chunk, the passes spawn 20, 20,
-    /// 5, then 0, and the empty pass ends the loop. The first pass reads child 0 of content, so it
-    /// expects at least one item.
+    /// 5, then 0, and the empty pass ends the loop. The first pass reads child 0 of content when
+    /// there is at least one item.
     /// </summary>
     IEnumerator SpawnInChunksRoutine(int countSpawns)
     {
@@ -354,7 +354,7 @@ public class DiceCanvas : MonoBehaviour
                 isFinished = false;
             }
 
-            if (isFirstChunk)
+            if (isFirstChunk && currentDiceList.Count > 0)
             {
                 isFirstChunk = false;
                 DiceItem firstDiceItem = content.GetChild(0).GetComponent<DiceItem>();
