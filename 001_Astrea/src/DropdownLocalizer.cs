@@ -29,7 +29,13 @@ public class DropdownLocalizer : MonoBehaviour
         }
         tmpDropdown.options = optionDatas;
 
+        LocalizationSettings.SelectedLocaleChanged -= ChangedLocale;
         LocalizationSettings.SelectedLocaleChanged += ChangedLocale;
+    }
+
+    private void OnDestroy()
+    {
+        LocalizationSettings.SelectedLocaleChanged -= ChangedLocale;
     }
 
     private void ChangedLocale(Locale newLocale)
