@@ -5,7 +5,10 @@ public class ExtRandom
     public static void RandomizeSeed()
     {
         // Seeds from clock and uptime, then reseeds from the first seed's random output.
-        Random.InitState(System.Math.Abs(((int)(System.DateTime.Now.Ticks % 2147483648L) - (int)(Time.realtimeSinceStartup + 2000)) / (System.DateTime.Now.Day - (int)System.DateTime.Now.DayOfWeek * System.DateTime.Now.DayOfYear)));
+        int divisor = System.DateTime.Now.Day - (int)System.DateTime.Now.DayOfWeek * System.DateTime.Now.DayOfYear;
+        if (divisor == 0)
+            divisor = 1;
+        Random.InitState(System.Math.Abs(((int)(System.DateTime.Now.Ticks % 2147483648L) - (int)(Time.realtimeSinceStartup + 2000)) / divisor));
         Random.InitState((int)System.Math.Abs((long)(Random.value * System.DateTime.Now.Ticks * Random.Range(0, 2) + Random.value * Time.realtimeSinceStartup * Random.Range(1f, 3f)) + 1));
     }
 
