@@ -89,8 +89,8 @@ internal class MapScroll : MonoBehaviour
         }
 
         AnimateScrollToPosition(
-            GetScrollPosition(topLimit.position) + Vector2.up * 10,
-            GetScrollPosition(bottomLimit.position),
+            (Vector2)bottomLimit.position,
+            (Vector2)topLimit.position + Vector2.up * 10,
             topBotton,
             topBottomScrollDelay,
             () =>
