@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
@@ -29,6 +30,8 @@ public class CanvasRectTranslateRectFX : BaseRectTransformFX
     [SerializeField, Tooltip("Target anchoredPosition at end.")]
     public Vector2 PositionEnd = Vector2.zero;
 
+    private readonly Dictionary<RectTransform, DG.Tweening.Tween> activeTweens = new Dictionary<RectTransform, DG.Tweening.Tween>();
+
     /// <summary>
     /// The coroutine ends one frame after starting the tween; wait on OnComplete, not the
     /// coroutine, to know when motion ends.
@@ -52,9 +55,11 @@ public class CanvasRectTranslateRectFX : BaseRectTransformFX
     /// </summary>
     void Tween(RectTransform rectTransform, UnityEvent OnComplete, Vector3 position, Ease easing)
     {
-        // No tween is killed first, so playing again before the last one finishes leaves two
-        // tweens driving the same rect.
-        DOTween.To(
+        // A tween still running on this rect is killed first, so only one tween drives it.
+        if (activeTweens.TryGetValue(rectTransform, out var running) && running.IsActive())
+            running.Kill();
+
+        activeTweens[rectTransform] = DOTween.To(
                 () => rectTransform.anchoredPosition,
                 (Vector2 pos) => rectTransform.anchoredPosition = pos,
                 (Vector2)position,
@@ -64,6 +69,7 @@ public class CanvasRectTranslateRectFX : BaseRectTransformFX
                 .SetEase(easing))
             .OnComplete(() =>
             {
+                activeTweens.Remove(rectTransform);
                 OnComplete?.Invoke();
             });
     }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -46,6 +47,8 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
     [SerializeField, Tooltip("Target scale at start.")]
     public Vector3 ScaleEnd = Vector3.one;
 
+    private readonly Dictionary<RectTransform, DG.Tweening.Tween[]> activeTweens = new Dictionary<RectTransform, DG.Tweening.Tween[]>();
+
     public override IEnumerator Play(RectTransform rectTransform, UnityEvent OnComplete)
     {
         TryReset(rectTransform, PositionStart, RotationStart, ScaleStart);
@@ -80,7 +83,12 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
     /// </summary>
     void Tween(RectTransform rectTransform, UnityEvent OnComplete, Vector3 position, Quaternion rotation, Vector3 scale, Ease easing)
     {
-        DOTween.To(() => rectTransform.anchoredPosition,
+        if (activeTweens.TryGetValue(rectTransform, out var running))
+            foreach (var runningTween in running)
+                if (runningTween.IsActive())
+                    runningTween.Kill();
+
+        var move = DOTween.To(() => rectTransform.anchoredPosition,
             (pos) => rectTransform.anchoredPosition = pos,
             (Vector2)position,
             Duration)
@@ -90,7 +98,7 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
 
         // Rotation is tweened through Euler angles toward rotation.eulerAngles, not by spherical
         // interpolation.
-        DOTween.To(() => rectTransform.rotation,
+        var turn = DOTween.To(() => rectTransform.rotation,
             (rot) => rectTransform.rotation = rot,
             rotation.eulerAngles,
             Duration).SetAs(new TweenParams()
@@ -98,13 +106,15 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
         .SetEase(easing));
 
         // Only this last tween carries the OnComplete callback, so it is invoked once per play.
-        DOTween.To(() => rectTransform.localScale,
+        var grow = DOTween.To(() => rectTransform.localScale,
             (s) => rectTransform.localScale = s,
             scale, Duration)
         .SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => OnComplete?.Invoke());
+        .OnComplete(() => { activeTweens.Remove(rectTransform); OnComplete?.Invoke(); });
+
+        activeTweens[rectTransform] = new DG.Tweening.Tween[] { move, turn, grow };
     }
 
     void TryReset(RectTransform rectTransform, Vector3 position, Quaternion rotation, Vector3 scale)

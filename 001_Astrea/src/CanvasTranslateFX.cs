@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -28,6 +29,8 @@ public class CanvasTranslateFX : BaseRectTransformFX
     
     [SerializeField, Tooltip("Target anchoredPosition at end.")]
     public Vector2 PositionEnd = Vector2.zero;
+
+    private readonly Dictionary<RectTransform, DG.Tweening.Tween> activeTweens = new Dictionary<RectTransform, DG.Tweening.Tween>();
 
     public override IEnumerator Play(RectTransform rectTransform, UnityEvent OnComplete)
     {
@@ -60,15 +63,18 @@ public class CanvasTranslateFX : BaseRectTransformFX
     /// </summary>
     void Tween(RectTransform rectTransform, UnityEvent OnComplete, Vector3 position, Ease easing)
     {
+        if (activeTweens.TryGetValue(rectTransform, out var running) && running.IsActive())
+            running.Kill();
+
         // Only anchoredPosition is driven; the Vector3 argument drops its z here.
-        DOTween.To(() => rectTransform.anchoredPosition,
+        activeTweens[rectTransform] = DOTween.To(() => rectTransform.anchoredPosition,
             (pos) => rectTransform.anchoredPosition = pos,
             (Vector2)position,
             Duration)
         .SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => OnComplete?.Invoke());
+        .OnComplete(() => { activeTweens.Remove(rectTransform); OnComplete?.Invoke(); });
     }
 
     void TryReset(RectTransform rectTransform, Vector3 position)

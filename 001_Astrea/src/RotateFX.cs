@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -28,6 +29,8 @@ public class RotateFX : BaseTransformFX
 
     [SerializeField, Tooltip("Target rotation at end.")]
     public Quaternion RotationEnd = Quaternion.identity;
+
+    private readonly Dictionary<Transform, DG.Tweening.Tween> activeTweens = new Dictionary<Transform, DG.Tweening.Tween>();
 
     public override IEnumerator Play(Transform transform, UnityEvent OnComplete)
     {
@@ -61,13 +64,16 @@ public class RotateFX : BaseTransformFX
     /// </summary>
     void Tween(Transform transform, UnityEvent OnComplete, Quaternion rotation, Ease easing)
     {
-        DOTween.To(() => transform.rotation,
+        if (activeTweens.TryGetValue(transform, out var running) && running.IsActive())
+            running.Kill();
+
+        activeTweens[transform] = DOTween.To(() => transform.rotation,
             (rot) => transform.rotation = rot,
             rotation.eulerAngles,
             Duration).SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => OnComplete?.Invoke());
+        .OnComplete(() => { activeTweens.Remove(transform); OnComplete?.Invoke(); });
     }
 
     void TryReset(Transform transform, Quaternion rotation)

@@ -71,6 +71,11 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        public static bool IsActive(this Tween t) => t != null && t.active;
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T SetAs<T>(this T t, TweenParams tweenParams) where T : Tween { tweenParams.ApplyTo(t); return t; }
