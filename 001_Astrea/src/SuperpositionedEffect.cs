@@ -65,7 +65,7 @@ public class SuperpositionedEffect : Effect
             newBattleActionName = battleAction.name.Replace("CorruptionSource", "");
 
             // Can be Corrupt or Purify, so remove
-            if (battleAction.name.Contains("Corrupt"))
+            if (newBattleActionName.Contains("Corrupt"))
             {
                 newBattleActionName = newBattleActionName.Replace("Corrupt", "Confuse");
             }
