@@ -27,7 +27,7 @@ public static class Vector2Extensions
 
     public static Vector2 Rotate90CCW(this Vector2 dir) => new Vector2(-dir.y, dir.x);
 
-    public static void Invert(this Vector2 vector)
+    public static void Invert(this ref Vector2 vector)
     {
         vector.x = -vector.x;
         vector.y = -vector.y;

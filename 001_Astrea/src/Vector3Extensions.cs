@@ -42,7 +42,7 @@ public static class Vector3Extensions
 
     public static Vector3 Rotate90CCW(this Vector3 dir) => new Vector3(-dir.y, dir.x);
 
-    public static void Invert(this Vector3 vector)
+    public static void Invert(this ref Vector3 vector)
     {
         vector.x = -vector.x;
         vector.y = -vector.y;
