@@ -68,7 +68,7 @@ public class AGCore : AGSingletonMonoBehaviour<AGCore>
         NotifyAndWait();
     }
 
-    private void NotifyAndWait()
+    private async void NotifyAndWait()
     {
         Log.Debug($"OnRequestQuit START");
 
@@ -86,11 +86,11 @@ public class AGCore : AGSingletonMonoBehaviour<AGCore>
                 Log.Debug($"OnRequestQuit finished {count}/{totalQuitTasks} tasks");
             });
 
-            Task.Run(() =>
+            await Task.Run(async () =>
             {
                 while (count < totalQuitTasks)
                 {
-                    Task.Yield();
+                    await Task.Yield();
                 }
             });
 

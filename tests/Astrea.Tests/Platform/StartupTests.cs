@@ -52,14 +52,18 @@ namespace Astrea.Tests.Platform
             StartLibrary();
             int first = 0, second = 0;
             core.OnRequestQuit += done => { first++; done(); };
-            core.OnRequestQuit += done => { second++; done(); };
+            System.Action finish = null;
+            core.OnRequestQuit += done => { second++; finish = done; };
 
-            core.RequestQuit();
-            core.RequestQuit();
+            OnMainThread(() => { core.RequestQuit(); core.RequestQuit(); });
+            EngineLoop.Run(3);
 
             Assert.Equal((1, 1), (first, second));
             Assert.True(core.IsQuitting);
-            Assert.True(Application.IsQuitting);
+            // The application quits only once every subscriber has called back.
+            Assert.False(Application.IsQuitting);
+            finish();
+            Assert.True(Pump(() => Application.IsQuitting));
         }
     }
 }
