@@ -62,21 +62,22 @@ public class AGPlatformManager : AGSingletonMonoBehaviour<AGPlatformManager>
 
     public void Update()
     {
-        // Delayed setup actions run once, on the first Update; any registered afterwards are
-        // queued and never run.
+        // Delayed setup actions run on the first Update; any registered afterwards run on the
+        // next Update.
         if (!_isReady)
         {
             Log.Debug("DelayedSetupActions START");
-            // An action that registers another action during this loop modifies the queue and
-            // throws InvalidOperationException.
-            foreach (var action in _delayedSetupActions)
-            {
-                action.Invoke();
-            }
-
-            _delayedSetupActions.Clear();
-            _isReady = true;
         }
+
+        // An action that registers another action during this loop is queued and run in the
+        // same loop.
+        while (_delayedSetupActions.Count > 0)
+        {
+            _delayedSetupActions.Dequeue().Invoke();
+        }
+
+        _delayedSetupActions.Clear();
+        _isReady = true;
 
         OnAgPlatformUpdate?.Invoke();
     }

@@ -29,13 +29,13 @@ namespace Astrea.Tests.Platform
         }
 
         [Fact]
-        public void Delayed_setup_actions_run_once_on_the_first_update_only()
+        public void Delayed_setup_actions_run_once_on_the_next_update()
         {
             var manager = StartLibrary();
             int late = 0;
             manager.RegisterDelayedSetupActions(() => late++);
             EngineLoop.Run(2);
-            Assert.Equal(0, late);
+            Assert.Equal(1, late);
 
             Restart();
             manager = AGSingletonMonoBehaviour<AGPlatformManager>.Instance;
