@@ -160,8 +160,8 @@ internal class AGPlatformPersistency : AGSingletonMonoBehaviour<AGPlatformPersis
     public AGSaveResult SaveSync(string fileName, SaveMetaData saveMetaData, byte[] saveData)
     {
         NoThreadLog.Debug($"{nameof(SaveSync)} fileName:{fileName} saveSize:{saveData.LongLength} {nameof(ReadWriteLock.EnterWriteLock)}");
-        // The write lock is taken before the save starts and released only in SaveContinuation, so
-        // every path that reaches here must reach that continuation or later locks will block.
+        // The write lock is taken before the save starts and released in SaveContinuation, or
+        // before rethrowing if the wait throws, so later locks do not block.
         ReadWriteLock.EnterWriteLock();
         Persistency.PreSave();
 
@@ -169,7 +169,16 @@ internal class AGPlatformPersistency : AGSingletonMonoBehaviour<AGPlatformPersis
         // its own failures and returns Failure, so Wait does not throw for I/O errors.
         var task = Task.Run(async () => { return await SaveAsync(fileName, saveMetaData, saveData); });
 
-        task.Wait();
+        try
+        {
+            task.Wait();
+        }
+        catch (Exception)
+        {
+            Persistency.PostSave();
+            ReadWriteLock.ExitWriteLock();
+            throw;
+        }
 
         // Must run on the thread that entered the write lock, because ReaderWriterLockSlim only
         // lets the owning thread exit it.
@@ -179,6 +188,7 @@ internal class AGPlatformPersistency : AGSingletonMonoBehaviour<AGPlatformPersis
 
     public void Save<TState>(TState state, string fileName, SaveMetaData saveMetaData, byte[] saveData, Action<TState, AGSaveResult> onComplete)
     {
+        var lockTaken = false;
         try
         {
             var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
@@ -187,10 +197,11 @@ internal class AGPlatformPersistency : AGSingletonMonoBehaviour<AGPlatformPersis
             // scheduler so the exit happens on the same thread that entered.
             ReadWriteLock.EnterWriteLock();
             Persistency.PreSave();
+            lockTaken = true;
 
 
             // SaveAsync throws synchronously for a missing or reserved Title, after the lock is
-            // already held; the catch below then reports Failure without calling SaveContinuation.
+            // already held; the catch below then releases it and reports Failure without calling SaveContinuation.
             SaveAsync(fileName, saveMetaData, saveData).ContinueWith(saveTaskRes =>
             {
                 SaveContinuation(fileName, saveTaskRes);
@@ -199,6 +210,11 @@ internal class AGPlatformPersistency : AGSingletonMonoBehaviour<AGPlatformPersis
         }
         catch (Exception)
         {
+            if (lockTaken)
+            {
+                Persistency.PostSave();
+                ReadWriteLock.ExitWriteLock();
+            }
             onComplete?.Invoke(state, AGSaveResult.Failure);
         }
     }

@@ -85,6 +85,14 @@ namespace Astrea.Tests.Platform
 
             Assert.Equal(AGSaveResult.Failure, result);
             Assert.False(File.Exists(Path.Combine(DataPath, "slot3.save")));
+
+            // A refused save lets go of the lock, so the saves after it still go through.
+            result = null;
+            OnMainThread(() => saves.Save(0, "slot4", Slot, new byte[1], (s, r) => result = r));
+            Assert.True(Pump(() => result != null));
+            Assert.Equal(AGSaveResult.Success, result);
+            Assert.Throws<AggregateException>(() => saves.SaveSync("slot5", AGPlayerPrefs.AllGameSettingsBinarySlotMetaData, new byte[1]));
+            Assert.Equal(AGSaveResult.Success, saves.SaveSync("slot5", Slot, new byte[1]));
         }
 
         [Theory]
