@@ -59,15 +59,18 @@ public class AGThreadLogManager : AGSingletonMonoBehaviour<AGThreadLogManager>
             // such a pass simply loops again.
             if (Messages.TryDequeue(out var message))
             {
-                // Only DEBUG reaches the log; WARNING, ERROR and INFO messages are dequeued and
-                // dropped.
+                // Each message goes through Log at its own level, so WARNING, ERROR and INFO are
+                // written where AGLog keeps them (editor and development builds), like other AGLog output.
                 switch (message.logLevel)
                 {
                     case LogLevel.WARNING:
+                        Log.Warning(message.text);
                         break;
                     case LogLevel.ERROR:
+                        Log.Error(message.text);
                         break;
                     case LogLevel.INFO:
+                        Log.Info(message.text);
                         break;
                     case LogLevel.DEBUG:
                         Log.Debug(message.text);
