@@ -44,9 +44,9 @@ public class CullingManager : AGSingletonMonoBehaviour<CullingManager>
 				var cullableRenderer = gO.GetComponent<Renderer>();
 				if (cullableRenderer)
 				{
-					// Example: extents (1, 2), scale (1, 1) gives sqrt(1 + 4) ≈ 2.24. Objects with
+					// Example: world extents (1, 2, 0) gives sqrt(1 + 4) ≈ 2.24. Objects with
 					// neither a light nor a renderer keep radius 1.
-					objRadius = Mathf.Sqrt(Mathf.Pow(cullableRenderer.bounds.extents.x, 2) * cullableRenderer.gameObject.transform.localScale.x + Mathf.Pow(cullableRenderer.bounds.extents.y, 2) * cullableRenderer.gameObject.transform.localScale.y); // extents is half the size of the bounding box
+					objRadius = cullableRenderer.bounds.extents.magnitude; // extents is half the size of the bounding box
 				}
 			}
 

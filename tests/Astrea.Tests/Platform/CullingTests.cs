@@ -31,7 +31,7 @@ namespace Astrea.Tests.Platform
             Seen(1, false);
             Seen(2, false);
 
-            Assert.Equal(new[] { Mathf.Sqrt(5f), Mathf.Sqrt(2f), 4f }, culling.cullablesRadius);
+            Assert.Equal(new[] { Mathf.Sqrt(5f), Mathf.Sqrt(3f), 4f }, culling.cullablesRadius);
             Assert.Equal(3, culling.all.Length);
             Assert.Equal((true, false, true), (near.activeSelf, far.activeSelf, lamp.gameObject.activeSelf));
             Seen(1, true);
