@@ -86,8 +86,8 @@ namespace Astrea
             // the counter is restored.
             yield return InvokeAlternatives.WaitForFrames(3);
 
-            // While in state two, or while the form change is still running, the counter is not
-            // restored, so Crimson Equinox only recharges in state one.
+            // While in state one, or while the form change is still running, the counter is not
+            // restored, so Crimson Equinox only recharges in state two.
             if (!singularityGoddessEffect.StateOne && !singularityGoddessEffect.ChangingAstreaState)
             {
                 unitEffects.RemoveEffect(this, false);
