@@ -585,15 +585,18 @@ namespace Astrea
                 if (!virtuousWarriorAchievementData.IsUnlocked())
                 {
                     AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount++;
-                    if (AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount >= virtuousWarriorAchievementData.AchievementVariableAmount)
+                    AssetsReference.Instance.PlayerRunData.VirtuesUsedAmountAchievement++;
+                    if (AssetsReference.Instance.PlayerRunData.VirtuesUsedAmountAchievement >= virtuousWarriorAchievementData.AchievementVariableAmount)
                     {
                         virtuousWarriorAchievementData.Unlock(true);
                     }
                 }
-
-                // This increment also runs after the achievement is unlocked, so while locked each
-                // virtue adds 2 to VirtuesUsedAmount.
-                AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount++;
+                else
+                {
+                    // This increment runs after the achievement is unlocked, so each virtue still
+                    // adds 1 to VirtuesUsedAmount.
+                    AssetsReference.Instance.PlayerRunData.VirtuesUsedAmount++;
+                }
             }
         }
 

@@ -18,6 +18,8 @@ namespace Astrea
 
         private InputManager inputManager => ReferenceSingleton<InputManager>.Instance;
 
+        private bool joystickInputSuspended;
+
         /// <summary>
         /// Counts as "in battle" only while choosing an action and the joystick map view is not
         /// open.
@@ -47,8 +49,9 @@ namespace Astrea
                 ShortcutButtonPressedClosePanel();
             };
             // Everything below is joystick-only: the focus is reset to the first modifier, and
-            // battle or HUD input is suspended while the panel is open.
-            if (!inputManager.IsJoystickBeingUsed) return;
+            // battle or HUD input is suspended while the panel is open. With no active modifier
+            // the only row is empty, so there is nothing to focus.
+            if (!inputManager.IsJoystickBeingUsed || modifierHorizontalLayoutListList[0].Count == 0) return;
 
             currentModifierElementIndex = 0;
             currentModifierLineIndex = 0;
@@ -63,10 +66,11 @@ namespace Astrea
             {
                 inputManager.UpperHUDJoystickInput.SetModifiersPanelOn(true);
             }
-            // These subscriptions are removed in OnHideModifiersPanel, but only when the joystick
-            // is still in use at hide time.
+            // These subscriptions are removed in OnHideModifiersPanel, whenever they were added
+            // at show time.
             inputManager.OnAfterOptionPressed += OnAfterOptionPressed;
             inputManager.OnAfterResumePressed += OnAfterResumePressed;
+            joystickInputSuspended = true;
         }
 
         private void ShortcutButtonPressedClosePanel()
@@ -83,7 +87,8 @@ namespace Astrea
             isOnModifierPanel = false;
             ReferenceSingleton<InputManager>.Instance.OpenedUICloseItAction = null;
 
-            if (!ReferenceSingleton<InputManager>.Instance.IsJoystickBeingUsed) return;
+            if (!joystickInputSuspended) return;
+            joystickInputSuspended = false;
 
             currentZoomableInstance.OnMouseExit();
             inputManager.OnAfterOptionPressed -= OnAfterOptionPressed;

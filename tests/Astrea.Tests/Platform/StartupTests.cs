@@ -29,13 +29,13 @@ namespace Astrea.Tests.Platform
         }
 
         [Fact]
-        public void Delayed_setup_actions_run_once_on_the_first_update_only()
+        public void Delayed_setup_actions_run_once_on_the_next_update()
         {
             var manager = StartLibrary();
             int late = 0;
             manager.RegisterDelayedSetupActions(() => late++);
             EngineLoop.Run(2);
-            Assert.Equal(0, late);
+            Assert.Equal(1, late);
 
             Restart();
             manager = AGSingletonMonoBehaviour<AGPlatformManager>.Instance;
@@ -52,14 +52,18 @@ namespace Astrea.Tests.Platform
             StartLibrary();
             int first = 0, second = 0;
             core.OnRequestQuit += done => { first++; done(); };
-            core.OnRequestQuit += done => { second++; done(); };
+            System.Action finish = null;
+            core.OnRequestQuit += done => { second++; finish = done; };
 
-            core.RequestQuit();
-            core.RequestQuit();
+            OnMainThread(() => { core.RequestQuit(); core.RequestQuit(); });
+            EngineLoop.Run(3);
 
             Assert.Equal((1, 1), (first, second));
             Assert.True(core.IsQuitting);
-            Assert.True(Application.IsQuitting);
+            // The application quits only once every subscriber has called back.
+            Assert.False(Application.IsQuitting);
+            finish();
+            Assert.True(Pump(() => Application.IsQuitting));
         }
     }
 }

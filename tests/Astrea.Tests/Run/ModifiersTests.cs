@@ -48,6 +48,21 @@ namespace Astrea.Tests.Run
             Assert.Equal((300, 1), (RunData.CurrentGold, RunData.CurrentPlayerMaxHearts));
         }
 
+        [Fact]
+        public void The_battle_view_opens_with_a_gamepad_while_no_modifier_is_active()
+        {
+            MainMenu();
+            ModifiersPanel panel = ModifiersTab(battle: true);
+            EngineLoop.Run(2);
+            A<GalreNia.Variables.BoolReference>("isJoystickBeingUsedBoolReference").Set("value", true);
+
+            panel.OnShowModifiersPanel();
+            EngineLoop.Run(2);
+
+            Assert.Empty(Handler.ActiveRunModifiers);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         static string[] Selected(ModifiersPanel panel) => panel.GetRunCustomizationActiveRunModifiers().Select(m => m.name).ToArray();
 
         [Fact]
@@ -114,6 +129,26 @@ namespace Astrea.Tests.Run
             Assert.Equal(customized, Save.HasVirtuesRunCustomizationBattleSaveKey("Moonie"));
             if (customized) Assert.Equal("Reroll0", Save.LoadVirtuesRunCustomizationBattle("Moonie").RuneActionFaceSaves[0].BattleActionName);
             Assert.Empty(Save.LoadModifiersRunCustomizationBattle("Moonie"));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void A_run_started_with_a_virtues_customization_of_fewer_slots_continues_after_a_restart()
+        {
+            MainMenu();
+            RuneSaves virtues = new RuneSaves();
+            virtues.RuneActionFaceSaves.Add(new RuneActionFaceSave("Reroll", "Reroll0", 1));
+            Save.SaveVirtuesRunCustomization(virtues, "Moonie");
+            StartRun();
+
+            Restart();
+            MainMenu();
+            Controller.ContinueGame();
+            Assert.True(EngineLoop.RunUntil(GameScenesUtils.IsBattleScene, 600));
+            EngineLoop.Run(5);
+
+            Assert.Single(A<PlayerCurrentRunes>("playerCurrentRunes").Runes);
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
