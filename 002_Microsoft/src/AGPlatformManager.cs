@@ -76,7 +76,6 @@ public class AGPlatformManager : AGSingletonMonoBehaviour<AGPlatformManager>
             _delayedSetupActions.Dequeue().Invoke();
         }
 
-        _delayedSetupActions.Clear();
         _isReady = true;
 
         OnAgPlatformUpdate?.Invoke();
