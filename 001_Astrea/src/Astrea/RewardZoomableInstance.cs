@@ -73,11 +73,6 @@ namespace Astrea
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            if (CheckIfZoom() == false)
-            {
-                base.OnMouseExit();
-                return;
-            }
             base.OnMouseExit();
         }
 
