@@ -221,25 +221,25 @@ namespace Astrea
                 // two short words, so it stays as it is.
                 if (wordsEnumIndex.Count == 1 && wordsEnumIndex.First() == wordsEnum.Length - 1)
                 {
-                    string englishTitle2 = "";
+                    string reflowedName = "";
                     string spaceLocalized = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedSpace();
                     for (int i = 0; i < wordsEnum.Length; i++)
                     {
                         if (i == wordsEnum.Length - 1)
                         {
-                            englishTitle2 += wordsEnum[i];
+                            reflowedName += wordsEnum[i];
                         }
                         else if (i == wordsEnum.Length - 2)
                         {
-                            englishTitle2 += wordsEnum[i] + spaceLocalized;
+                            reflowedName += wordsEnum[i] + spaceLocalized;
                         }
                         else
                         {
-                            englishTitle2 += wordsEnum[i] + "\n";
+                            reflowedName += wordsEnum[i] + "\n";
                         }
                     }
 
-                    nameText.SetText(englishTitle2);
+                    nameText.SetText(reflowedName);
                 }
             }
 
