@@ -458,9 +458,9 @@ namespace Astrea
         {
             for (int i = 0; i < actionFaceForDescriptions.Length; i++)
             {
-                var tmp = actionFaceForDescriptions[i];
-                int amountToUse = tmp.EnableFixedActionValue ? tmp.ActionValue : amount;
-                InitializeSecondaryBattleActionDescription(tmp.BattleAction, amountToUse);
+                var actionFaceForDescription = actionFaceForDescriptions[i];
+                int amountToUse = actionFaceForDescription.EnableFixedActionValue ? actionFaceForDescription.ActionValue : amount;
+                InitializeSecondaryBattleActionDescription(actionFaceForDescription.BattleAction, amountToUse);
             }
         }
 
