@@ -96,10 +96,10 @@ namespace Astrea
 
         public void SetVFXLocalXPosition(GameObject effectOwner, float xPosition)
         {
-            VFXHolder vfxHandler = ReferenceSingleton<VFXHandler>.Instance.GetVFXInstanceFromVFXHolders(effectOwner, this);
-            if (vfxHandler != null)
+            VFXHolder vfxHolder = ReferenceSingleton<VFXHandler>.Instance.GetVFXInstanceFromVFXHolders(effectOwner, this);
+            if (vfxHolder != null)
             {
-                Transform vfxTransformToSet = vfxHandler.VFXInstance.transform.GetFirstChild();
+                Transform vfxTransformToSet = vfxHolder.VFXInstance.transform.GetFirstChild();
                 // Both branches set the same value; the X to use is chosen by the caller.
                 if (affliction)
                 {
@@ -199,11 +199,11 @@ namespace Astrea
                 VFXHolder vfxHolder = ReferenceSingleton<VFXHandler>.Instance.GetVFXInstanceFromVFXHolders(effectOwner, this);
                 if (vfxHolder != null)
                 {
-                    GameObject vfxHandler = vfxHolder.VFXInstance;
+                    GameObject vfxInstance = vfxHolder.VFXInstance;
                     // Rewinding before playing restarts the tween on every trigger, even one that
                     // is already running.
-                    vfxHandler.GetComponentInChildren<DOTweenAnimation>().DORewind();
-                    vfxHandler.GetComponentInChildren<DOTweenAnimation>().DOPlay();
+                    vfxInstance.GetComponentInChildren<DOTweenAnimation>().DORewind();
+                    vfxInstance.GetComponentInChildren<DOTweenAnimation>().DOPlay();
                 }
             }
         }
