@@ -17,11 +17,11 @@ namespace Astrea
 
             // -1 makes the purify text show the placeholder rather than a number; its final
             // character is dropped so the sentence can continue.
-            string purifyAction = anchorJudgementAction.PurifyAction.GetActionDescription(-1);
-            purifyAction = purifyAction.RemoveLast();
+            string purifyDescription = anchorJudgementAction.PurifyAction.GetActionDescription(-1);
+            purifyDescription = purifyDescription.RemoveLast();
 
             // The "-1" flag tells the formatter the real amount is still unknown.
-            return localizationManager.GetLocalizedWhereX(purifyAction, amountModified == "-1", Smart.Format(GetRawLocalizedDescription(battleAction), anchorJudgementAction.CorruptionPercentToPurify));
+            return localizationManager.GetLocalizedWhereX(purifyDescription, amountModified == "-1", Smart.Format(GetRawLocalizedDescription(battleAction), anchorJudgementAction.CorruptionPercentToPurify));
         }
     }
 }
