@@ -55,13 +55,13 @@ namespace Astrea
 
         public override string OmenConvertedDescription()
         {
-            var oddActionDescription = afflictionAction.GetActionDescription(afflictionAmount) + ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedSpace()
+            var evenActionDescription = afflictionAction.GetActionDescription(afflictionAmount) + ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedSpace()
                 + boostOmenLogicActionFace.ActionFace.BattleAction.GetActionDescription(boostOmenLogicActionFace.ActionFace.ActionValue);
             
-            var evenActionDescription = reliefAction.GetActionDescription(reliefAmount);
+            var oddActionDescription = reliefAction.GetActionDescription(reliefAmount);
 
             return GetEndOfPlayerTurnLocalizedDescription()
-                   + "\n" + Smart.Format(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedEvenOddSoulHeat(), oddActionDescription, evenActionDescription);
+                   + "\n" + Smart.Format(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedEvenOddSoulHeat(), evenActionDescription, oddActionDescription);
         }
     }
 }
