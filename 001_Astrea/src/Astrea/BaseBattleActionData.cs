@@ -486,10 +486,10 @@ namespace Astrea
 
             if (GameScenesUtils.IsBattleScene())
             {
-                BattleHandler business = ReferenceSingleton<BattleHandler>.Instance;
-                if (business.ActionDescriptionActionInstance != null)
+                BattleHandler battleHandler = ReferenceSingleton<BattleHandler>.Instance;
+                if (battleHandler.ActionDescriptionActionInstance != null)
                 {
-                    if (business.ActionDescriptionActionInstance.DiceOwnerEnum != DiceOwnerEnum.COMPANION && business.ActionDescriptionActionInstance.DisableDiscard)
+                    if (battleHandler.ActionDescriptionActionInstance.DiceOwnerEnum != DiceOwnerEnum.COMPANION && battleHandler.ActionDescriptionActionInstance.DisableDiscard)
                     {
                         return GetTimelessActionDescription();
                     }
@@ -547,30 +547,30 @@ namespace Astrea
             {
                 if (GameScenesUtils.IsBattleScene())
                 {
-                    BattleHandler business = ReferenceSingleton<BattleHandler>.Instance;
-                    if (business.ActionDescriptionActionInstance != null)
+                    BattleHandler battleHandler = ReferenceSingleton<BattleHandler>.Instance;
+                    if (battleHandler.ActionDescriptionActionInstance != null)
                     {
                         // In battle with a described instance, an authored Timeless tag is dropped
                         // for companion and rune instances. Timeless is added only for
                         // non-companion instances with discard disabled.
                         if (tags.Contains(timelessTag))
                         {
-                            if (business.ActionDescriptionActionInstance.DiceOwnerEnum == DiceOwnerEnum.COMPANION || business.ActionDescriptionActionInstance is RuneInstance)
+                            if (battleHandler.ActionDescriptionActionInstance.DiceOwnerEnum == DiceOwnerEnum.COMPANION || battleHandler.ActionDescriptionActionInstance is RuneInstance)
                             {
                                 localTags.Remove(timelessTag);
                             }
                         }
                         else
                         {
-                            if (!tags.Contains(timelessTag) && business.ActionDescriptionActionInstance.DiceOwnerEnum != DiceOwnerEnum.COMPANION && business.ActionDescriptionActionInstance.DisableDiscard)
+                            if (!tags.Contains(timelessTag) && battleHandler.ActionDescriptionActionInstance.DiceOwnerEnum != DiceOwnerEnum.COMPANION && battleHandler.ActionDescriptionActionInstance.DisableDiscard)
                             {
                                 localTags.Add(timelessTag);
                             }
                         }
-                        if (business.ActionDescriptionActionInstance is RuneInstance)
+                        if (battleHandler.ActionDescriptionActionInstance is RuneInstance)
                         {
-                            RuneInstance rune = business.ActionDescriptionActionInstance as RuneInstance;
-                            if (business.PlayerCurrentRunes.refreshedRuneIndexes.Contains(rune.Rune.index))
+                            RuneInstance rune = battleHandler.ActionDescriptionActionInstance as RuneInstance;
+                            if (battleHandler.PlayerCurrentRunes.refreshedRuneIndexes.Contains(rune.Rune.index))
                             {
                                 localTags.Add(ReferenceSingleton<BattleHandler>.Instance.RefreshedTag);
                             }
