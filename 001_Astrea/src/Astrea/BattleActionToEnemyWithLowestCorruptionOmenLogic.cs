@@ -26,22 +26,22 @@ namespace Astrea
                 return;
             }
 
-            GameObject target2 = null;
+            GameObject lowestCorruptionEnemy = null;
 
-            target2 = currentCorruptedAnimals.GetEnemyWithLowestCorruption();
+            lowestCorruptionEnemy = currentCorruptedAnimals.GetEnemyWithLowestCorruption();
 
-            if (target2 == null)
+            if (lowestCorruptionEnemy == null)
             {
                 return;
             }
 
             if (directPurify == true)
             {
-                target2.GetComponent<CorruptionStats>().Purify(actionValue, source, corruptionPurifyModifierEnum, playSFX);
+                lowestCorruptionEnemy.GetComponent<CorruptionStats>().Purify(actionValue, source, corruptionPurifyModifierEnum, playSFX);
             }
             else
             {
-                battleAction.CastTargetAmount(target2, actionValue, source);
+                battleAction.CastTargetAmount(lowestCorruptionEnemy, actionValue, source);
             }
         }
         #endregion
