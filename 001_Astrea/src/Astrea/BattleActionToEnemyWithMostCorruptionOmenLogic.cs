@@ -26,22 +26,22 @@ namespace Astrea
                 return;
             }
 
-            GameObject target2 = null;
+            GameObject mostCorruptionEnemy = null;
 
-            target2 = currentCorruptedAnimals.GetEnemyWithMostCorruption();
+            mostCorruptionEnemy = currentCorruptedAnimals.GetEnemyWithMostCorruption();
 
-            if (target2 == null)
+            if (mostCorruptionEnemy == null)
             {
                 return;
             }
 
             if (directPurify == true)
             {
-                target2.GetComponent<CorruptionStats>().Purify(actionValue, source, corruptionPurifyModifierEnum, playSFX);
+                mostCorruptionEnemy.GetComponent<CorruptionStats>().Purify(actionValue, source, corruptionPurifyModifierEnum, playSFX);
             }
             else
             {
-                battleAction.CastTargetAmount(target2, actionValue, source);
+                battleAction.CastTargetAmount(mostCorruptionEnemy, actionValue, source);
             }
         }
         #endregion
