@@ -22,10 +22,10 @@ namespace Astrea
         /// </summary>
         public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
-            GameObject target2 = null;
+            GameObject randomCompanion = null;
 
             List<GameObject> aliveCompanionsList = currentCompanions.ActiveCompanions.Duplicate();
-            aliveCompanionsList.RemoveAll(enemy => enemy.GetComponent<CorruptionStats>().IsDefeated());
+            aliveCompanionsList.RemoveAll(companion => companion.GetComponent<CorruptionStats>().IsDefeated());
 
             if (aliveCompanionsList.Count == 0)
             {
@@ -33,19 +33,19 @@ namespace Astrea
             }
 
             // Take random life left enemy within the list
-            target2 = aliveCompanionsList.PickRandom();
+            randomCompanion = aliveCompanionsList.PickRandom();
 
             if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectPurify)
             {
-                target2.GetComponent<CorruptionStats>().Purify(actionValue, source);
+                randomCompanion.GetComponent<CorruptionStats>().Purify(actionValue, source);
             }
             else if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectCorrupt)
             {
-                target2.GetComponent<CorruptionStats>().Corrupt(actionValue, source, corruptionPurifyModifierEnum);
+                randomCompanion.GetComponent<CorruptionStats>().Corrupt(actionValue, source, corruptionPurifyModifierEnum);
             }
             else
             {
-                battleAction.CastTargetAmount(target2, actionValue, source);
+                battleAction.CastTargetAmount(randomCompanion, actionValue, source);
             }
         }
         #endregion
