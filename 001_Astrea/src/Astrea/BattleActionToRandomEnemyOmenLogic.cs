@@ -24,7 +24,7 @@ namespace Astrea
         /// </summary>
         public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
-            GameObject target2 = null;
+            GameObject randomEnemy = null;
 
             // Copies the list so the shared enemy list keeps its defeated members.
             List<GameObject> aliveEnemyList = currentCorruptedAnimals.activeCorruptedAnimals.Duplicate();
@@ -36,19 +36,19 @@ namespace Astrea
             }
 
             // Take random life left enemy within the list
-            target2 = aliveEnemyList.PickRandom();
+            randomEnemy = aliveEnemyList.PickRandom();
 
             if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectPurify)
             {
-                target2.GetComponent<CorruptionStats>().Purify(actionValue, source);
+                randomEnemy.GetComponent<CorruptionStats>().Purify(actionValue, source);
             }
             else if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectCorrupt)
             {
-                target2.GetComponent<CorruptionStats>().Corrupt(actionValue, source, corruptionPurifyModifierEnum);
+                randomEnemy.GetComponent<CorruptionStats>().Corrupt(actionValue, source, corruptionPurifyModifierEnum);
             }
             else
             {
-                battleAction.CastTargetAmount(target2, actionValue, source);
+                battleAction.CastTargetAmount(randomEnemy, actionValue, source);
             }
         }
         #endregion
