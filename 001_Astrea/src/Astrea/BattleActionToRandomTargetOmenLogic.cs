@@ -17,12 +17,12 @@ namespace Astrea
         /// </summary>
         public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
-            GameObject target2 = null;
+            GameObject randomUnit = null;
 
             // Take random unit
-            target2 = currentActiveUnits.GetCurrentActiveUnits().PickRandom();
+            randomUnit = currentActiveUnits.GetCurrentActiveUnits().PickRandom();
 
-            battleAction.CastTargetAmount(target2, actionValue, source);
+            battleAction.CastTargetAmount(randomUnit, actionValue, source);
         }
         #endregion
     }
