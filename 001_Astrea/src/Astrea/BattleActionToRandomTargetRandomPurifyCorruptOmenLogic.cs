@@ -18,7 +18,7 @@ namespace Astrea
         /// </summary>
         public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
-            GameObject target2 = null;
+            GameObject firstTarget = null;
             List<GameObject> activeUnit = currentActiveUnits.GetCurrentActiveUnits();
 
             if (ReferenceSingleton<BattleHandler>.Instance.IsSourcePlayerOrCompanions(source))
@@ -30,22 +30,22 @@ namespace Astrea
                 if (unitWithElectrostaticField)
                 {
                     ReferenceSingleton<BattleHandler>.Instance.RandomPurifySecondTarget = unitWithElectrostaticField;
-                    target2 = unitWithElectrostaticField;
+                    firstTarget = unitWithElectrostaticField;
                 }
                 else
                 {
                     ReferenceSingleton<BattleHandler>.Instance.RandomPurifySecondTarget = activeUnit.PickRandom();
-                    target2 = activeUnit.PickRandom();
+                    firstTarget = activeUnit.PickRandom();
                 }
             }
             else
             {
                 // Take random unit
                 ReferenceSingleton<BattleHandler>.Instance.RandomPurifySecondTarget = activeUnit.PickRandom();
-                target2 = activeUnit.PickRandom();
+                firstTarget = activeUnit.PickRandom();
             }
 
-            battleAction.CastTargetAmount(target2, actionValue, source);
+            battleAction.CastTargetAmount(firstTarget, actionValue, source);
         }
         #endregion
     }
