@@ -123,14 +123,14 @@ namespace Astrea.BattleActions {
         /// astrium; with a fixed minimum of 2, the action value does not matter.
         /// </summary>
         public bool CheckAstriumAmount(int actionValue) {
-            int num;
+            int requiredAstriumAmount;
             if (this.variableMinimumAstriumAmount) {
-                num = actionValue;
+                requiredAstriumAmount = actionValue;
             }
             else {
-                num = this.minimumAstriumAmount;
+                requiredAstriumAmount = this.minimumAstriumAmount;
             }
-            return this.GetAstriumAmount() >= num;
+            return this.GetAstriumAmount() >= requiredAstriumAmount;
         }
         private int GetAstriumAmount() {
             return ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().IsPlayerAstriumGetAmount(false);
