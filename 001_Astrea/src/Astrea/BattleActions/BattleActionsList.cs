@@ -82,18 +82,18 @@ namespace Astrea.BattleActions
 			// Example: "Eureka Hand Action" becomes "EurekaHand", the dictionary maps it to
 			// "Eureka", and "eureka" matches an asset named "EurekaAction". Replace removes every
 			// occurrence of "Action", not just a suffix.
-			string tempString = battleActionName.Replace(" ", "").Replace("Action", "");
-			if (actionsChangedPostReleaseDictionary.ContainsKey(tempString))
+			string searchName = battleActionName.Replace(" ", "").Replace("Action", "");
+			if (actionsChangedPostReleaseDictionary.ContainsKey(searchName))
 			{
-				tempString = actionsChangedPostReleaseDictionary[tempString];
+				searchName = actionsChangedPostReleaseDictionary[searchName];
 			}
-			tempString = tempString.ToLower();
+			searchName = searchName.ToLower();
 
 			// Asset names get the same "Action" stripping, so the input and the asset name can
 			// each carry the word or omit it.
 			for (int i = 0; i < battleActions.Count; i++)
 			{
-				if (tempString == battleActions[i].name.Replace("Action", "").ToLower())
+				if (searchName == battleActions[i].name.Replace("Action", "").ToLower())
 				{
 					return battleActions[i];
 				}
@@ -101,16 +101,16 @@ namespace Astrea.BattleActions
 			// Second pass removes only spaces and skips the dictionary. It compares full names,
 			// for cases where stripping "Action" broke the match. The log below reports this
 			// second search string.
-			tempString = battleActionName.Replace(" ", "").ToLower();
+			searchName = battleActionName.Replace(" ", "").ToLower();
 			for (int i = 0; i < battleActions.Count; i++)
 			{
-				if (tempString == battleActions[i].name.ToLower())
+				if (searchName == battleActions[i].name.ToLower())
 				{
 					return battleActions[i];
 				}
 			}
 
-		    Debug.Log($"Battle Action: {battleActionName} not found. Searching Name: {tempString}");
+		    Debug.Log($"Battle Action: {battleActionName} not found. Searching Name: {searchName}");
 			return null;
 		}
     }
