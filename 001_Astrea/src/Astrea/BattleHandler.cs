@@ -250,30 +250,30 @@ namespace Astrea
         {
             if (IsFirstTimePlayingWithMoonie() && AssetsReference.Instance.PlayerRunData.CurrentCharacter == playerProgressionData.MoonieCharacter && mapHandler.CurrentAreaIndex == 0)
             {
-                string override_ = "";
+                string overridePackageName = "";
                 if (mapHandler.CurrentAreaLevelIndex == 0)
                 {
-                    override_ = playerProgressionData.FirstBattleOverrideCorruptedAnimalPackageName;
+                    overridePackageName = playerProgressionData.FirstBattleOverrideCorruptedAnimalPackageName;
                 }
                 else if (mapHandler.CurrentAreaLevelIndex == 2)
                 {
-                    override_ = playerProgressionData.SecondBattleOverrideCorruptedAnimalPackageName;
+                    overridePackageName = playerProgressionData.SecondBattleOverrideCorruptedAnimalPackageName;
                 }
                 else if (mapHandler.CurrentAreaLevelIndex == 5)
                 {
                     if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEHARD)
                     {
-                        override_ = playerProgressionData.ThirdBattleHardOverrideCorruptedAnimalPackageName;
+                        overridePackageName = playerProgressionData.ThirdBattleHardOverrideCorruptedAnimalPackageName;
                     }
                     else
                     {
-                        override_ = playerProgressionData.ThirdBattleOverrideCorruptedAnimalPackageName;
+                        overridePackageName = playerProgressionData.ThirdBattleOverrideCorruptedAnimalPackageName;
                     }
                 }
 
-                if (override_ != string.Empty)
+                if (overridePackageName != string.Empty)
                 {
-                    SetForcedCurrentBattleCorruptedAnimals(battleCorruptedAnimalsList.GetEnemyPackage(override_));
+                    SetForcedCurrentBattleCorruptedAnimals(battleCorruptedAnimalsList.GetEnemyPackage(overridePackageName));
                 }
             }
         }
