@@ -148,7 +148,7 @@ namespace Astrea
             }
 
             // Battle effect Transition
-            TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(4);
+            TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(GameScenesUtils.BATTLE_SCENE);
         }
     }
 }
