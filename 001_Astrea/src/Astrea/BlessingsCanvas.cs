@@ -107,8 +107,8 @@ namespace Astrea
 
             for (int i = 0; i < charactersListOrder.Count; i++)
             {
-                GameObject obj = ReferenceSingleton<PoolHandler>.Instance.GetObject(panelInfoPrefab.name, content);
-                PanelBlessings panelBlessing = obj.GetComponent<PanelBlessings>();
+                GameObject panelBlessingsObject = ReferenceSingleton<PoolHandler>.Instance.GetObject(panelInfoPrefab.name, content);
+                PanelBlessings panelBlessing = panelBlessingsObject.GetComponent<PanelBlessings>();
                 panelBlessings[i] = panelBlessing;
                 // Waits for each panel's own initialization before reading its blessing lists.
                 yield return panelBlessings[i].Initialize(charactersListOrder[i], isUnlockedBlessing);
