@@ -336,7 +336,7 @@ namespace Astrea
         public void ResetLanguageLocaleToAutoDetect()
         {
             SettingsPanel.alreadyInitialized = false;
-            LanguagesIndexes.LanguageIndex = -1;
+            LanguagesIndexes.LanguageIndex = LanguagesIndexes.AUTO_INDEX;
             LocalizationSettings.SelectedLocale = locales[LanguagesIndexes.CurrentLanguageIndex];
         }
     }
