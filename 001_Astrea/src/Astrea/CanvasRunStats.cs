@@ -364,16 +364,16 @@ namespace Astrea
             originalOptionsName.Clear();
             InitializeDropDown(difficultyDropdown, difficultyData.Value.ToArray(), reset);
             originalOptionsName.Add(DIFFICULTY, difficultyData.Value);
-            var list = new List<string>();
-            var list2 = new List<string>();
+            var localizedWinLoseOptions = new List<string>();
+            var winLoseKeys = new List<string>();
             for (var i = 0; i < winLoseData.Value.Count; i++)
             {
-                list.Add(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(winLoseData.Value[i]));
-                list2.Add(winLoseData.Value[i]);
+                localizedWinLoseOptions.Add(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(winLoseData.Value[i]));
+                winLoseKeys.Add(winLoseData.Value[i]);
             }
 
-            InitializeDropDown(winLoseDropdown, list.ToArray(), reset);
-            originalOptionsName.Add(WIN_LOSE, list2);
+            InitializeDropDown(winLoseDropdown, localizedWinLoseOptions.ToArray(), reset);
+            originalOptionsName.Add(WIN_LOSE, winLoseKeys);
             InitializeCharacterDropdown(reset);
         }
 
@@ -384,17 +384,17 @@ namespace Astrea
             // match-everything choice, which gives the same result here.
             if (runStatsData.datas.GroupBy(a => a.character).ToArray().Count() == 1)
             {
-                var list = new List<string>();
-                list.AddRange(charactersHaveRuns.ToArray());
-                originalOptionsName.Add(CHARACTERS, list);
+                var characterOptions = new List<string>();
+                characterOptions.AddRange(charactersHaveRuns.ToArray());
+                originalOptionsName.Add(CHARACTERS, characterOptions);
                 InitializeDropDown(charactersDropdown, charactersHaveRuns.ToArray(), reset);
             }
             else
             {
-                var list = new List<string> { ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(ALL_CHARACTERS) };
-                list.AddRange(charactersHaveRuns.ToArray());
-                originalOptionsName.Add(CHARACTERS, list);
-                InitializeDropDown(charactersDropdown, list.ToArray(), reset);
+                var characterOptions = new List<string> { ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(ALL_CHARACTERS) };
+                characterOptions.AddRange(charactersHaveRuns.ToArray());
+                originalOptionsName.Add(CHARACTERS, characterOptions);
+                InitializeDropDown(charactersDropdown, characterOptions.ToArray(), reset);
             }
         }
 
@@ -441,15 +441,15 @@ namespace Astrea
 
             InitializeInfos();
             VerifyArrows(index);
-            var localizedString = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("HoursAbbreviation");
-            var localizedString2 = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("MinutesAbbreviation");
-            var localizedString3 = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("SecondsAbbreviation");
+            var hoursAbbreviation = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("HoursAbbreviation");
+            var minutesAbbreviation = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("MinutesAbbreviation");
+            var secondsAbbreviation = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("SecondsAbbreviation");
             var timeSpan = ParseCustomTimeSpan(runs[dateDropdown.value].runTime);
             var hours = timeSpan.Hours;
             var minutes = timeSpan.Minutes;
             var seconds = timeSpan.Seconds;
 
-            timeRunTMP.text = $"{hours:00}{localizedString} {minutes:00}{localizedString2} {seconds:00}{localizedString3}";
+            timeRunTMP.text = $"{hours:00}{hoursAbbreviation} {minutes:00}{minutesAbbreviation} {seconds:00}{secondsAbbreviation}";
             characterTMP.text = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(runs[dateDropdown.value].character + "_N") + ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedColon();
             characterAvatar.sprite = charactersData.GetCharacter(runs[dateDropdown.value].character).AvatarSprite;
 
@@ -548,21 +548,21 @@ namespace Astrea
             // isOnVictoryAndDefeat records which of the two lists is currently shown.
             if (!isOnVictoryAndDefeat && groupByResult.Length > 1)
             {
-                var list = new List<string>();
+                var localizedWinLoseOptions = new List<string>();
                 for (var i = 0; i < winLoseData.Value.Count; i++)
                 {
-                    list.Add(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(winLoseData.Value[i]));
+                    localizedWinLoseOptions.Add(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(winLoseData.Value[i]));
                 }
 
-                InitializeDropDown(winLoseDropdown, list.ToArray());
+                InitializeDropDown(winLoseDropdown, localizedWinLoseOptions.ToArray());
                 originalOptionsName[WIN_LOSE].Clear();
-                var list2 = new List<string>();
+                var winLoseKeys = new List<string>();
                 for (var i = 0; i < winLoseData.Value.Count; i++)
                 {
-                    list2.Add(winLoseData.Value[i]);
+                    winLoseKeys.Add(winLoseData.Value[i]);
                 }
 
-                originalOptionsName[WIN_LOSE] = list2;
+                originalOptionsName[WIN_LOSE] = winLoseKeys;
                 isOnVictoryAndDefeat = true;
             }
             else if (isOnVictoryAndDefeat && groupByResult.Length == 1)
@@ -653,14 +653,14 @@ namespace Astrea
                 },
                 (go, item, info, lineIndex) =>
                 {
-                    var obj = go.GetComponent<SentinelItem>();
+                    var sentinelItem = go.GetComponent<SentinelItem>();
                     var runtimeCompanionSave = (RuntimeCompanionSave)item;
-                    var list = new List<StartingEffect>();
+                    var startingEffects = new List<StartingEffect>();
                     for (var i = 0; i < runtimeCompanionSave.StartingEffectSaves.Count; i++)
                     {
                         var savedEffect = runtimeCompanionSave.StartingEffectSaves[i];
                         var effect = effectsList.GetEffect(savedEffect.EffectName);
-                        list.Add(new StartingEffect(effect, savedEffect.EffectAmount));
+                        startingEffects.Add(new StartingEffect(effect, savedEffect.EffectAmount));
                     }
 
                     // Row index comes from InitializeInfo; a new inner list starts the first time
@@ -670,8 +670,8 @@ namespace Astrea
                         currentLineIndex++;
                         sentinelItems.Add(new List<ZoomableInstance>());
                     }
-                    obj.SetSentinel((CompanionData)info, ((RuntimeCompanionSave)item).CompanionLevel, true, list, currentLineIndex, sentinelItems[currentLineIndex].Count, true);
-                    sentinelItems[currentLineIndex].Add(obj);
+                    sentinelItem.SetSentinel((CompanionData)info, ((RuntimeCompanionSave)item).CompanionLevel, true, startingEffects, currentLineIndex, sentinelItems[currentLineIndex].Count, true);
+                    sentinelItems[currentLineIndex].Add(sentinelItem);
                 },
                 items =>
                 {
@@ -701,14 +701,14 @@ namespace Astrea
                 },
                 (go, item, info, lineIndex) =>
                 {
-                    var obj = go.GetComponent<OmenInstance>();
-                    obj.Initialize((OmenData)info, 0);
+                    var omenInstance = go.GetComponent<OmenInstance>();
+                    omenInstance.Initialize((OmenData)info, 0);
                     if (currentLineIndex != lineIndex)
                     {
                         currentLineIndex++;
                         blessingsZoomables.Add(new List<ZoomableInstance>());
                     }
-                    blessingsZoomables[currentLineIndex].Add(obj);
+                    blessingsZoomables[currentLineIndex].Add(omenInstance);
                 },
                 items =>
                 {
@@ -736,14 +736,14 @@ namespace Astrea
                 },
                 (go, item, info, lineIndex) =>
                 {
-                    var obj = go.GetComponent<PathInstance>();
-                    obj.Initialize((NodeViewData)info);
+                    var pathInstance = go.GetComponent<PathInstance>();
+                    pathInstance.Initialize((NodeViewData)info);
                     if (currentLineIndex != lineIndex)
                     {
                         currentLineIndex++;
                         pathsZoomables.Add(new List<ZoomableInstance>());
                     }
-                    pathsZoomables[lineIndex].Add(obj);
+                    pathsZoomables[lineIndex].Add(pathInstance);
                 },
                 null
             );
@@ -860,14 +860,14 @@ namespace Astrea
             }
 
             virtuesParentTransform.gameObject.SetActive(true);
-            var list = new List<RuneActionFaceSave>();
+            var reversedRuneFaceActionSaves = new List<RuneActionFaceSave>();
             for (var i = runeFaceActionSaves.Count - 1; i >= 0; i--)
             {
-                list.Add(runeFaceActionSaves[i]);
+                reversedRuneFaceActionSaves.Add(runeFaceActionSaves[i]);
             }
 
             InitializeInfo(
-                list,
+                reversedRuneFaceActionSaves,
                 virtuesParentTransform,
                 firstVirtuesItemsTransform,
                 virtueItemPrefab.name,
@@ -891,21 +891,21 @@ namespace Astrea
                 },
                 (go, item, info, lineIndex) =>
                 {
-                    var component = go.GetComponent<RuneInstance>();
-                    component.Initialize((Rune)info, null);
+                    var runeInstance = go.GetComponent<RuneInstance>();
+                    runeInstance.Initialize((Rune)info, null);
                     // Deferred a frame so the layout group has placed the rune before its local
                     // position is stored as the enabled position.
                     InvokeAlternatives.InvokeAfterFrame(ReferenceSingleton<CoroutineHandler>.Instance, () =>
                     {
-                        component.SetEnabledPosition(component.transform.localPosition);
-                        component.OnToggleActionButton(true);
+                        runeInstance.SetEnabledPosition(runeInstance.transform.localPosition);
+                        runeInstance.OnToggleActionButton(true);
                     });
                     if (currentLineIndex != lineIndex)
                     {
                         currentLineIndex++;
                         virtuesZoomables.Add(new List<ZoomableInstance>());
                     }
-                    virtuesZoomables[currentLineIndex].Add(component);
+                    virtuesZoomables[currentLineIndex].Add(runeInstance);
                 },
                 null
             );
@@ -942,30 +942,30 @@ namespace Astrea
             var currentLineIndex = 0;
             currentItems.GetComponent<HorizontalLayoutGroup>().spacing = spacing;
 
-            // Despite the name this is a width limit: one item slot is held back from the row, so
+            // The row width limit holds one item slot back from the row, so
             // e.g. 16 slots of 55 allow 825 before wrapping.
-            var heightSize = itemWidth * maxItemPerLine - itemWidth;
-            var height = titleWidth;
+            var rowWidthLimit = itemWidth * maxItemPerLine - itemWidth;
+            var rowWidth = titleWidth;
             for (var i = 0; i < items.Count; i++)
             {
-                T2 val = compareInfo(items[i]);
-                if (val == null) continue;
+                T2 info = compareInfo(items[i]);
+                if (info == null) continue;
                 
                 // The check runs before the item is added, so a row may end one item past the
                 // limit rather than wrapping early.
-                if (height >= heightSize)
+                if (rowWidth >= rowWidthLimit)
                 {
                     currentItems = PoolHandler.Instance
                         .GetObject(prefabLayoutName, parent)
                         .GetComponent<RectTransform>();
                     currentItems.GetComponent<HorizontalLayoutGroup>().spacing = spacing;
-                    height = 0;
+                    rowWidth = 0;
                     currentLineIndex++;
                 }
 
                 var gameObject = PoolHandler.Instance.GetObject(prefabObjName, currentItems);
-                height += itemWidth;
-                OnInitializeObj?.Invoke(gameObject, items[i], val, currentLineIndex);
+                rowWidth += itemWidth;
+                OnInitializeObj?.Invoke(gameObject, items[i], info, currentLineIndex);
             }
 
             OnFinished?.Invoke(items);
@@ -1029,10 +1029,10 @@ namespace Astrea
                     currentDiceItems.Add(new List<ZoomableInstance>());
                 }
 
-                var component = gameObject.GetComponent<DiceItem>();
-                component.SetDice(dicesOrderer[i].dice, dicesOrderer[i].count, false, dicesOrderer[i].isForged, currentLineIndex, currentDiceItems[currentLineIndex].Count,
+                var diceItem = gameObject.GetComponent<DiceItem>();
+                diceItem.SetDice(dicesOrderer[i].dice, dicesOrderer[i].count, false, dicesOrderer[i].isForged, currentLineIndex, currentDiceItems[currentLineIndex].Count,
                     true);
-                currentDiceItems[currentLineIndex].Add(component);
+                currentDiceItems[currentLineIndex].Add(diceItem);
                 totalDiceCount += dicesOrderer[i].count;
             }
 
@@ -1047,16 +1047,16 @@ namespace Astrea
         /// </summary>
         private void UpdateDiceCountText()
         {
-            var totalDiceCount = string.Format(diceLocalizedStringReference.GetLocalizedString(), this.totalDiceCount);
-            var list = new List<DiceTierCounter>();
+            var diceCountText = string.Format(diceLocalizedStringReference.GetLocalizedString(), this.totalDiceCount);
+            var diceTierCounters = new List<DiceTierCounter>();
             for (var i = 0; i < orderDiceTiers.Count; i++)
             {
-                list.Add(new DiceTierCounter(orderDiceTiers[i], 0));
+                diceTierCounters.Add(new DiceTierCounter(orderDiceTiers[i], 0));
             }
 
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < diceTierCounters.Count; i++)
             {
-                var diceTierCounter = list[i];
+                var diceTierCounter = diceTierCounters[i];
                 for (var j = 0; j < dicesOrderer.Count; j++)
                 {
                     var diceInfo = dicesOrderer[j];
@@ -1069,24 +1069,24 @@ namespace Astrea
 
             // Removal runs backwards so deleting an entry does not shift the ones still to be
             // checked.
-            for (var i = list.Count - 1; i >= 0; i--)
+            for (var i = diceTierCounters.Count - 1; i >= 0; i--)
             {
-                var diceTierCounter = list[i];
+                var diceTierCounter = diceTierCounters[i];
                 if (diceTierCounter.diceTierAmount == 0)
                 {
-                    list.Remove(diceTierCounter);
+                    diceTierCounters.Remove(diceTierCounter);
                 }
             }
-            if (!LanguagesIndexes.IsIgnoreSpacingOnSomeUI()) totalDiceCount += " ";
+            if (!LanguagesIndexes.IsIgnoreSpacingOnSomeUI()) diceCountText += " ";
 
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < diceTierCounters.Count; i++)
             {
-                if (i >= 1) totalDiceCount += "  ";
-                var diceTierCounter = list[i];
-                totalDiceCount += $"{diceTierCounter.diceTierAmount} x {diceTierCounter.diceTier.GetLocalizedDiceTier()}";
+                if (i >= 1) diceCountText += "  ";
+                var diceTierCounter = diceTierCounters[i];
+                diceCountText += $"{diceTierCounter.diceTierAmount} x {diceTierCounter.diceTier.GetLocalizedDiceTier()}";
             }
 
-            titleDice.text = totalDiceCount;
+            titleDice.text = diceCountText;
         }
 
         public void RunStatsTabPressed()
