@@ -225,15 +225,15 @@ namespace Astrea
 
             if (character.EnableCharSelectionAstrariumPrefab)
             {
-                GameObject charSelectionAstrariumInstance = character.CharSelectionAstrariumPrefab;
+                GameObject charSelectionAstrariumPrefab = character.CharSelectionAstrariumPrefab;
 
-                this.charSelectionAstrariumInstance = ReferenceSingleton<PoolHandler>.Instance.GetObject(charSelectionAstrariumInstance.name, previewSpineRoot);
+                this.charSelectionAstrariumInstance = ReferenceSingleton<PoolHandler>.Instance.GetObject(charSelectionAstrariumPrefab.name, previewSpineRoot);
                 // When the pool has no entry for this prefab, the pool is created and the object
                 // requested again.
                 if (this.charSelectionAstrariumInstance == null)
                 {
-                    ReferenceSingleton<PoolHandler>.Instance.AddPool(charSelectionAstrariumInstance);
-                    this.charSelectionAstrariumInstance = ReferenceSingleton<PoolHandler>.Instance.GetObject(charSelectionAstrariumInstance.name, previewSpineRoot);
+                    ReferenceSingleton<PoolHandler>.Instance.AddPool(charSelectionAstrariumPrefab);
+                    this.charSelectionAstrariumInstance = ReferenceSingleton<PoolHandler>.Instance.GetObject(charSelectionAstrariumPrefab.name, previewSpineRoot);
                 }
             }
         }
