@@ -46,8 +46,8 @@ namespace Astrea.BattleActions
                         {
                             if (corruptedAnimalActivation.BoostDiceSpawned)
                             {
-                                DiceInstance diceInstance2 = corruptedAnimalActivation.BoostDiceInstance;
-                                if (CheckInteraction(diceInstance2))
+                                DiceInstance boostDiceInstance = corruptedAnimalActivation.BoostDiceInstance;
+                                if (CheckInteraction(boostDiceInstance))
                                 {
                                     return true;
                                 }
@@ -73,10 +73,10 @@ namespace Astrea.BattleActions
                         {
                             if (companionActivation.BoostDiceSpawned)
                             {
-                                DiceInstance diceInstance2 = companionActivation.BoostDiceInstance;
-                                if (diceInstance2.ActionEnabled)
+                                DiceInstance boostDiceInstance = companionActivation.BoostDiceInstance;
+                                if (boostDiceInstance.ActionEnabled)
                                 {
-                                    if (CheckInteraction(diceInstance2))
+                                    if (CheckInteraction(boostDiceInstance))
                                     {
                                         return true;
                                     }
