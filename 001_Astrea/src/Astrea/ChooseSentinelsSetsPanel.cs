@@ -28,10 +28,10 @@ namespace Astrea
 		/// </summary>
 		protected override void SaveSetSelection(IHorizontalSet<CompanionData> currentHorizontalSetSelected)
 		{
-			SaveSystem.ModSentinelsSetSave modInventoryItemSetSave = default(SaveSystem.ModSentinelsSetSave);
-			modInventoryItemSetSave.PublishedId = CurrentHorizontalSetSelected.GetPublishedId();
-			modInventoryItemSetSave.SetId = CurrentHorizontalSetSelected.GetSetId();
-			saveSystem.SaveModSentinelsSetSelection(modInventoryItemSetSave, ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.CharacterName);
+			SaveSystem.ModSentinelsSetSave modSentinelsSetSave = default(SaveSystem.ModSentinelsSetSave);
+			modSentinelsSetSave.PublishedId = CurrentHorizontalSetSelected.GetPublishedId();
+			modSentinelsSetSave.SetId = CurrentHorizontalSetSelected.GetSetId();
+			saveSystem.SaveModSentinelsSetSelection(modSentinelsSetSave, ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.CharacterName);
 		}
 
 		protected override void DeleteSetSelection()
@@ -79,9 +79,9 @@ namespace Astrea
 			publishedIdSelected = "";
 			if (saveSystem.HasModSentinelsSetSelectionSaveKey(currentCharacter.CharacterName))
 			{
-				SaveSystem.ModSentinelsSetSave modInventoryItemSetSave = saveSystem.LoadModSentinelsSetSelection(currentCharacter.CharacterName);
-				setIdSelected = modInventoryItemSetSave.SetId;
-				publishedIdSelected = modInventoryItemSetSave.PublishedId;
+				SaveSystem.ModSentinelsSetSave modSentinelsSetSave = saveSystem.LoadModSentinelsSetSelection(currentCharacter.CharacterName);
+				setIdSelected = modSentinelsSetSave.SetId;
+				publishedIdSelected = modSentinelsSetSave.PublishedId;
 				return true;
 			}
 			return false;
