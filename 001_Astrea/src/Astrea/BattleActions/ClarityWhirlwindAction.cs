@@ -68,8 +68,8 @@ namespace Astrea.BattleActions
                 {
                     if (IsThirdVFXEnabled())
                     {
-                        GameObject aux = GetThirdVFX();
-                        aux.GetComponent<ParticleFollower>().Initialize(diceInstance);
+                        GameObject thirdVFX = GetThirdVFX();
+                        thirdVFX.GetComponent<ParticleFollower>().Initialize(diceInstance);
                     }
 
                     diceInstance.UpdateDiceFace();
