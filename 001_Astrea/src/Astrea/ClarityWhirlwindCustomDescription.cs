@@ -13,8 +13,8 @@ namespace Astrea
     {
         public override string GetActionDescription(string amountModified, BattleAction battleAction)
         {
-            var secondAction = (battleAction as ClarityWhirlwindAction);
-            string secondActionDescription = secondAction.SecondPurifyAction.GetActionDescription(GetFinalAmountWithoutEquation(amountModified)) + "\n";
+            var clarityWhirlwindAction = (battleAction as ClarityWhirlwindAction);
+            string secondActionDescription = clarityWhirlwindAction.SecondPurifyAction.GetActionDescription(GetFinalAmountWithoutEquation(amountModified)) + "\n";
 
             string firstActionDescription = secondActionDescription + base.GetActionDescription(amountModified, battleAction);
 
