@@ -17,18 +17,18 @@ namespace Astrea
         public override void PopulateTargetInstanceLists()
         {
             List<GameObject> decayedCompanions = currentCompanions.DecayedCompanions;
-            List<CompanionInitializer> testList = new List<CompanionInitializer>();
+            List<CompanionInitializer> faintedCompanionInitializers = new List<CompanionInitializer>();
             for (int i = 0; i < decayedCompanions.Count; i++)
             {
                 CompanionInitializer companionInitializer = decayedCompanions[i].GetComponentInChildren<CompanionInitializer>();
-                testList.Add(companionInitializer);
+                faintedCompanionInitializers.Add(companionInitializer);
             }
 
-            testList = testList.OrderBy(a => a.PositioningIndex).ToList();
+            faintedCompanionInitializers = faintedCompanionInitializers.OrderBy(a => a.PositioningIndex).ToList();
 
-            for (int i = 0; i < testList.Count; i++)
+            for (int i = 0; i < faintedCompanionInitializers.Count; i++)
             {
-                inputManager.horizontalTargetInstanceList.Add(testList[i].CompanionFaintedTargetInstance);
+                inputManager.horizontalTargetInstanceList.Add(faintedCompanionInitializers[i].CompanionFaintedTargetInstance);
             }
         }
 
@@ -46,10 +46,10 @@ namespace Astrea
                 int companionIndex = companionInitializer.PositioningIndex;
                 // This is the fallen target's current position in the list. A result of -1 would
                 // pass an invalid source index to the move.
-                int testIndex = cachedHorizontalTargetInstances.IndexOf(companionInitializer.CompanionFaintedTargetInstance);
-                if (companionIndex != testIndex)
+                int currentTargetIndex = cachedHorizontalTargetInstances.IndexOf(companionInitializer.CompanionFaintedTargetInstance);
+                if (companionIndex != currentTargetIndex)
                 {
-                    cachedHorizontalTargetInstances.MoveElementFromIndexToIndex(testIndex, companionIndex);
+                    cachedHorizontalTargetInstances.MoveElementFromIndexToIndex(currentTargetIndex, companionIndex);
                 }
                 TargetInstance targetInstance = currentCompanions.DecayedCompanions.First().GetComponentInChildren<CompanionInitializer>().CompanionFaintedTargetInstance;
                 // Only select the target if the list holds it, so the index is never -1.
