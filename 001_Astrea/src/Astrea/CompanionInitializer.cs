@@ -286,9 +286,9 @@ namespace Astrea
                 ReferenceSingleton<SFXHandler>.Instance.PlaySFX(sentinelUpgradeSFX);
             }
             
-            VFXHandler vfxInstance = ReferenceSingleton<VFXHandler>.Instance;
+            VFXHandler vfxHandler = ReferenceSingleton<VFXHandler>.Instance;
             companionSpriteControl.OnBlink();
-            vfxInstance.GetVFX(sentinelPowerUpVFXPrefab, gameObject.transform.position, 3f);
+            vfxHandler.GetVFX(sentinelPowerUpVFXPrefab, gameObject.transform.position, 3f);
 
             // Waits for any running unit feedback to finish before timing the rest of the
             // sequence.
@@ -300,7 +300,7 @@ namespace Astrea
             {
                 yield return new WaitForSeconds(0.8f);
 
-                if (vfxInstance.IsVFXEnabled())
+                if (vfxHandler.IsVFXEnabled())
                 {
                     yield return new WaitForSeconds(0.7f);
                 }
