@@ -45,18 +45,18 @@ namespace Astrea
                 companionRewardPanelReference.value.GetComponent<Canvas>().worldCamera = Camera.main;
             }
 
-            // The variable is true when the panel is missing, despite its name; only then is a new
+            // True when the panel is missing; only then is a new
             // panel built and the shuffle history cleared.
-            bool doesCompanionRewardPanelExist = companionRewardPanelReference.value == null;
-            if (doesCompanionRewardPanelExist)
+            bool isCompanionRewardPanelMissing = companionRewardPanelReference.value == null;
+            if (isCompanionRewardPanelMissing)
                 GenerateCompanionRewardPanel();
 
             int seed = mapHandler.GetSeedWithCurrentMapPlayerTrackerAndCurrentClearingRewardCount();
             // An empty history means this is the first draw for the panel, so the seed from map
             // progress and clearing reward count is applied; later draws on the same panel
             // continue the random sequence instead of repeating it.
-            bool seedingIsOnCooldown = JustShuffledCompanionData.Count == 0;
-            if (seedingIsOnCooldown)
+            bool isFirstDrawForPanel = JustShuffledCompanionData.Count == 0;
+            if (isFirstDrawForPanel)
                 RandomUtilities.SetUnityEngineRandomInitStateSeed(seed);
 
             List<RuntimeCompanion> runtimeCompanions = GetRuntimeCompanions(companionRewardAmount, false);
