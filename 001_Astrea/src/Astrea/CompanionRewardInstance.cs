@@ -270,14 +270,14 @@ namespace Astrea
                 return;
             }
 
-            string characterNameTwo = "";
+            string ownerCharacterName = "";
             if (companionData.Character.CharacterEnum)
             {
-                characterNameTwo = GetNeutralStringLocalized();
+                ownerCharacterName = GetNeutralStringLocalized();
             }
             else
             {
-                characterNameTwo = companionData.Character.LocalizedCharacterName;
+                ownerCharacterName = companionData.Character.LocalizedCharacterName;
             }
             nameText.SetText(companionData.GetLocalizedCompanionName());
 
@@ -316,10 +316,10 @@ namespace Astrea
             }
 
             descriptionText.SetText(rewardLocalizedDescription);
-            string text2 = string.Format(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedDiceTypeCharacterOwnerFormatt(),
-                ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("Sentinel"), characterNameTwo);
+            string sentinelOwnerText = string.Format(ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedDiceTypeCharacterOwnerFormatt(),
+                ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("Sentinel"), ownerCharacterName);
 
-            tierText.SetText(text2);
+            tierText.SetText(sentinelOwnerText);
         }
 
         public void SwitchToNewSentinel()
