@@ -72,16 +72,16 @@ namespace Astrea.BattleActions
                     {
                         // Companion dice are read without a spawned check, so every active
                         // companion must already hold a BasicDiceInstance here.
-                        CompanionAbility companionOutsideBattleManager = currentCompanions.ActiveCompanions[i].GetComponent<CompanionAbility>();
+                        CompanionAbility companionAbility = currentCompanions.ActiveCompanions[i].GetComponent<CompanionAbility>();
 
                         //Basic
-                        DiceInstance basicDiceInstance = companionOutsideBattleManager.BasicDiceInstance;
+                        DiceInstance basicDiceInstance = companionAbility.BasicDiceInstance;
                         if (CheckInteraction(basicDiceInstance)) diceList.Add(basicDiceInstance);
 
                         //Boost
-                        if (companionOutsideBattleManager.IsBoosted)
+                        if (companionAbility.IsBoosted)
                         {
-                            DiceInstance boostDiceInstance = companionOutsideBattleManager.BoostDiceInstance;
+                            DiceInstance boostDiceInstance = companionAbility.BoostDiceInstance;
                             if (CheckInteraction(boostDiceInstance)) diceList.Add(boostDiceInstance);
                         }
                     }
