@@ -51,19 +51,19 @@ namespace Astrea.BattleActions
         private void CopyDie(GameObject source)
         {
             // The first chosen die is the source whose faces are copied.
-            DiceInstance lastDie = diceList.First();
+            DiceInstance dieToCopy = diceList.First();
             diceList.First().GoBackToOriginalPositionAnimation();
             
-            Dice dice = lastDie.Dice.InstantiateScriptableObjectTryingToCopyDiceFacesModded();
+            Dice dice = dieToCopy.Dice.InstantiateScriptableObjectTryingToCopyDiceFacesModded();
             ReferenceSingleton<PlayerDiceHandPositioningAnimationManager>.Instance.UpdateDiceInHandPosition();
             
             // Assumes the copycat die has at least as many faces as the source, since its face
             // array is indexed by the source's length.
-            for (int i = 0; i < lastDie.Dice.GetDiceFaces(false).Length; i++)
+            for (int i = 0; i < dieToCopy.Dice.GetDiceFaces(false).Length; i++)
             {
                 // Each face is copied into a new DiceFace so the copycat die does not share face
                 // objects with the source die.
-                dice.GetDiceFaces()[i] = new DiceFace(lastDie.Dice.GetDiceFaces()[i]);
+                dice.GetDiceFaces()[i] = new DiceFace(dieToCopy.Dice.GetDiceFaces()[i]);
                 copycatDiceInstance.Dice.GetDiceFaces()[i] = dice.GetDiceFaces()[i];
 
                 copycatDiceInstance.Dice.GetDiceFaces()[i].UpdateActionValueModifier();
