@@ -25,10 +25,10 @@ namespace Astrea.BattleActions
         /// Area confuse calls this once per target, so the wicked card reset has to be held off
         /// until the caller resets the flag.
         /// </summary>
-        public void CastTargetAmountForAreaConfuse(GameObject target, int purifyAmount, GameObject source)
+        public void CastTargetAmountForAreaConfuse(GameObject target, int corruptAmount, GameObject source)
         {
             ignoreResetWickedCard = true;
-            CastTargetAmount(target, purifyAmount, source);
+            CastTargetAmount(target, corruptAmount, source);
 
         }
 
