@@ -54,8 +54,8 @@ namespace Astrea.BattleActions
                 {
                     if (IsSecondVFXEnabled())
                     {
-                        GameObject aux = GetSecondVFX();
-                        aux.GetComponent<ParticleFollower>().Initialize(diceInstance);
+                        GameObject secondVFX = GetSecondVFX();
+                        secondVFX.GetComponent<ParticleFollower>().Initialize(diceInstance);
                     }
 
                     diceInstance.UpdateDiceFace();
@@ -88,7 +88,7 @@ namespace Astrea.BattleActions
         /// </summary>
         public override int GetPurifyAmount(int amount)
         {
-            int auxAmount = 0;
+            int confuseSlotCount = 0;
 
             for (int i = 0; i < playerDiceHand.Count; i++)
             {
@@ -96,16 +96,16 @@ namespace Astrea.BattleActions
 
                 if (diceInstance.ActionFace.BattleAction is ConfuseAction)
                 {
-                    auxAmount++;
+                    confuseSlotCount++;
                 }
 
                 if (diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction is ConfuseAction)
                 {
-                    auxAmount++;
+                    confuseSlotCount++;
                 }
             }
 
-            return auxAmount * amount;
+            return confuseSlotCount * amount;
         }
     }
 }
