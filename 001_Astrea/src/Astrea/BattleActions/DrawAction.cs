@@ -146,17 +146,17 @@ namespace Astrea.BattleActions
             // empty tiers are skipped.
             if (drawSpecificTierRandom)
             {
-                List<DiceTier> aux = diceSpecificTiers.DuplicateAsList();
-                aux.Shuffle(true);
+                List<DiceTier> shuffledTiers = diceSpecificTiers.DuplicateAsList();
+                shuffledTiers.Shuffle(true);
 
-                for (int i = 0; i < aux.Count; i++)
+                for (int i = 0; i < shuffledTiers.Count; i++)
                 {
-                    var newDiceBagDices = diceBag.GetAllDiceFromSpecificTier(aux[i]);
-                    var newDiceDiscardDices = discard.GetAllDiceFromSpecificTier(aux[i]);
+                    var newDiceBagDices = diceBag.GetAllDiceFromSpecificTier(shuffledTiers[i]);
+                    var newDiceDiscardDices = discard.GetAllDiceFromSpecificTier(shuffledTiers[i]);
 
                     if (newDiceBagDices.Count > 0 || newDiceDiscardDices.Count > 0)
                     {
-                        DrawSpecificDiceTier(amount, aux[i], source);
+                        DrawSpecificDiceTier(amount, shuffledTiers[i], source);
                         break;
                     }
                 }
@@ -214,17 +214,17 @@ namespace Astrea.BattleActions
                 return;
             }
 
-            int auxAmount = 0;
+            int drawAmount = 0;
 
             if (drawUntilHandIsFull)
             {
                 // Hand limit minus the dice in hand; this can be zero or less when the hand is
                 // full.
-                auxAmount = ReferenceSingleton<PlayerDiceHandPositioningAnimationManager>.Instance.HandLimit - ReferenceSingleton<PlayerDiceHandHolder>.Instance.GetDiceInHandAmount();
+                drawAmount = ReferenceSingleton<PlayerDiceHandPositioningAnimationManager>.Instance.HandLimit - ReferenceSingleton<PlayerDiceHandHolder>.Instance.GetDiceInHandAmount();
             }
             else if (drawBasedOnEffect)
             {
-                auxAmount = GetDrawAmountBasedOnEffect();
+                drawAmount = GetDrawAmountBasedOnEffect();
 
                 // The effect is consumed after the amount is read, so the draw uses the value from
                 // before the decrease.
@@ -236,28 +236,28 @@ namespace Astrea.BattleActions
 
             if (drawSpecificTierRandom)
             {
-                List<DiceTier> aux = diceSpecificTiers.DuplicateAsList();
-                aux.Shuffle(true);
+                List<DiceTier> shuffledTiers = diceSpecificTiers.DuplicateAsList();
+                shuffledTiers.Shuffle(true);
 
-                for (int i = 0; i < aux.Count; i++)
+                for (int i = 0; i < shuffledTiers.Count; i++)
                 {
-                    var newDiceBagDices = diceBag.GetAllDiceFromSpecificTier(aux[i]);
-                    var newDiceDiscardDices = discard.GetAllDiceFromSpecificTier(aux[i]);
+                    var newDiceBagDices = diceBag.GetAllDiceFromSpecificTier(shuffledTiers[i]);
+                    var newDiceDiscardDices = discard.GetAllDiceFromSpecificTier(shuffledTiers[i]);
 
                     if (newDiceBagDices.Count > 0 || newDiceDiscardDices.Count > 0)
                     {
-                        DrawSpecificDiceTier(auxAmount, aux[i], source);
+                        DrawSpecificDiceTier(drawAmount, shuffledTiers[i], source);
                         break;
                     }
                 }
             }
             else if (drawSpecificTier)
             {
-                DrawSpecificDiceTier(auxAmount, diceSpecificTier, source);
+                DrawSpecificDiceTier(drawAmount, diceSpecificTier, source);
             }
             else if (drawSpecificDice)
             {
-                DrawSpecificDice(auxAmount, source);
+                DrawSpecificDice(drawAmount, source);
             }
             else if(drawMagnitezedDice)
             {
@@ -265,14 +265,14 @@ namespace Astrea.BattleActions
             }
             else if(drawDiscard)
             {
-                DrawFromDiscard(auxAmount, source);
+                DrawFromDiscard(drawAmount, source);
             }
             else
             {
-                ReferenceSingleton<DiceDrawingHandler>.Instance.DrawActionCast(auxAmount);
+                ReferenceSingleton<DiceDrawingHandler>.Instance.DrawActionCast(drawAmount);
             }
 
-            DebugExtensions.DebugLogIfVerbose("DRAW ACTION: Drawing " + auxAmount.ToString() + " dice", verbose);
+            DebugExtensions.DebugLogIfVerbose("DRAW ACTION: Drawing " + drawAmount.ToString() + " dice", verbose);
         }
         private void DrawSpecificDiceTier(int amount, DiceTier diceTier, GameObject source)
         {
@@ -381,25 +381,25 @@ namespace Astrea.BattleActions
         /// </summary>
         private void DrawSpecificDiceFromDrawPool(List<Dice> dice, int amount)
         {
-            List<Dice> auxDiceBag = dice.PopRandom(amount);
+            List<Dice> drawnDice = dice.PopRandom(amount);
 
-            for (int j = 0; j < auxDiceBag.Count; j++)
+            for (int j = 0; j < drawnDice.Count; j++)
             {
-                diceBag.DecreaseDiceAmount(auxDiceBag[j], 1);
+                diceBag.DecreaseDiceAmount(drawnDice[j], 1);
             }
-            ReferenceSingleton<DiceDrawingHandler>.Instance.DrawSpecificDiceFromSinglePool(auxDiceBag, false);
+            ReferenceSingleton<DiceDrawingHandler>.Instance.DrawSpecificDiceFromSinglePool(drawnDice, false);
         }
 
         private void DrawSpecificDiceFromDiscard(List<Dice> dice, int amount)
         {
-            List<Dice> auxDiceDiscard = dice.PopRandom(amount);
+            List<Dice> drawnDice = dice.PopRandom(amount);
 
-            for (int j = 0; j < auxDiceDiscard.Count; j++)
+            for (int j = 0; j < drawnDice.Count; j++)
             {
-                discard.DecreaseDiceAmount(auxDiceDiscard[j], 1);
+                discard.DecreaseDiceAmount(drawnDice[j], 1);
             }
 
-            ReferenceSingleton<DiceDrawingHandler>.Instance.DrawSpecificDiceFromSinglePool(auxDiceDiscard, true);
+            ReferenceSingleton<DiceDrawingHandler>.Instance.DrawSpecificDiceFromSinglePool(drawnDice, true);
         }
 
         /// <summary>
@@ -441,14 +441,14 @@ namespace Astrea.BattleActions
 
             // Picks come from a copy of the discard list, and then the inventory counts are
             // decremented.
-            List<Dice> auxDiceDiscard = discard.GetAllDices().Duplicate().PickRandom(amount);
+            List<Dice> drawnDice = discard.GetAllDices().Duplicate().PickRandom(amount);
 
-            for (int j = 0; j < auxDiceDiscard.Count; j++)
+            for (int j = 0; j < drawnDice.Count; j++)
             {
-                discard.DecreaseDiceAmount(auxDiceDiscard[j], 1);
+                discard.DecreaseDiceAmount(drawnDice[j], 1);
             }
 
-            ReferenceSingleton<DiceDrawingHandler>.Instance.DrawSpecificDiceFromSinglePool(auxDiceDiscard, true);
+            ReferenceSingleton<DiceDrawingHandler>.Instance.DrawSpecificDiceFromSinglePool(drawnDice, true);
         }
     }
 }
