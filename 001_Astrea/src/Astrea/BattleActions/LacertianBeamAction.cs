@@ -72,12 +72,12 @@ namespace Astrea.BattleActions
                 
                 // Relies on the VFX prefab layout: the first grandchild is the beam, and the last
                 // two children of the first child are the left and right link.
-                var extra = vfx.transform.GetChild(0).GetChild(0);
+                var beam = vfx.transform.GetChild(0).GetChild(0);
                 // Returns null when the target's position matches no configured entry, so every
                 // enemy slot needs an entry or the next line throws.
                 EnemyPositionBeamScale enemyPositionBeamScale = GetEnemyPositionBeamScale(target);
-                extra.SetLocalScaleX(enemyPositionBeamScale.xScaleBeam);
-                extra.SetLocalEulerAnglesZ(enemyPositionBeamScale.zRotationBeam);
+                beam.SetLocalScaleX(enemyPositionBeamScale.xScaleBeam);
+                beam.SetLocalEulerAnglesZ(enemyPositionBeamScale.zRotationBeam);
                 
                 var particleEmissionController = vfx.GetComponent<ParticleEmissionController>();
                 particleEmissionController.SetActive(true);
