@@ -104,17 +104,17 @@ namespace Astrea.BattleActions
                 return;
             }
 
-            SaveSystem.ModVirtuesSetSave modVirtuesSetInfo = saveSystem.LoadModVirtuesSetBattle(currentCharacter.CharacterName);
+            SaveSystem.ModVirtuesSetSave modVirtuesSetSave = saveSystem.LoadModVirtuesSetBattle(currentCharacter.CharacterName);
             // The saved set can point to a custom list or a set id that no longer exists; a
             // missing match falls back instead of failing.
-            CharacterRunes.ModVirtueInfo modVirtueInfo = currentCharacter.CharacterRunes.CustomRunesList.Find(a => a.PublishedId == modVirtuesSetInfo.PublishedId);
+            CharacterRunes.ModVirtueInfo modVirtueInfo = currentCharacter.CharacterRunes.CustomRunesList.Find(a => a.PublishedId == modVirtuesSetSave.PublishedId);
             if (modVirtueInfo == null)
             {
                 SetDefaultOrModifiedRunes();
                 return;
             }
 
-            CharacterRunes.VirtueSetInfo virtueSetInfo = modVirtueInfo.VirtuesSetInfosList.Find(a => a.SetId == modVirtuesSetInfo.SetId);
+            CharacterRunes.VirtueSetInfo virtueSetInfo = modVirtueInfo.VirtuesSetInfosList.Find(a => a.SetId == modVirtuesSetSave.SetId);
             if (virtueSetInfo == null)
             {
                 SetDefaultOrModifiedRunes();
