@@ -85,10 +85,10 @@ namespace Astrea.BattleActions
                 ReferenceSingleton<AustraOmensHandler>.Instance.ActivateSafeCriticalOmen();
             }
 
-            List<GameObject> target1 = new();
-            target1.Add(target);
+            List<GameObject> targets = new();
+            targets.Add(target);
 
-            DefaultCast(purifyAmount, target1, source, (int modifiedPurifyAmount) =>
+            DefaultCast(purifyAmount, targets, source, (int modifiedPurifyAmount) =>
             {
                 // Must run before the purify is applied so the queue state is entered first,
                 // unless a castable draw follows.
@@ -155,10 +155,10 @@ namespace Astrea.BattleActions
         {
             // Repeated-hit variant: no queue state entry, no wicked-card reset and no safe
             // critical around it.
-            List<GameObject> target1 = new();
-            target1.Add(target);
+            List<GameObject> targets = new();
+            targets.Add(target);
 
-            DefaultCast(purifyAmount, target1, source, (int modifiedPurifyAmount) =>
+            DefaultCast(purifyAmount, targets, source, (int modifiedPurifyAmount) =>
             {
                 DefaultCastAction(target, modifiedPurifyAmount, source);
             });
@@ -172,10 +172,10 @@ namespace Astrea.BattleActions
                 ReferenceSingleton<AustraOmensHandler>.Instance.ActivateSafeCriticalOmen();
             }
 
-            List<GameObject> target1 = new();
-            target1.Add(target);
+            List<GameObject> targets = new();
+            targets.Add(target);
 
-            DefaultCast(purifyAmount, target1, source, (int modifiedPurifyAmount) =>
+            DefaultCast(purifyAmount, targets, source, (int modifiedPurifyAmount) =>
             {
                 CheckIfSecondActionIsDrawActionIfNotTryTryEnterActionQueueState();
 
