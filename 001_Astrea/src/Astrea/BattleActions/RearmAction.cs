@@ -36,7 +36,7 @@ namespace Astrea.BattleActions
             // are filtered out before rolling.
             InvokeAlternatives.InvokeAfterMultipleFrames(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, ReferenceSingleton<BattleHandler>.Instance.FramesToWaitToUpdateCorruption + 1, () =>
             {
-                targets.RemoveAll((obj) => obj.GetComponent<CorruptionStats>().IsDefeated());
+                targets.RemoveAll((companion) => companion.GetComponent<CorruptionStats>().IsDefeated());
 
                 if (targets.Count > 0)
                 {
