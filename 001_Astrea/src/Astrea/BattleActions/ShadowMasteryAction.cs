@@ -41,7 +41,7 @@ namespace Astrea.BattleActions
         /// </summary>
         public override int GetPurifyAmount(int amount)
         {
-            int auxAmount = 0;
+            int corruptSlotCount = 0;
 
             for (int i = 0; i < ReferenceSingleton<PlayerDiceHandHolder>.Instance.GetDiceInHandAmount(); i++)
             {
@@ -49,16 +49,16 @@ namespace Astrea.BattleActions
 
                 if (diceInstance.ActionFace.BattleAction is CorruptAction)
                 {
-                    auxAmount++;
+                    corruptSlotCount++;
                 }
 
                 if (diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction is CorruptAction)
                 {
-                    auxAmount++;
+                    corruptSlotCount++;
                 }
             }
 
-            return auxAmount * multiplier;
+            return corruptSlotCount * multiplier;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Astrea.BattleActions
         /// </summary>
         public int GetDoomAmount(int amount)
         {
-            int auxAmount = 0;
+            int corruptSlotCount = 0;
 
             for (int i = 0; i < ReferenceSingleton<PlayerDiceHandHolder>.Instance.GetDiceInHandAmount(); i++)
             {
@@ -75,16 +75,16 @@ namespace Astrea.BattleActions
 
                 if (diceInstance.ActionFace.BattleAction is CorruptAction)
                 {
-                    auxAmount++;
+                    corruptSlotCount++;
                 }
 
                 if (diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction is CorruptAction)
                 {
-                    auxAmount++;
+                    corruptSlotCount++;
                 }
             }
 
-            return auxAmount * amount;
+            return corruptSlotCount * amount;
         }
     }
 }
