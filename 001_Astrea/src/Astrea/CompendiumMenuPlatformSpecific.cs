@@ -677,9 +677,9 @@ namespace Astrea
                     UnHoverItem(SettingsTabObjects[lastTabIndex]);
                 }
 
-                var obj = SettingsTabObjects[currentTab];
-                HoverItem(obj);
-                ClickItem(obj);
+                var tabObject = SettingsTabObjects[currentTab];
+                HoverItem(tabObject);
+                ClickItem(tabObject);
                 UpdateTab();
                 return true;
             }
@@ -814,16 +814,16 @@ namespace Astrea
 
         private void RefreshSentinelPreview(bool dicePanelVisible)
         {
-            var list = new List<GameObject>();
+            var previewObjects = new List<GameObject>();
 
             foreach (var button in sentinelPreview.GetComponentsInChildren<Button>())
             {
-                list.Add(button.gameObject);
+                previewObjects.Add(button.gameObject);
             }
 
             foreach (var mouseOverButton in sentinelPreview.GetComponentsInChildren<MouseOverButtons>())
             {
-                list.Add(mouseOverButton.gameObject);
+                previewObjects.Add(mouseOverButton.gameObject);
             }
         }
 
@@ -851,7 +851,7 @@ namespace Astrea
 
         protected override bool ClickItem(GameObject obj, bool clickEvenIfInactive = false)
         {
-            var selectedItem = base.ClickItem(obj, clickEvenIfInactive);
+            var itemClicked = base.ClickItem(obj, clickEvenIfInactive);
 
             if (currentActiveTabIndex == SENTINELS_TAB && sentinelPreview != null)
             {
@@ -876,7 +876,7 @@ namespace Astrea
                 }
             }
 
-            return selectedItem;
+            return itemClicked;
         }
 
 
