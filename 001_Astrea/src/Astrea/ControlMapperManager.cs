@@ -130,7 +130,7 @@ namespace Astrea
         /// A newly connected controller redraws the current category so its joystick column and
         /// glyphs appear.
         /// </summary>
-        private void OnJoystickConnected(ControllerStatusChangedEventArgs obj)
+        private void OnJoystickConnected(ControllerStatusChangedEventArgs args)
         {
             RefreshControlMapper(currentCategory);
         }
@@ -460,12 +460,12 @@ namespace Astrea
         {
             // Rewired GetMap arguments are controller id 0, the category as the map category, and
             // layout 0.
-            ControllerMap controllerMap = ReInput.players.Players[0].controllers.maps.GetMap(ControllerType.Keyboard, 0, (int)category, 0);
-            ConfigureMapRoutine(controllerMap, true);
+            ControllerMap keyboardControllerMap = ReInput.players.Players[0].controllers.maps.GetMap(ControllerType.Keyboard, 0, (int)category, 0);
+            ConfigureMapRoutine(keyboardControllerMap, true);
             if (skipJoystick) { return; }
 
-            ControllerMap keyboardControllerMap = ReInput.players.Players[0].controllers.maps.GetMap(ControllerType.Joystick, 0, (int)category, 0);
-            ConfigureMapRoutine(keyboardControllerMap, false);
+            ControllerMap joystickControllerMap = ReInput.players.Players[0].controllers.maps.GetMap(ControllerType.Joystick, 0, (int)category, 0);
+            ConfigureMapRoutine(joystickControllerMap, false);
         }
 
         public void Save()
@@ -485,7 +485,7 @@ namespace Astrea
                     Reset();
                 }
             }
-            else if (LanguagesIndexes.LanguageIndex != 0)
+            else if (LanguagesIndexes.LanguageIndex != LanguagesIndexes.ENGLISH_INDEX)
             {
                 Reset();
             }
