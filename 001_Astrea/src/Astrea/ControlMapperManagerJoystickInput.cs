@@ -69,7 +69,7 @@ namespace Astrea
             enabled = true;
         }
 
-        private void OnJoystickConnected(ControllerStatusChangedEventArgs obj)
+        private void OnJoystickConnected(ControllerStatusChangedEventArgs args)
         {
             // A newly connected controller leaves the list by the upward exit.
             Disable();
