@@ -193,28 +193,28 @@ namespace Astrea
                 ActiveCompanions.Clear();
 
                 CompanionPanel companionPanel = companionPanelGameObjectReference.value.GetComponent<CompanionPanel>();
-                GameObject sp1 = companionPanel.CompanionHolders.First().GetComponentInChildren<CompanionInitializer>(true).gameObject;
-                if (sp1.activeInHierarchy)
+                GameObject firstHolderCompanion = companionPanel.CompanionHolders.First().GetComponentInChildren<CompanionInitializer>(true).gameObject;
+                if (firstHolderCompanion.activeInHierarchy)
                 {
-                    activeCompanionsDuplicate.Add(sp1);
+                    activeCompanionsDuplicate.Add(firstHolderCompanion);
                 }
                 else
                 {
-                    DecayedCompanions.Add(sp1);
+                    DecayedCompanions.Add(firstHolderCompanion);
                 }
 
                 // The second holder is read only when exactly 2 runtime companions exist. Holder 0
                 // is always read.
                 if(runtimeCompanions.Count == 2)
                 {
-                    GameObject sp2 = companionPanel.CompanionHolders[1].GetComponentInChildren<CompanionInitializer>(true).gameObject;
-                    if (sp2.activeInHierarchy)
+                    GameObject secondHolderCompanion = companionPanel.CompanionHolders[1].GetComponentInChildren<CompanionInitializer>(true).gameObject;
+                    if (secondHolderCompanion.activeInHierarchy)
                     {
-                        activeCompanionsDuplicate.Add(sp2);
+                        activeCompanionsDuplicate.Add(secondHolderCompanion);
                     }
                     else
                     {
-                        DecayedCompanions.Add(sp2);
+                        DecayedCompanions.Add(secondHolderCompanion);
                     }
                 }
             }
