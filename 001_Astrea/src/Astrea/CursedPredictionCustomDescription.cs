@@ -10,9 +10,9 @@ namespace Astrea
 		/// </summary>
 		public override string GetActionDescription(string amountModified, BattleActions.BattleAction battleAction)
 		{
-			BattleActions.CursedPredictionAction cpa = battleAction as BattleActions.CursedPredictionAction;
-			string precisionDescription = cpa.PrecisionAction.GetActionDescription(EffectsValues.NO_VALUE);
-			string hexActionDescription = cpa.HexAction.GetActionDescription(GetAmountWithoutEquation(amountModified));
+			BattleActions.CursedPredictionAction cursedPredictionAction = battleAction as BattleActions.CursedPredictionAction;
+			string precisionDescription = cursedPredictionAction.PrecisionAction.GetActionDescription(EffectsValues.NO_VALUE);
+			string hexActionDescription = cursedPredictionAction.HexAction.GetActionDescription(GetAmountWithoutEquation(amountModified));
 			return precisionDescription + "\n" + hexActionDescription;
 		}
 	}
