@@ -713,7 +713,7 @@ namespace Astrea
             }
             else if (select)
             {
-                ((ZoomableInstance)currentZoomableInstance).GetComponent<Button>().onClick.Invoke();
+                currentZoomableInstance.GetComponent<Button>().onClick.Invoke();
             }
             else if (cancel)
             {
