@@ -145,18 +145,18 @@ namespace Astrea
                 if (!endOfTurn && diceDiscardList[i].Dice.DiceHasAction(seaRequiemAction))
                     currentSeaRequiemCount++;
                 
-                var transform1 = diceInstance.transform;
+                var diceTransform = diceInstance.transform;
                 // Shrinking starts after a delay so the dice is seen leaving before it vanishes;
                 // the scale goes from its current size to zero.
                 InvokeAlternatives.Invoke(this, startScallingDelay, () =>
                 {
-                    var startScale = transform1.localScale;
+                    var startScale = diceTransform.localScale;
                     StartCoroutine(CoroutineUtility.CurveRoutine(scaleDuration, scaleCurve, (t, v) =>
                     {
-                        transform1.localScale = Vector3.Lerp(startScale, Vector3.zero, v);
+                        diceTransform.localScale = Vector3.Lerp(startScale, Vector3.zero, v);
                     }));
                 });
-                var startPosition = transform1.transform.position;
+                var startPosition = diceTransform.transform.position;
                 Vector3 targetPosition;
                 if (toDrawPool)
                     targetPosition = drawPoolButtonTransformReference.value.position.ZeroZ() + new Vector3(1, 0.5f, diceRollingZPosition.Value);
@@ -167,7 +167,7 @@ namespace Astrea
                 {
                     // The height curve is sampled on raw time t while the path uses the eased
                     // value v, so the arc keeps its own timing.
-                    transform1.transform.position = Vector3.Lerp(startPosition, targetPosition, v) + Vector3.up * discardAnimHeigt *
+                    diceTransform.transform.position = Vector3.Lerp(startPosition, targetPosition, v) + Vector3.up * discardAnimHeigt *
                         discardAnimHeightCurve.Evaluate(t);
                 },
                 () =>
