@@ -424,7 +424,7 @@ namespace Astrea
 
                 // Changes are made on an instance of the drawn die, so the face edits below never
                 // touch the die asset kept in the pools.
-                Dice playerDice2 = diceDrawList[i].InstantiateScriptableObjectTryingToCopyDiceFacesModded();
+                Dice drawnDice = diceDrawList[i].InstantiateScriptableObjectTryingToCopyDiceFacesModded();
 
                 var go = ReferenceSingleton<PoolHandler>.Instance.GetObject(diceInstance3DPrefab.name, dice3DSpawnPosition.value.position);
 
@@ -438,9 +438,9 @@ namespace Astrea
                 //If it has chaotic action, specifically turn the chaotic action into a dice
                 int chaoticIndex = -1;
 
-                for (int j = 0; j < playerDice2.GetDiceFaces().Length; j++)
+                for (int j = 0; j < drawnDice.GetDiceFaces().Length; j++)
                 {
-                    DiceFace diceFace = playerDice2.GetDiceFaces()[j];
+                    DiceFace diceFace = drawnDice.GetDiceFaces()[j];
 
                     if (diceFace.BattleAction is ChaoticAction && diceFace.BattleAction is not InvokeAction)
                     {
@@ -456,11 +456,11 @@ namespace Astrea
                 // drawn die's faces with it.
                 if (chaoticIndex > -1)
                 {
-                    DiceFace[] chaoticDiceFaces = (playerDice2.GetDiceFaces()[chaoticIndex].BattleAction as ChaoticAction).GetRandomDice().CopyDiceFacesAsNewInstances();
+                    DiceFace[] chaoticDiceFaces = (drawnDice.GetDiceFaces()[chaoticIndex].BattleAction as ChaoticAction).GetRandomDice().CopyDiceFacesAsNewInstances();
 
                     for (int j = 0; j < chaoticDiceFaces.Length; j++)
                     {
-                        DiceFace diceFace = playerDice2.GetDiceFaces()[j];
+                        DiceFace diceFace = drawnDice.GetDiceFaces()[j];
 
                         if (diceFace.BattleAction is not ChaoticAction)
                         {
@@ -472,7 +472,7 @@ namespace Astrea
                         }
                     }
 
-                    playerDice2.SetDiceFaces(chaoticDiceFaces);
+                    drawnDice.SetDiceFaces(chaoticDiceFaces);
                 }
 
 
@@ -480,9 +480,9 @@ namespace Astrea
                 // Corrupted convert is spent before the corrupted check below. A purify die it
                 // converts is therefore still judged as purify/corrupt for dusky conversion and
                 // superposition.
-                if (playerCorruptedConvertCount > 0 && DiceHavePurifyAction(playerDice2))
+                if (playerCorruptedConvertCount > 0 && DiceHavePurifyAction(drawnDice))
                 {
-                    playerDice2 = playerEffectsList.CorruptedConvertEffect.ConvertCorruptPurifyIntoOppositeAction(playerDice2);
+                    drawnDice = playerEffectsList.CorruptedConvertEffect.ConvertCorruptPurifyIntoOppositeAction(drawnDice);
 
                     playerCorruptedConvertCount--;
                     playerCorruptedConvertCountDiceChangedCount++;
@@ -490,7 +490,7 @@ namespace Astrea
 
                 // This value is captured once, before dazed, corrupted knowledge and disoriented
                 // change the die. Superposition uses it even after those changes.
-                bool currentDiceIsCorrupted = DiceHavePurifyCorruptAction(playerDice2);
+                bool currentDiceIsCorrupted = DiceHavePurifyCorruptAction(drawnDice);
 
                 // Dusky conversion applies only during the draw turn. It is not subtracted from
                 // any effect afterwards, because its count comes from the corrupted animals, not
@@ -498,20 +498,20 @@ namespace Astrea
                 if (ReferenceSingleton<TurnManager>.Instance.CurrentTurn == ReferenceSingleton<TurnManager>.Instance.DrawTurn && playerDuskyConversionCount > 0 & currentDiceIsCorrupted)
                 {
                     playerDuskyConversionCount--;
-                    playerDice2 = corruptedAnimalEffectsList.DuskyConversion.ConvertCorruptPurifyIntoOppositeAction(playerDice2);
+                    drawnDice = corruptedAnimalEffectsList.DuskyConversion.ConvertCorruptPurifyIntoOppositeAction(drawnDice);
                 }
 
-                if (playerDazedCount > 0 && playerEffectsList.DazedEffect.DiceHavePurifyCorruptNotRandomAction(playerDice2))
+                if (playerDazedCount > 0 && playerEffectsList.DazedEffect.DiceHavePurifyCorruptNotRandomAction(drawnDice))
                 {
-                    playerDice2 = playerEffectsList.DazedEffect.TransformIntoRandomPurifyCorruptAction(playerDice2);
+                    drawnDice = playerEffectsList.DazedEffect.TransformIntoRandomPurifyCorruptAction(drawnDice);
 
                     playerDazedCount--;
                     playerDazedDiceChangedCount++;
                 }
 
-                if (playerCorruptedKnowledgeCount > 0 && playerEffectsList.CorruptedKnowledgeEffect.DiceHaveCorruptNotAreaCorruptAction(playerDice2))
+                if (playerCorruptedKnowledgeCount > 0 && playerEffectsList.CorruptedKnowledgeEffect.DiceHaveCorruptNotAreaCorruptAction(drawnDice))
                 {
-                    playerDice2 = playerEffectsList.CorruptedKnowledgeEffect.TransformIntoAreaCorruptAction(playerDice2);
+                    drawnDice = playerEffectsList.CorruptedKnowledgeEffect.TransformIntoAreaCorruptAction(drawnDice);
 
                     playerCorruptedKnowledgeCount--;
                     playerCorruptedKnowledgeCountDiceChangedCount++;
@@ -519,18 +519,18 @@ namespace Astrea
 
                 if (playerIsDisorientedBool)
                 {
-                    playerDice2 = effectsList.DisorientedEffect.RandomizeValue(playerDice2);
+                    drawnDice = effectsList.DisorientedEffect.RandomizeValue(drawnDice);
                 }
 
                 if (playerSuperpositionedCount > 0 && currentDiceIsCorrupted)
                 {
-                    playerDice2 = playerEffectsList.SuperpositionedEffect.ConvertCorruptPurifyIntoConfuseAction(playerDice2);
+                    drawnDice = playerEffectsList.SuperpositionedEffect.ConvertCorruptPurifyIntoConfuseAction(drawnDice);
 
                     playerSuperpositionedCount--;
                     playerSuperpositionedCountDiceChangedCount++;
                 }
 
-                playerDice2.ToggleActionValueModifier(ReferenceSingleton<PlayerDiceHandHolder>.Instance.ActionValueModifiers);
+                drawnDice.ToggleActionValueModifier(ReferenceSingleton<PlayerDiceHandHolder>.Instance.ActionValueModifiers);
 
                 #endregion
 
@@ -559,7 +559,7 @@ namespace Astrea
 
                 DiceInstance diceInstance = go.GetComponentInChildren<DiceInstance>();
 
-                ReferenceSingleton<PlayerDiceHandHolder>.Instance.AddDiceInstanceToHand(diceInstance, playerDice2);
+                ReferenceSingleton<PlayerDiceHandHolder>.Instance.AddDiceInstanceToHand(diceInstance, drawnDice);
 
                 diceToRollList.Add(diceInstance);
 
@@ -578,7 +578,7 @@ namespace Astrea
                 }
 
 
-                diceInstance.Initialize(playerDice2, actionInstanceData, ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject, DiceOwnerEnum.PLAYER, false);
+                diceInstance.Initialize(drawnDice, actionInstanceData, ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject, DiceOwnerEnum.PLAYER, false);
 
                 diceInstance.SetupDiceToRoll();
 
