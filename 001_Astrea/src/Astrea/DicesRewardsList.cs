@@ -54,21 +54,21 @@ namespace Astrea
         /// </summary>
         public List<Dice> GetAllDice(bool getDiceMod = false)
         {
-            List<Dice> list = new List<Dice>();
+            List<Dice> allDice = new List<Dice>();
             for (int i = 0; i < diceTierDiceLists.Length; i++)
             {
-                list.AddRange(diceTierDiceLists[i].diceList);
+                allDice.AddRange(diceTierDiceLists[i].diceList);
             }
 
             if (getDiceMod)
             {
                 for (int i = 0; i < diceTierDiceListsMods.Length; i++)
                 {
-                    list.AddRange(diceTierDiceListsMods[i].diceList);
+                    allDice.AddRange(diceTierDiceListsMods[i].diceList);
                 }
             }
 
-            return list;
+            return allDice;
         }
 
         /// <summary>
@@ -76,15 +76,15 @@ namespace Astrea
         /// </summary>
         public List<Dice> GetAllDiceButTier(DiceTier diceTier)
         {
-            List<Dice> list = new List<Dice>();
+            List<Dice> otherTiersDice = new List<Dice>();
             for (int i = 0; i < diceTierDiceLists.Length; i++)
             {
                 if (diceTierDiceLists[i].tier != diceTier)
                 {
-                    list.AddRange(diceTierDiceLists[i].diceList);
+                    otherTiersDice.AddRange(diceTierDiceLists[i].diceList);
                 }
             }
-            return list;
+            return otherTiersDice;
         }
 
         /// <summary>
