@@ -240,19 +240,19 @@ namespace Astrea
       /// </summary>
       private bool CheckIfDieHasDiceFace(Dice dice, DiceFace diceFaceToCheck)
       {
-         var diceFaces = dice.GetDiceFaces(false).First();
+         var firstDiceFace = dice.GetDiceFaces(false).First();
 
          if (diceFaceToCheck.EnableSecondAction)
          {
             bool main = false;
             bool sec = false;
 
-            if (diceFaceToCheck.BattleAction == diceFaces.BattleAction)
+            if (diceFaceToCheck.BattleAction == firstDiceFace.BattleAction)
             {
                main = true;
             }
 
-            if (diceFaces.EnableSecondAction && diceFaceToCheck.SecondBattleAction == diceFaces.SecondBattleAction)
+            if (firstDiceFace.EnableSecondAction && diceFaceToCheck.SecondBattleAction == firstDiceFace.SecondBattleAction)
             {
                sec = true;
             }
@@ -265,12 +265,12 @@ namespace Astrea
          }
          else
          {
-            if (diceFaceToCheck.BattleAction == diceFaces.BattleAction)
+            if (diceFaceToCheck.BattleAction == firstDiceFace.BattleAction)
             {
                return true;
             }
 
-            if (diceFaces.EnableSecondAction && diceFaceToCheck.BattleAction == diceFaces.SecondBattleAction)
+            if (firstDiceFace.EnableSecondAction && diceFaceToCheck.BattleAction == firstDiceFace.SecondBattleAction)
             {
                return true;
             }
