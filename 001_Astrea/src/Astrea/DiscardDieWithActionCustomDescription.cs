@@ -16,11 +16,11 @@ namespace Astrea
 			string discardString = GetDiscardDieFromHandDescription().Smart(1);
 
 			// Null for other action types, and it is used unchecked below.
-			BattleActions.DiscardWithActionAction dwaa = battleAction as BattleActions.DiscardWithActionAction;
+			BattleActions.DiscardWithActionAction discardWithActionAction = battleAction as BattleActions.DiscardWithActionAction;
 
 			// Both the amount and the bonus are split out of amountModified, and the result is
 			// lowercased to continue the if-you-do sentence.
-			string insideActionText = dwaa.BattleAction.GetActionDescription(GetAmountWithoutEquation(amountModified), GetBonusAmountWithoutEquation(amountModified)).LowercaseFirst();
+			string insideActionText = discardWithActionAction.BattleAction.GetActionDescription(GetAmountWithoutEquation(amountModified), GetBonusAmountWithoutEquation(amountModified)).LowercaseFirst();
 			string insideActionString = localizationManager.GetLocalizedIfYouDo().Smart(insideActionText);
 
 			return discardString + "\n" + insideActionString;
