@@ -14,25 +14,25 @@ namespace Astrea
     {
         public override string GetActionDescription(string amountModified, BattleAction battleAction)
         {
-            string ret = "";
+            string descriptionID = "";
             
             if(battleAction.TargetData)
             {
-                ret = battleAction.TargetData.TargetEffectID;
+                descriptionID = battleAction.TargetData.TargetEffectID;
                 
                 //Future Latin Languages
                 if(amountModified == "-4")
                 {
-                    ret += "FutureLatinLanguages";
+                    descriptionID += "FutureLatinLanguages";
                 }
             }
             else
             {
                 // Without target data the generic "AnyEffect" entry is used.
-                ret = "AnyEffect";
+                descriptionID = "AnyEffect";
             }
 
-            string localizedDescription = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(ret);
+            string localizedDescription = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(descriptionID);
 
             // int.Parse throws on any non-numeric text, so every caller must pass an integer
             // string, sentinels included.
@@ -76,14 +76,14 @@ namespace Astrea
         /// </summary>
         public string ReplacePreposition(string text)
         {
-            if(LanguagesIndexes.CurrentLanguageIndex == 1 || 
-               LanguagesIndexes.CurrentLanguageIndex == 9)
+            if(LanguagesIndexes.CurrentLanguageIndex == LanguagesIndexes.PT_BR_INDEX || 
+               LanguagesIndexes.CurrentLanguageIndex == LanguagesIndexes.SPANISH_INDEX)
             {
                 // Language indexes 1 and 9 join the amount with " de ", so the preposition is
                 // removed along with the slot.
                 return text.Replace(" de {1}", "");
             }
-            else if(LanguagesIndexes.CurrentLanguageIndex == 4)
+            else if(LanguagesIndexes.CurrentLanguageIndex == LanguagesIndexes.FRENCH_INDEX)
             {
                 // Index 4 writes the slot next to "x" and a non-breaking space, on either side.
                 return text.Replace("{1} x\u00A0", "").Replace(" x\u00A0{1}", "");
