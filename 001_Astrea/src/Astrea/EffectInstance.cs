@@ -242,19 +242,16 @@ namespace Astrea
             }
         }
 
-        /// <summary>
-        /// The parameter is named purifyAmount but is passed as the corrupt amount.
-        /// </summary>
-        public void ActivateEffectWithCorruptAmountAndSource(int purifyAmount,GameObject source, bool updateAmount = true)
+        public void ActivateEffectWithCorruptAmountAndSource(int corruptAmount,GameObject source, bool updateAmount = true)
         {
             if (updateAmount)
             {
-                effectAmount = effect.ActivateEffectWithCorruptAmountAndSource(effectAmount, effectOwner, purifyAmount,source);
+                effectAmount = effect.ActivateEffectWithCorruptAmountAndSource(effectAmount, effectOwner, corruptAmount,source);
                 UpdateAmount();
             }
             else
             {
-                effect.ActivateEffectWithCorruptAmountAndSource(effectAmount, effectOwner, purifyAmount,source);
+                effect.ActivateEffectWithCorruptAmountAndSource(effectAmount, effectOwner, corruptAmount,source);
             }
         }
 
