@@ -20,10 +20,10 @@ namespace Astrea
 
         private void Start()
         {
-            List<TMP_Dropdown.OptionData> list = new List<TMP_Dropdown.OptionData>();
+            List<TMP_Dropdown.OptionData> dropdownOptions = new List<TMP_Dropdown.OptionData>();
 
             // Index 0 is a header entry and is ignored on selection.
-            list.Add(new TMP_Dropdown.OptionData("Events"));
+            dropdownOptions.Add(new TMP_Dropdown.OptionData("Events"));
 
             for (int i = 0; i < customEventSetupsList.CustomEventSetups.Count; i++)
             {
@@ -32,11 +32,11 @@ namespace Astrea
                     // Asset names are shortened here, and the lookup below must accept the
                     // shortened form.
                     TMP_Dropdown.OptionData optionData = new TMP_Dropdown.OptionData(customEventSetupsList.CustomEventSetups[i].name.Replace("ButtonCustomEventSetup", "").Replace("CustomEventSetup", ""));
-                    list.Add(optionData);
+                    dropdownOptions.Add(optionData);
                 }
             }
 
-            eventsDropdown.AddOptions(list);
+            eventsDropdown.AddOptions(dropdownOptions);
         }
 
         public void EventDropdownValueChanged(int value)
@@ -46,7 +46,7 @@ namespace Astrea
             mapHandler.SetEventDebug(customEventSetupsList.GetCustomEventSetupsUsingOnlyEventNameDebug(eventName));
             // The save happens after the event is set and before the scene load.
             saveSystem.SaveOnBattle(true);
-            TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(4);
+            TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(GameScenesUtils.BATTLE_SCENE);
         }
     }
 }
