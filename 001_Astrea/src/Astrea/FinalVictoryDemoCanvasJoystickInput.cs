@@ -65,7 +65,7 @@ namespace Astrea
         protected override void ConfirmButtonInput()
         {
             // Shadows the field; true for any floor other than 1.
-            bool isContinueButton = currentIndexFloor != 1;
+            bool isContinueButton = currentIndexFloor != SECOND_FLOOR_INDEX;
             NonRewardButtonsConfirmButtonPressed(isContinueButton);
         }
         
@@ -75,7 +75,7 @@ namespace Astrea
             {
                 if (currentIndexFloor > 0)
                 {
-                    if (currentIndexFloor == 1)
+                    if (currentIndexFloor == SECOND_FLOOR_INDEX)
                     {
                         // Remembers the floor 1 column so returning to that row restores it.
                         lastIndexOnSecondFloor = currentIndex;
@@ -95,7 +95,7 @@ namespace Astrea
             }
             else if (inputManager.GetVerticalAxisDown())
             {
-                if (currentIndexFloor == 1)
+                if (currentIndexFloor == SECOND_FLOOR_INDEX)
                 {
                     lastIndexOnSecondFloor = currentIndex;
                 }
@@ -133,7 +133,7 @@ namespace Astrea
             {
                 currentIndex = 0;
             }
-            else if (currentIndexFloor == 1)
+            else if (currentIndexFloor == SECOND_FLOOR_INDEX)
             {
                 currentIndex = lastIndexOnSecondFloor;
             }
