@@ -25,9 +25,9 @@ namespace Astrea
 
         private void Start()
         {
-            List<TMP_Dropdown.OptionData> list = new List<TMP_Dropdown.OptionData>();
+            List<TMP_Dropdown.OptionData> dropdownOptions = new List<TMP_Dropdown.OptionData>();
             // Index 0 is a header and is ignored on selection.
-            list.Add(new TMP_Dropdown.OptionData("Sentinels"));
+            dropdownOptions.Add(new TMP_Dropdown.OptionData("Sentinels"));
 
             List<CompanionData> companionDatas = new List<CompanionData>();
             companionDatas.AddRange(companionsListsList.GetCompanionsList(ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.AnyCharacter).Companions);
@@ -36,10 +36,10 @@ namespace Astrea
             for (int i = 0; i < companionDatas.Count; i++)
             {
                 TMP_Dropdown.OptionData optionData = new TMP_Dropdown.OptionData(companionDatas[i].name);
-                list.Add(optionData);
+                dropdownOptions.Add(optionData);
             }
 
-            companionDropdown.AddOptions(list);
+            companionDropdown.AddOptions(dropdownOptions);
         }
 
         public void SentinelDropdownValueChanged(int value)
