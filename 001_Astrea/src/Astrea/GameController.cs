@@ -388,11 +388,11 @@ namespace Astrea
             {
                 // From battle, state is torn down one frame later before loading; other scenes
                 // load directly.
-                SaveBattleSceneAndGoToNextScene(2);
+                SaveBattleSceneAndGoToNextScene(GameScenesUtils.INTRO_CUTSCENE);
             }
             else
             {
-                TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(2);
+                TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(GameScenesUtils.INTRO_CUTSCENE);
             }
         }
 
@@ -400,11 +400,11 @@ namespace Astrea
         {
             if (GameScenesUtils.IsBattleScene())
             {
-                SaveBattleSceneAndGoToNextScene(3);
+                SaveBattleSceneAndGoToNextScene(GameScenesUtils.MAIN_MENU);
             }
             else
             {
-                TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(3);
+                TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(GameScenesUtils.MAIN_MENU);
             }
         }
 
@@ -435,7 +435,7 @@ namespace Astrea
 
             // Every battle entry goes through here, so activity states are refreshed on each run
             // start, continue and retry.
-            TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(4);
+            TransitionCanvas.Instance.FadeTransitionLoadSceneAsync(GameScenesUtils.BATTLE_SCENE);
 
             // Also clears any pending activity launch, because the launch is taken to be handled
             // once a run starts.
