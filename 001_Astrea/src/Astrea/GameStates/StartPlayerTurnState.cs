@@ -164,13 +164,13 @@ namespace Astrea.GameStates
                 {
                     Debug.Log("-------------OnBeforeDrawDicePhaseEffects currentCompanions.ActiveCompanions[i] IS NULL-------------");
                 }
-                UnitEffects uE = currentCompanions.ActiveCompanions[i].GetComponent<UnitEffects>();
-                if (uE == null)
+                UnitEffects companionUnitEffects = currentCompanions.ActiveCompanions[i].GetComponent<UnitEffects>();
+                if (companionUnitEffects == null)
                 {
                     Debug.Log("-------------OnBeforeDrawDicePhaseEffects currentCompanions.ActiveCompanions[i].GetComponent<UnitEffects>() IS NULL-------------");
                 }
                 
-                if (uE.OnBeforeDrawDicePhaseEffects()) hasDelayed = true;
+                if (companionUnitEffects.OnBeforeDrawDicePhaseEffects()) hasDelayed = true;
             }
             for (int i = 0; i < currentCorruptedAnimals.activeCorruptedAnimals.Count; i++)
             {
@@ -211,9 +211,9 @@ namespace Astrea.GameStates
         {
             bool hasDelayed = false;
 
-            UnitEffects uE = playerGameObjectReference.value.GetComponent<UnitEffects>();
+            UnitEffects playerUnitEffects = playerGameObjectReference.value.GetComponent<UnitEffects>();
 
-            if (uE.OnStartTurnEffects()) hasDelayed = true;
+            if (playerUnitEffects.OnStartTurnEffects()) hasDelayed = true;
             Debug.Log("-------------CompanionsStartTurnActivation currentCompanions.currentCompanions.RuntimeCompanions.Count: "+currentCompanions.RuntimeCompanions.Count.ToString());
             Debug.Log("-------------CompanionsStartTurnActivation currentCompanions.ActiveCompanions.Count: "+currentCompanions.ActiveCompanions.Count.ToString());
             for (int i = 0; i < currentCompanions.ActiveCompanions.Count; i++)
@@ -223,12 +223,12 @@ namespace Astrea.GameStates
                 {
                     Debug.Log("-------------CompanionsStartTurnActivation currentCompanions.ActiveCompanions[i] IS NULL-------------");
                 }
-                UnitEffects uE2 = currentCompanions.ActiveCompanions[i].GetComponent<UnitEffects>();
-                if (uE2 == null)
+                UnitEffects companionUnitEffects = currentCompanions.ActiveCompanions[i].GetComponent<UnitEffects>();
+                if (companionUnitEffects == null)
                 {
                     Debug.Log("-------------CompanionsStartTurnActivation currentCompanions.ActiveCompanions[i].GetComponent<UnitEffects>() IS NULL-------------");
                 }
-                if (uE2.OnStartTurnEffects()) hasDelayed = true;
+                if (companionUnitEffects.OnStartTurnEffects()) hasDelayed = true;
             }
             if (hasDelayed) yield return new WaitForSeconds(0.3f);
         }
