@@ -21,11 +21,11 @@ namespace Astrea
 
 		protected override GameObject InitializeItem(CompanionData itemData, int lineIndex, int elementIndex)
 		{
-			GameObject obj = ReferenceSingleton<PoolHandler>.Instance.GetObject(itemInstancePrefab.name, contentGridLayout.transform);
+			GameObject itemObj = ReferenceSingleton<PoolHandler>.Instance.GetObject(itemInstancePrefab.name, contentGridLayout.transform);
 			// The item is spawned at level 0 with no added starting effects. It also keeps a
 			// back-reference to this set.
-			obj.GetComponent<SentinelItemSentinelsSetsMod>().SetSentinel(this, itemData, 0, runStats: true, new List<StartingEffect>(), lineIndex, elementIndex);
-			return obj;
+			itemObj.GetComponent<SentinelItemSentinelsSetsMod>().SetSentinel(this, itemData, 0, runStats: true, new List<StartingEffect>(), lineIndex, elementIndex);
+			return itemObj;
 		}
 	}
 }
