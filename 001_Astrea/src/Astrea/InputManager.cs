@@ -582,12 +582,12 @@ namespace Astrea
             }
         }
 
-        private void OnControllerDisconnected(ControllerStatusChangedEventArgs obj)
+        private void OnControllerDisconnected(ControllerStatusChangedEventArgs args)
         {
             SetupJoystickMaps();
         }
 
-        private void OnControllerConnected(ControllerStatusChangedEventArgs obj)
+        private void OnControllerConnected(ControllerStatusChangedEventArgs args)
         {
             SetupJoystickMaps();
         }
@@ -684,20 +684,20 @@ namespace Astrea
         {
             // Every Rewired input event for player 0 runs through here in the Update loop. It may
             // switch the input mode, and in joystick mode it may refresh the button glyphs.
-            Action<InputActionEventData> inputAction = (updateLoop) =>
+            Action<InputActionEventData> inputAction = (inputEvent) =>
             {
-                VerifyIfNeedsToChangeController(updateLoop);
+                VerifyIfNeedsToChangeController(inputEvent);
 
                 if (IsJoystickBeingUsed)
                 {
-                    VerifyGlyphsForJoystickOrKeyboard(updateLoop);
+                    VerifyGlyphsForJoystickOrKeyboard(inputEvent);
                 }
             };
             player.AddInputEventDelegate(inputAction, UpdateLoopType.Update);
             inputTypeChangedDelegate = inputAction;
         }
         
-        private void VerifyIfNeedsToChangeController(InputActionEventData updateLoop)
+        private void VerifyIfNeedsToChangeController(InputActionEventData inputEvent)
         {
             // The mode never switches during a battle scene or while the control mapper window is
             // open, or within 1.5 seconds of closing it.
@@ -712,7 +712,7 @@ namespace Astrea
             }
             else
             {
-                TryToChangeToJoystickOrKeyboard(updateLoop);
+                TryToChangeToJoystickOrKeyboard(inputEvent);
             }
         }
 
@@ -752,10 +752,10 @@ namespace Astrea
             }
         }
 
-        private void TryToChangeToJoystickOrKeyboard(InputActionEventData updateLoop)
+        private void TryToChangeToJoystickOrKeyboard(InputActionEventData inputEvent)
         {
-            if ((updateLoop.IsCurrentInputSource(ControllerType.Joystick)
-                || updateLoop.IsCurrentInputSource(ControllerType.Keyboard))
+            if ((inputEvent.IsCurrentInputSource(ControllerType.Joystick)
+                || inputEvent.IsCurrentInputSource(ControllerType.Keyboard))
                 && HasInputModuleForJoystick())
             {
                 if (isChangingController)
@@ -765,14 +765,14 @@ namespace Astrea
 
                 // Only button releases switch to joystick or keyboard, so a press that began in
                 // mouse mode is not taken as a switch.
-                if (!updateLoop.GetButtonUp())
+                if (!inputEvent.GetButtonUp())
                 {
                     return;
                 }
 
                 // Start and CloseSettings never cause a switch, because they open or close the
                 // settings menu in either mode.
-                if (updateLoop.actionId == (int)JoystickActionName.Start || updateLoop.actionId == (int)JoystickActionName.CloseSettings)
+                if (inputEvent.actionId == (int)JoystickActionName.Start || inputEvent.actionId == (int)JoystickActionName.CloseSettings)
                 {
                     return;
                 }
@@ -791,9 +791,9 @@ namespace Astrea
             }
         }
 
-        private void VerifyGlyphsForJoystickOrKeyboard(InputActionEventData updateLoop)
+        private void VerifyGlyphsForJoystickOrKeyboard(InputActionEventData inputEvent)
         {
-            if (updateLoop.IsCurrentInputSource(ControllerType.Joystick) || updateLoop.IsCurrentInputSource(ControllerType.Keyboard))
+            if (inputEvent.IsCurrentInputSource(ControllerType.Joystick) || inputEvent.IsCurrentInputSource(ControllerType.Keyboard))
             {
                 if (currentController == null)
                 {
@@ -802,7 +802,7 @@ namespace Astrea
 
                 // Glyphs are refreshed only when the hardware type changes. Input from a second
                 // device of the same type changes nothing.
-                var newController = updateLoop.GetCurrentInputSources().First().controller;
+                var newController = inputEvent.GetCurrentInputSources().First().controller;
 
                 var hardwareTypeGuid = newController.hardwareTypeGuid;
 
