@@ -105,7 +105,7 @@ namespace Astrea {
 					OnInitializeScenario.Raise();
 
 					bool showWholeMap = false;
-					if (mapHandler.CurrentAreaLevelIndex == -1)
+					if (mapHandler.CurrentAreaLevelIndex == MapHistory.NO_INDEX)
 						showWholeMap = true;
 
 					if (!showWholeMap) {
@@ -167,7 +167,7 @@ namespace Astrea {
 		}
 
 		void CheckIfNeedToResetMapToNewArea() {
-			if (mapHandler.CurrentAreaLevelIndex == -1 // Start of the game
+			if (mapHandler.CurrentAreaLevelIndex == MapHistory.NO_INDEX // Start of the game
 				|| mapHandler.Map.MapLevels.Count <= 0) // Last area just done (Astrea level cleared)
 				return;
 
@@ -431,7 +431,7 @@ namespace Astrea {
 
 				// Conecta 1 pra 1 from double battle to after that if theres 2 levels of battle connected
 				if (!IsDoubleBattleLevel(i) && IsDoubleBattleLevel(i - 1))
-					mapHandler.MapPaths.GetPath(i - 1, -2, rowIndex)?.SetHighlight(true); 
+					mapHandler.MapPaths.GetPath(i - 1, MapHistory.ANY_INDEX, rowIndex)?.SetHighlight(true); 
 
 				mapHandler.MapPaths.GetPath(i, rowIndex, currentNodeIndex)?.SetHighlight(true);
 			}
