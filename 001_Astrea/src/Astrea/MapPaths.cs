@@ -45,9 +45,9 @@ namespace Astrea
                     // never reached, because the first match wins.
                     if ((fromNodeIndex == path.FromNodeIndex && toNodeIndex == path.ToNodeIndex)
 
-                     || ((fromNodeIndex == path.FromNodeIndex && path.ToNodeIndex == -2)
+                     || ((fromNodeIndex == path.FromNodeIndex && path.ToNodeIndex == MapHistory.ANY_INDEX)
 
-                      || (path.FromNodeIndex == -2 && toNodeIndex == path.ToNodeIndex)))
+                      || (path.FromNodeIndex == MapHistory.ANY_INDEX && toNodeIndex == path.ToNodeIndex)))
 
                     {
 
