@@ -33,7 +33,7 @@ namespace Astrea
             // Any file whose name contains ".json" is read; unreadable files are logged and
             // skipped.
             var fileEntries = Directory.GetFiles(modDirectoryPath + GetPartModFolder()).Where(name => name.Contains(".json")).ToList();
-            List<string> jsonPaths = new List<string>();
+            List<string> jsonContents = new List<string>();
 
             for (int i = 0; i < fileEntries.Count; i++)
             {
@@ -42,7 +42,7 @@ namespace Astrea
                     using (StreamReader readInfo = new StreamReader(fileEntries[i]))
                     {
                         string json = readInfo.ReadToEnd();
-                        jsonPaths.Add(json);
+                        jsonContents.Add(json);
                     }
                 }
                 catch (System.Exception)
@@ -50,7 +50,7 @@ namespace Astrea
                     Debug.Log("Path doesnt exists or file has wrong format.");
                 }
             }
-            return jsonPaths;
+            return jsonContents;
         }
 
         public virtual string GenerateReadmeContent()
