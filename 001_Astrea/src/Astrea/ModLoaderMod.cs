@@ -112,8 +112,7 @@ namespace Astrea
                     {
                         try
                         {
-                            string lineString = line;
-                            disabledIdList.Add(lineString);
+                            disabledIdList.Add(line);
                         }
                         catch (Exception)
                         {
@@ -155,10 +154,10 @@ namespace Astrea
                     content += "targetAssembly=" + folderInfo.folderPath + "\\BepInEx\\core\\BepInEx.Preloader.dll\n";
                     content += "redirectOutputLog=false\n";
                     content += "[MultiFolderLoader]\n";
-                    DirectoryInfo gameFolderInfo = new DirectoryInfo(folderInfo.folderPath);
+                    DirectoryInfo modLoaderFolder = new DirectoryInfo(folderInfo.folderPath);
                     // baseDir is the parent of the mod folder, so the published mods next to it
                     // are scanned too.
-                    content += "baseDir=" + gameFolderInfo.Parent.FullName + "\n";
+                    content += "baseDir=" + modLoaderFolder.Parent.FullName + "\n";
                     content += "disabledModsListPath=" + publishedModsDisabledPath + "\n";
                     content += "enableAdditionalDirectories=true\n";
                     content += "[MultiFolderLoader_ModProjects]\n";
@@ -235,7 +234,7 @@ namespace Astrea
         {
             try
             {
-                string aux = "";
+                string fileContent = "";
                 using (StreamReader sr = new StreamReader(path))
                 {
                     string line = sr.ReadLine();
@@ -256,7 +255,7 @@ namespace Astrea
                                     // clean LF-ended line.
                                     line = Regex.Replace(line, @"\t|\n|\r", "");
                                     line += "\n";
-                                    aux += line;
+                                    fileContent += line;
                                 }
                             }
                         }
@@ -270,14 +269,14 @@ namespace Astrea
 
                 for (int i = 0; i < disabledEnabledModsList.Count; i++)
                 {
-                    aux += disabledEnabledModsList[i] + "\n";
+                    fileContent += disabledEnabledModsList[i] + "\n";
                 }
 
                 // Any failure while rebuilding only gets logged, and the file is left unchanged
                 // because it is written last.
                 StreamWriter sw = new StreamWriter(path);
                 //Write a line of text
-                sw.Write(aux);
+                sw.Write(fileContent);
 
                 //Close the file
                 sw.Close();
@@ -332,19 +331,19 @@ namespace Astrea
                 using (StreamReader file = new StreamReader(modFolderPath + manifestjsonPartPath))
                 {
                     string folderName = Path.GetFileName(modFolderPath);
-                    ModInfo folderPublishedId = JsonConvert.DeserializeObject<ModInfo>(file.ReadToEnd());
+                    ModInfo modInfo = JsonConvert.DeserializeObject<ModInfo>(file.ReadToEnd());
                     // "0" is the default publishedId, used for mods that were never published.
-                    if (folderPublishedId.publishedId != "0") 
+                    if (modInfo.publishedId != "0") 
                     {
-                        if(folderName == folderPublishedId.publishedId)
+                        if(folderName == modInfo.publishedId)
                         {
-                            if (disableEnableByToggleModsList.Contains(folderPublishedId.publishedId))
+                            if (disableEnableByToggleModsList.Contains(modInfo.publishedId))
                             {
-                                disableEnableByToggleModsList.Remove(folderPublishedId.publishedId);
+                                disableEnableByToggleModsList.Remove(modInfo.publishedId);
                             }
                             else
                             {
-                                disableEnableByToggleModsList.Add(folderPublishedId.publishedId);
+                                disableEnableByToggleModsList.Add(modInfo.publishedId);
                             }
                         }
                         else 
@@ -389,7 +388,7 @@ namespace Astrea
         {
             try
             {
-                string aux = "";
+                string fileContent = "";
                 using (StreamReader sr = new StreamReader(publishedModsDisabledPath))
                 {
                     string line = sr.ReadLine();
@@ -406,13 +405,13 @@ namespace Astrea
 
                                     line = Regex.Replace(line, @"\t|\n|\r", "");
                                     line += "\n";
-                                    aux += line;
+                                    fileContent += line;
                                 }
                                 else
                                 {
                                     line = Regex.Replace(line, @"\t|\n|\r", "");
                                     line += "\n";
-                                    aux += line;
+                                    fileContent += line;
                                 }
                             }
                         }
@@ -426,12 +425,12 @@ namespace Astrea
 
                 for (int i = 0; i < idModToAddList.Count; i++)
                 {
-                    aux += idModToAddList[i] + "\n";
+                    fileContent += idModToAddList[i] + "\n";
                 }
 
                 StreamWriter sw = new StreamWriter(publishedModsDisabledPath);
                 //Write a line of text
-                sw.Write(aux);
+                sw.Write(fileContent);
 
                 //Close the file
                 sw.Close();
@@ -459,7 +458,7 @@ namespace Astrea
         {
             try
             {
-                string aux = "";
+                string fileContent = "";
                 using (StreamReader sr = new StreamReader(path))
                 {
                     string line = sr.ReadLine();
@@ -474,7 +473,7 @@ namespace Astrea
                                 {
                                     line = Regex.Replace(line, @"\t|\n|\r", "");
                                     line += "\n";
-                                    aux += line;
+                                    fileContent += line;
                                 }
                             }
                         }
@@ -488,7 +487,7 @@ namespace Astrea
 
                 StreamWriter sw = new StreamWriter(path);
                 //Write a line of text
-                sw.Write(aux);
+                sw.Write(fileContent);
 
                 //Close the file
                 sw.Close();
