@@ -583,11 +583,11 @@ namespace Astrea
 
             for (int i = 0; i < modifiersToMute.Count; i++)
             {
-                RunModifier runModifiersToMute = modifiersToMute[i];
+                RunModifier mutedModifier = modifiersToMute[i];
 
                 for (int j = 0; j < modifierHorizontalLayoutListList.Count; j++)
                 {
-                    ModifierHorizontalLayout modifierHorizontalLayout = modifierHorizontalLayoutListList[j].Find(a => a.RunModifier == runModifiersToMute);
+                    ModifierHorizontalLayout modifierHorizontalLayout = modifierHorizontalLayoutListList[j].Find(a => a.RunModifier == mutedModifier);
 
                     if (modifierHorizontalLayout != null)
                     {
