@@ -228,7 +228,7 @@ namespace Astrea
 
                 // One path fans in toward the point between the first and last next-row nodes; -2
                 // as the target lets GetPath match it for any destination.
-                AddOutgoingNodePathLerped(areaLevelIndex, outgoing, false).SetLink(areaLevelIndex, nodeIndex, -2);
+                AddOutgoingNodePathLerped(areaLevelIndex, outgoing, false).SetLink(areaLevelIndex, nodeIndex, MapHistory.ANY_INDEX);
 
             }));
 
@@ -260,7 +260,7 @@ namespace Astrea
 
                 // The merged path on the previous row is drawn from this side; -2 as the source
                 // matches any node coming in.
-                AddIncomingNodePathLerped(areaLevelIndex - 1, incoming).SetLink(areaLevelIndex - 1, -2, nodeIndex);
+                AddIncomingNodePathLerped(areaLevelIndex - 1, incoming).SetLink(areaLevelIndex - 1, MapHistory.ANY_INDEX, nodeIndex);
 
 
 
