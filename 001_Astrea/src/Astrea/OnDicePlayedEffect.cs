@@ -22,15 +22,15 @@ namespace Astrea
                                                     diceTier.GetLocalizedDiceTierWithDie();
             // A starting amount of -2 marks the repeating form, which fires on every matching die
             // and shows no counter.
-            string remainingFormat = startingAmount == -2 ? 
+            string triggerText = startingAmount == -2 ? 
                 Smart.Format(localizationManager.GetLocalizedString("WheneverYouPlayA"), diceTierText):
                 Smart.Format(localizationManager.GetLocalizedString("EveryXDiceTierPlayed"), startingAmount, diceTierText);
             
             // The remaining-dice line is shown only for the counted form.
-            string remainingFormat2 = startingAmount == -2 ? "" : "\n" +
+            string remainingDiceLine = startingAmount == -2 ? "" : "\n" +
                                                                                         Smart.Format(localizationManager.GetLocalizedString("RemainingDice"), amount);
-            string description = remainingFormat + localizationManager.GetLocalizedSpace() +
-                                GetCurrentDifficultyLevelOmenLogicActionFace().GetActionDescription().LowercaseFirst() + remainingFormat2;
+            string description = triggerText + localizationManager.GetLocalizedSpace() +
+                                GetCurrentDifficultyLevelOmenLogicActionFace().GetActionDescription().LowercaseFirst() + remainingDiceLine;
             return description;
         }
 
