@@ -78,12 +78,12 @@ namespace Astrea
 
         public override void Initialize(OmenInstance omenInstance)
         {
-            RunesPanelInitializer t_RunesPanelIntilporizer = runesPanelGameObjectReference.value.GetComponent<RunesPanelInitializer>();
+            RunesPanelInitializer runesPanelInitializer = runesPanelGameObjectReference.value.GetComponent<RunesPanelInitializer>();
             oldRune = null;
             oldRuneLoseRune = null;
             // Runes are reset to their non-shuffled order first, so the indices found below refer
             // to the same layout that OmenRemoved resets to before restoring.
-            t_RunesPanelIntilporizer.ResetRunesToNonShuffledRunes();
+            runesPanelInitializer.ResetRunesToNonShuffledRunes();
 
             //Action::AddRune::Start
             if(newRuneType == NewRuneType.AddRune)
@@ -95,22 +95,22 @@ namespace Astrea
                     int runeIndex = GetSpecificRuneIndex();
                     if(runeIndex >= 0)
                     {
-                        Rune rune = t_RunesPanelIntilporizer.Runes[runeIndex];
+                        Rune rune = runesPanelInitializer.Runes[runeIndex];
                         oldRuneLoseRune = new Rune(rune.FaceName, rune.ActionValue, rune.BattleAction, rune.index);
-                        t_RunesPanelIntilporizer.ReplaceRuneWithNewRune(null, 0, runeIndex, false);
+                        runesPanelInitializer.ReplaceRuneWithNewRune(null, 0, runeIndex, false);
                     }
                 }
 
                 int emptyIndex = GetEmptyIndex();
                 if (emptyIndex >= 0)
                 { 
-                    Rune rune = t_RunesPanelIntilporizer.Runes[emptyIndex];
+                    Rune rune = runesPanelInitializer.Runes[emptyIndex];
                     SetOldRune(rune);
                     // The snapshot of an empty slot carries no reliable position, so the index is
                     // set explicitly for GoBackToOldRune.
                     oldRune.index = emptyIndex;
 
-                    t_RunesPanelIntilporizer.AddNewRune(BattleAction, ActionValue, emptyIndex);
+                    runesPanelInitializer.AddNewRune(BattleAction, ActionValue, emptyIndex);
                 }
             }
             //Action::AddRune::End
@@ -120,12 +120,12 @@ namespace Astrea
                 int runeIndex = GetSpecificRuneIndex();
                 if (runeIndex >= 0)
                 {
-                    Rune rune = t_RunesPanelIntilporizer.Runes[runeIndex];
+                    Rune rune = runesPanelInitializer.Runes[runeIndex];
                     // The new BattleAction is stored in the snapshot so that removal can find
                     // where the replacement ended up if the runes have moved.
                     SetOldRune(rune, BattleAction);
 
-                    t_RunesPanelIntilporizer.ReplaceRuneWithNewRune(BattleAction, ActionValue, runeIndex, false);
+                    runesPanelInitializer.ReplaceRuneWithNewRune(BattleAction, ActionValue, runeIndex, false);
                 }
             }
             //Action::ReplaceSpecificRune::End
@@ -135,10 +135,10 @@ namespace Astrea
                 int runeIndex = GetNonEmptyIndex();
                 if (runeIndex >= 0)
                 {
-                    Rune rune = t_RunesPanelIntilporizer.Runes[runeIndex];
+                    Rune rune = runesPanelInitializer.Runes[runeIndex];
                     SetOldRune(rune, BattleAction);
 
-                    t_RunesPanelIntilporizer.ReplaceRuneWithNewRune(BattleAction, ActionValue, runeIndex, false);
+                    runesPanelInitializer.ReplaceRuneWithNewRune(BattleAction, ActionValue, runeIndex, false);
                 }
             }
             //Action::ReplaceRune::End
@@ -147,16 +147,16 @@ namespace Astrea
             {
                 // Every slot is snapshotted, including empty ones, but only slots holding an
                 // action are replaced, so empty slots stay empty.
-                oldRunes = new Rune[t_RunesPanelIntilporizer.Runes.Length];
+                oldRunes = new Rune[runesPanelInitializer.Runes.Length];
 
                 for(int i = 0; i < oldRunes.Length; i++)
                 {
-                    Rune rune = t_RunesPanelIntilporizer.Runes[i];
+                    Rune rune = runesPanelInitializer.Runes[i];
                     oldRunes[i] = new Rune(rune.FaceName, rune.ActionValue, rune.BattleAction, rune.index);
 
                     if(rune.BattleAction != null)
                     {
-                        t_RunesPanelIntilporizer.ReplaceRuneWithNewRune(BattleAction, ActionValue, i, false);
+                        runesPanelInitializer.ReplaceRuneWithNewRune(BattleAction, ActionValue, i, false);
                     }
                 }
             }
@@ -194,23 +194,23 @@ namespace Astrea
                 secondVirtueChange.OmenRemoved();
             }
 
-            RunesPanelInitializer t_RunesPanelIntilporizer = runesPanelGameObjectReference.value.GetComponent<RunesPanelInitializer>();
-            t_RunesPanelIntilporizer.ResetRunesToNonShuffledRunes();
+            RunesPanelInitializer runesPanelInitializer = runesPanelGameObjectReference.value.GetComponent<RunesPanelInitializer>();
+            runesPanelInitializer.ResetRunesToNonShuffledRunes();
 
             if(ReplaceAllRunes)
             {
                 for (int i = 0; i < oldRunes.Length; i++)
                 {
-                    t_RunesPanelIntilporizer.GoBackToOldRune(oldRunes[i]);
+                    runesPanelInitializer.GoBackToOldRune(oldRunes[i]);
                 }
             }
             else if(oldRune != null)
             {
                 // If the replacement rune has moved, its current slot is used instead. When
                 // several slots hold the same action, the last match wins.
-                if(oldRune.ReplacedBattleAction && t_RunesPanelIntilporizer.Runes[oldRune.index].BattleAction != oldRune.ReplacedBattleAction)
+                if(oldRune.ReplacedBattleAction && runesPanelInitializer.Runes[oldRune.index].BattleAction != oldRune.ReplacedBattleAction)
                 {
-                    Rune[] runes = t_RunesPanelIntilporizer.Runes;
+                    Rune[] runes = runesPanelInitializer.Runes;
                     for (int i = 0; i < runes.Length; i++)
                     {
                         if (runes[i].BattleAction == oldRune.ReplacedBattleAction)
@@ -220,14 +220,14 @@ namespace Astrea
                     }
                 }
 
-                t_RunesPanelIntilporizer.GoBackToOldRune(oldRune);
+                runesPanelInitializer.GoBackToOldRune(oldRune);
             }
 
             // Restored after oldRune, so for AddRune with loseRune the lost rune goes back into
             // its own slot last.
             if(AddRune && loseRune && oldRuneLoseRune != null)
             {
-                t_RunesPanelIntilporizer.GoBackToOldRune(oldRuneLoseRune);
+                runesPanelInitializer.GoBackToOldRune(oldRuneLoseRune);
             }
 
         }
