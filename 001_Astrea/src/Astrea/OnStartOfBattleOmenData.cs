@@ -37,10 +37,10 @@ namespace Astrea
             return () =>
             {
                 omenInstance.ActivateOmenFeedback();
-                ReferenceSingleton<CoroutineHandler>.Instance.InvokeAlternatives(0.6f, (UnityAction) (() =>
+                ReferenceSingleton<CoroutineHandler>.Instance.InvokeAlternatives(0.6f, () =>
                 {
                     ActivateOmen();
-                }));
+                });
             };
         }
 
