@@ -128,14 +128,14 @@ namespace Astrea
                     omenInstance.ActivateOmenFeedback();
                     omenInstance.StopBlinkingFeedback();
                 }
-                ReferenceSingleton<CoroutineHandler>.Instance.InvokeAlternatives(0.6f, (UnityAction) (() =>
+                ReferenceSingleton<CoroutineHandler>.Instance.InvokeAlternatives(0.6f, () =>
                 {
                     ActivateOmen();
                     if (!DifficultyLevelOmenData)
                     {
                         omenInstance.UpdateOmenCounter();
                     }
-                }));
+                });
             };
         }
         
@@ -147,10 +147,10 @@ namespace Astrea
                 {
                     omenInstance.ActivateOmenFeedback();
                 }
-                ReferenceSingleton<CoroutineHandler>.Instance.InvokeAlternatives(0.6f, (UnityAction) (() =>
+                ReferenceSingleton<CoroutineHandler>.Instance.InvokeAlternatives(0.6f, () =>
                 {
                     ActivateOmen();
-                }));
+                });
             };
         }
 
