@@ -54,8 +54,8 @@ namespace Astrea
                 circleSpriteRenderers[i].transform.DOScale(corruptedScale, purifiedOrionDefeatedDuration); 
             }
             
-            MaterialPropertyBlock materialPropertyBlock2 = new();
-            StartCoroutine(castCircle.TweenFadeRendererFloat(materialPropertyBlock2, "_TextTween", 0, 1, purifiedOrionDefeatedDuration, purifiedOrionDefeatedCurve));
+            MaterialPropertyBlock castCircleMaterialPropertyBlock = new();
+            StartCoroutine(castCircle.TweenFadeRendererFloat(castCircleMaterialPropertyBlock, "_TextTween", 0, 1, purifiedOrionDefeatedDuration, purifiedOrionDefeatedCurve));
         }
         
         
@@ -72,8 +72,8 @@ namespace Astrea
                     .SetEase(purifiedOrionLoseHeartCurve);
             }
             
-            MaterialPropertyBlock materialPropertyBlock2 = new();
-            StartCoroutine(castCircle.TweenFadeRendererFloat(materialPropertyBlock2, "_TextTween", 0, 1, purifiedOrionLoseHeartDuration, purifiedOrionLoseHeartCurve));            
+            MaterialPropertyBlock castCircleMaterialPropertyBlock = new();
+            StartCoroutine(castCircle.TweenFadeRendererFloat(castCircleMaterialPropertyBlock, "_TextTween", 0, 1, purifiedOrionLoseHeartDuration, purifiedOrionLoseHeartCurve));            
         }
 
         public void OnCorruptedOrionPurified()
