@@ -62,11 +62,11 @@ namespace Astrea.RunModifiers
             // The main slot is removed first so the extra picks cannot land on it.
             _possibleSlots.Remove(_mainSlotIndex);
 
-            List<int> _randomSlotIndex = _possibleSlots.PickRandom(_amountOfSlotsToAddVirtue, true);
-            _randomSlotIndex.Add(_mainSlotIndex);
+            List<int> _slotIndexesToFill = _possibleSlots.PickRandom(_amountOfSlotsToAddVirtue, true);
+            _slotIndexesToFill.Add(_mainSlotIndex);
 
             // 0 is the pie hand.
-            _randomSlotIndex.Add(0);
+            _slotIndexesToFill.Add(0);
 
             RandomVirtuesPoolCharacter _randomVirtuesPoolCharacter = GetRandomVirtuesPoolCharacter(ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.CharacterName);
             RandomVirtuesPoolCharacter _randomVirtuesPoolAny = GetRandomVirtuesPoolCharacter("Any");
@@ -77,29 +77,29 @@ namespace Astrea.RunModifiers
 
             for (int i = 0; i < _result.Length; i++)
             {
-                if (_randomSlotIndex.Contains(i))
+                if (_slotIndexesToFill.Contains(i))
                 {
-                    List<RandomVirtuesRune> _possibleDailyRunVirtuesPoolSlotIndexes = GetPossibleDailyRunVirtuesPoolSlotIndexes(_randomVirtuesPoolCharacter, _randomVirtuesPoolAny, i);
+                    List<RandomVirtuesRune> _possibleRunes = GetPossibleDailyRunVirtuesPoolSlotIndexes(_randomVirtuesPoolCharacter, _randomVirtuesPoolAny, i);
 
-                    if (!_possibleDailyRunVirtuesPoolSlotIndexes.Exists(randomVirtuesRune => !((randomVirtuesRune.CantRepeat && _pickedBattleActions.Contains(randomVirtuesRune.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(_pickedBattleActions, randomVirtuesRune.Rune.BattleAction))))
+                    if (!_possibleRunes.Exists(randomVirtuesRune => !((randomVirtuesRune.CantRepeat && _pickedBattleActions.Contains(randomVirtuesRune.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(_pickedBattleActions, randomVirtuesRune.Rune.BattleAction))))
                     {
                         // No rune in the pool can be accepted, so the slot gets an empty Rune.
                         _result[i] = new Rune("", 0, null, i, null);
                         continue;
                     }
-                    RandomVirtuesRune _possibleDailyRunVirtuesPoolSlotIndex = _possibleDailyRunVirtuesPoolSlotIndexes.PickRandom(true);
+                    RandomVirtuesRune _pickedRune = _possibleRunes.PickRandom(true);
 
                     // Redraws until the rune fits two rules: a CantRepeat rune's action must not
                     // have been picked yet, and no action may be picked a third time.
-                    while ((_possibleDailyRunVirtuesPoolSlotIndex.CantRepeat && _pickedBattleActions.Contains(_possibleDailyRunVirtuesPoolSlotIndex.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(_pickedBattleActions, _possibleDailyRunVirtuesPoolSlotIndex.Rune.BattleAction))
+                    while ((_pickedRune.CantRepeat && _pickedBattleActions.Contains(_pickedRune.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(_pickedBattleActions, _pickedRune.Rune.BattleAction))
                     {
-                        _possibleDailyRunVirtuesPoolSlotIndex = _possibleDailyRunVirtuesPoolSlotIndexes.PickRandom(true);
+                        _pickedRune = _possibleRunes.PickRandom(true);
                     }
 
                     // Recorded after acceptance so later slots see every action already picked.
-                    _pickedBattleActions.Add(_possibleDailyRunVirtuesPoolSlotIndex.Rune.BattleAction);
+                    _pickedBattleActions.Add(_pickedRune.Rune.BattleAction);
 
-                    _result[i] = _possibleDailyRunVirtuesPoolSlotIndex.Rune;
+                    _result[i] = _pickedRune.Rune;
                 }
                 else
                 {
@@ -139,7 +139,7 @@ namespace Astrea.RunModifiers
                 RunModifier _activeRunModifier = _currentActiveRunModifiers[i];
 
                 // Muting is cumulative: a rune is removed if any single modifier lists its action.
-                _result.RemoveAll(possibleDailyRunVirtuesPoolSlotIndex => _activeRunModifier.VirtueActionsToMute.Contains(possibleDailyRunVirtuesPoolSlotIndex.Rune.BattleAction));
+                _result.RemoveAll(randomVirtuesRune => _activeRunModifier.VirtueActionsToMute.Contains(randomVirtuesRune.Rune.BattleAction));
             }
 
             return _result;
@@ -154,8 +154,8 @@ namespace Astrea.RunModifiers
             RandomVirtuesPoolCharacter _randomVirtuesPoolCharacter = GetRandomVirtuesPoolCharacter(ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.CharacterName);
             RandomVirtuesPoolCharacter _randomVirtuesPoolAny = GetRandomVirtuesPoolCharacter("Any");
 
-            List<RandomVirtuesRune> _possibleDailyRunVirtuesPoolSlotIndexes = GetPossibleDailyRunVirtuesPoolSlotIndexes(_randomVirtuesPoolCharacter, _randomVirtuesPoolAny, slotIndex);
-            RandomVirtuesRune _result = _possibleDailyRunVirtuesPoolSlotIndexes.PickRandom(true);
+            List<RandomVirtuesRune> _possibleRunes = GetPossibleDailyRunVirtuesPoolSlotIndexes(_randomVirtuesPoolCharacter, _randomVirtuesPoolAny, slotIndex);
+            RandomVirtuesRune _result = _possibleRunes.PickRandom(true);
 
             return new Rune(_result.Rune.BattleAction.name, _result.Rune.ActionValue, _result.Rune.BattleAction, slotIndex, null);
         }
