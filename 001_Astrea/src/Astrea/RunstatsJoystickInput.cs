@@ -196,7 +196,7 @@ namespace Astrea
             // before the focus, the value is 1 - 3/9, about 0.67. Line 0 gives 1 (the top) and the
             // last line gives 0 (the bottom). A total of exactly one line divides by zero, and the
             // result is then infinite or NaN.
-            var newScrollValue = (float)(1 - ((float)actualListCount / (totalLineZoommables - 1)));
+            var newScrollValue = 1 - ((float)actualListCount / (totalLineZoommables - 1));
 
             if (tweenerNavigation != null)
             {
