@@ -58,9 +58,9 @@ public class SentinelModificationAndNewSentinelMod : ModBaseJson<SentinelModific
             var sentinelModification = modInfoList[i].SentinelModification;
             // The lookup strips spaces from the name, but new companions keep their spaces in the
             // name.
-            CompanionData getModCompanion = companionsListsList.GetCompanionData(sentinelModification.SentinelName.Replace(" ", ""));
+            CompanionData existingCompanion = companionsListsList.GetCompanionData(sentinelModification.SentinelName.Replace(" ", ""));
 
-            if (getModCompanion != null)
+            if (existingCompanion != null)
             {
                 if (sentinelModification.SentinelLevels == null || sentinelModification.SentinelLevels.Count < 5)
                 {
@@ -68,7 +68,7 @@ public class SentinelModificationAndNewSentinelMod : ModBaseJson<SentinelModific
                     continue;
                 }
                 // Modify previous companion from game, without having to duplicate it
-                SetCompanionLevelsModded(getModCompanion, sentinelModification);
+                SetCompanionLevelsModded(existingCompanion, sentinelModification);
                 isModLoaded = true;
                 continue;
             }
@@ -169,8 +169,8 @@ public class SentinelModificationAndNewSentinelMod : ModBaseJson<SentinelModific
             }
 
             CompanionDice companionDice;
-            string jsonName = sentinelLevelMod.DieName;
-            if ((jsonName != null) && (jsonName != ""))
+            string dieName = sentinelLevelMod.DieName;
+            if ((dieName != null) && (dieName != ""))
             {
                 // Dice assets are looked up by the DieName plus "die", and the result is null if
                 // it is not a CompanionDice.
