@@ -168,14 +168,14 @@ namespace Astrea
 
             for(int i = 0; i < orderSentinels.Length; i++)
             {
-                CompanionData runtimeCompanion = orderSentinels[i];
+                CompanionData companionData = orderSentinels[i];
 
                 // The local variable shadows the field; the field is set only after the loop.
                 SentinelItem sentinelItem = ReferenceSingleton<PoolHandler>.Instance.GetObject(prefabSentinelItem.name, content).GetComponent<SentinelItem>();
                 currentSentinelItems[i] = sentinelItem;
                 count++;
 
-                sentinelItem.SetSentinel(runtimeCompanion, 0, false, new List<StartingEffect>(), 0, 0, false);
+                sentinelItem.SetSentinel(companionData, 0, false, new List<StartingEffect>(), 0, 0, false);
             }
 
             // Takes child 0 of content, which assumes the stored children left content before the
