@@ -88,68 +88,68 @@ namespace Astrea
 				SentinelsSetsModInfo sentinelsSetsModInfo = modInfoList[i];
 				// The file's name has its spaces removed and is lowercased before lookup. For
 				// example, "Some Name" becomes "somename".
-				string text = sentinelsSetsModInfo.SentinelsSetCustom.Character.Replace(" ", "");
-				text = text.ToLower();
-				if (!allCharactersInDictionary.ContainsKey(text) && text != "neutral")
+				string characterName = sentinelsSetsModInfo.SentinelsSetCustom.Character.Replace(" ", "");
+				characterName = characterName.ToLower();
+				if (!allCharactersInDictionary.ContainsKey(characterName) && characterName != "neutral")
 				{
 					continue;
 				}
-				List<CharacterCompanions.ModSentinelsSetsInfo> list = new List<CharacterCompanions.ModSentinelsSetsInfo>();
+				List<CharacterCompanions.ModSentinelsSetsInfo> modSetsInfosToUse = new List<CharacterCompanions.ModSentinelsSetsInfo>();
 				// A "neutral" set is added to every character that has companions. The same
 				// SentinelSetInfo instance is shared among all of them.
-				if (text != "neutral")
+				if (characterName != "neutral")
 				{
-					List<CharacterCompanions.ModSentinelsSetsInfo> customCompanionsList = allCharactersInDictionary[text].CharacterCompanions.CustomCompanionsList;
-					CharacterCompanions.ModSentinelsSetsInfo modSentinelsSetsInfo2 = customCompanionsList.Find((CharacterCompanions.ModSentinelsSetsInfo a) => a.PublishedId == publishedId);
-					if (modSentinelsSetsInfo2 == null)
+					List<CharacterCompanions.ModSentinelsSetsInfo> customCompanionsList = allCharactersInDictionary[characterName].CharacterCompanions.CustomCompanionsList;
+					CharacterCompanions.ModSentinelsSetsInfo modSetsInfo = customCompanionsList.Find((CharacterCompanions.ModSentinelsSetsInfo a) => a.PublishedId == publishedId);
+					if (modSetsInfo == null)
 					{
-						modSentinelsSetsInfo2 = new CharacterCompanions.ModSentinelsSetsInfo(publishedId);
-						customCompanionsList.Add(modSentinelsSetsInfo2);
+						modSetsInfo = new CharacterCompanions.ModSentinelsSetsInfo(publishedId);
+						customCompanionsList.Add(modSetsInfo);
 					}
-					list.Add(modSentinelsSetsInfo2);
+					modSetsInfosToUse.Add(modSetsInfo);
 				}
 				else
 				{
 					for (int j = 0; j < allCharactersInDictionary.Count; j++)
 					{
-						KeyValuePair<string, Character> keyValuePair = allCharactersInDictionary.ElementAt(j);
-						List<CharacterCompanions.ModSentinelsSetsInfo> customCompanionsList2 = keyValuePair.Value.CharacterCompanions.CustomCompanionsList;
-						CharacterCompanions.ModSentinelsSetsInfo modSentinelsSetsInfo3 = customCompanionsList2.Find((CharacterCompanions.ModSentinelsSetsInfo a) => a.PublishedId == publishedId);
-						if (modSentinelsSetsInfo3 == null)
+						KeyValuePair<string, Character> characterEntry = allCharactersInDictionary.ElementAt(j);
+						List<CharacterCompanions.ModSentinelsSetsInfo> customCompanionsList = characterEntry.Value.CharacterCompanions.CustomCompanionsList;
+						CharacterCompanions.ModSentinelsSetsInfo modSetsInfo = customCompanionsList.Find((CharacterCompanions.ModSentinelsSetsInfo a) => a.PublishedId == publishedId);
+						if (modSetsInfo == null)
 						{
-							modSentinelsSetsInfo3 = new CharacterCompanions.ModSentinelsSetsInfo(publishedId);
-							customCompanionsList2.Add(modSentinelsSetsInfo3);
+							modSetsInfo = new CharacterCompanions.ModSentinelsSetsInfo(publishedId);
+							customCompanionsList.Add(modSetsInfo);
 						}
-						list.Add(modSentinelsSetsInfo3);
+						modSetsInfosToUse.Add(modSetsInfo);
 					}
 				}
 				List<string> sentinels = sentinelsSetsModInfo.SentinelsSetCustom.Sentinels;
-				List<CompanionData> list2 = new List<CompanionData>();
+				List<CompanionData> companions = new List<CompanionData>();
 				for (int k = 0; k < sentinels.Count; k++)
 				{
 					// Unknown ids are skipped. At most the first two companions that resolve are
 					// kept; later ones are ignored.
 					CompanionData companionData = allCompanionsList.GetCompanionData(sentinels[k], true);
-					if (!(companionData == null) && list2.Count != 2)
+					if (!(companionData == null) && companions.Count != 2)
 					{
-						list2.Add(companionData);
+						companions.Add(companionData);
 					}
 				}
 				CharacterCompanions.SentinelSetInfo setInfo = new CharacterCompanions.SentinelSetInfo();
 				setInfo.SetId = sentinelsSetsModInfo.SetId;
-				setInfo.Sentinels = list2;
-				for (int l = 0; l < list.Count; l++)
+				setInfo.Sentinels = companions;
+				for (int l = 0; l < modSetsInfosToUse.Count; l++)
 				{
-					CharacterCompanions.SentinelSetInfo setInfo2 = list[l].SentinelSetInfosList.Find((CharacterCompanions.SentinelSetInfo a) => a.SetId == setInfo.SetId);
+					CharacterCompanions.SentinelSetInfo existingSetInfo = modSetsInfosToUse[l].SentinelSetInfosList.Find((CharacterCompanions.SentinelSetInfo a) => a.SetId == setInfo.SetId);
 					// If a set with the same SetId already exists under this mod, only its
 					// companions are replaced, so no duplicate entry is added.
-					if (setInfo2 != null)
+					if (existingSetInfo != null)
 					{
-						setInfo2.Sentinels = setInfo.Sentinels;
+						existingSetInfo.Sentinels = setInfo.Sentinels;
 					}
 					else
 					{
-						list[l].SentinelSetInfosList.Add(setInfo);
+						modSetsInfosToUse[l].SentinelSetInfosList.Add(setInfo);
 					}
 				}
 				result = true;
@@ -168,16 +168,16 @@ namespace Astrea
 		/// </summary>
 		private Dictionary<string, Character> GetAllCharactersInDictionary()
 		{
-			Dictionary<string, Character> dictionary = new Dictionary<string, Character>();
+			Dictionary<string, Character> charactersByName = new Dictionary<string, Character>();
 			Character[] charactersList = playerProgressionData.CharactersList.charactersList;
 			for (int i = 0; i < charactersList.Length; i++)
 			{
 				if (!(charactersList[i].CharacterCompanions == null))
 				{
-					dictionary.Add(charactersList[i].CharacterName.Replace(" ", "").ToLower(), charactersList[i]);
+					charactersByName.Add(charactersList[i].CharacterName.Replace(" ", "").ToLower(), charactersList[i]);
 				}
 			}
-			return dictionary;
+			return charactersByName;
 		}
 	}
 }
