@@ -645,10 +645,10 @@ namespace Astrea.RunModifiers.VirtuesPanel
             StoreActions();
             PopulateActions();
             
-			List<RuneInstance> runeInstanceList2 = runesPanelInitializer.RuneInstances;
-			for (int i = 0; i < runeInstanceList2.Count; i++)
+			List<RuneInstance> runeInstances = runesPanelInitializer.RuneInstances;
+			for (int i = 0; i < runeInstances.Count; i++)
 			{
-                RuneInstance runeInstance = runeInstanceList2[i];
+                RuneInstance runeInstance = runeInstances[i];
 
                 ActionFaceInstance2D actionFaceInstance2D = runeInstance.ActionFaceInstance2D;
 
