@@ -53,8 +53,8 @@ public static class AGSerializer {
 	
 	public static byte[] UnzipBytesInMemory(byte[] zipData) {
 		using (MemoryStream decompressedStream = new MemoryStream(zipData)) {
-			using (ZipArchive archive2 = new ZipArchive(decompressedStream, ZipArchiveMode.Read)) {
-				ZipArchiveEntry e = archive2.GetEntry("data");
+			using (ZipArchive archive = new ZipArchive(decompressedStream, ZipArchiveMode.Read)) {
+				ZipArchiveEntry e = archive.GetEntry("data");
 				if (e != null) {
 					using(Stream s = e.Open()) {
 						using (MemoryStream resultStream = new MemoryStream()) {
