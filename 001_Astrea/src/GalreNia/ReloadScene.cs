@@ -10,9 +10,9 @@ namespace GalreNia
         {
             // The active scene's name is used as the Addressables key; WaitForCompletion blocks
             // until the load finishes.
-            var buildIndex = SceneManager.GetActiveScene().name;
-            var s = Addressables.LoadSceneAsync(buildIndex);
-            s.WaitForCompletion();
+            var sceneName = SceneManager.GetActiveScene().name;
+            var loadSceneHandle = Addressables.LoadSceneAsync(sceneName);
+            loadSceneHandle.WaitForCompletion();
         }
     }
 }
