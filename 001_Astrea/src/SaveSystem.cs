@@ -15,7 +15,7 @@ public class SaveSystem : ScriptableObject
     
     // We have a max limit of 10 file writes in under 60 seconds for switch to allow game suspension and resuming back without the need of reseting suspension list
     // If we go over this rate we are screwed...
-    private static DateTime[] fileWriteCallTimes = new DateTime[10];
+    private static DateTime[] fileWriteCallTimes = new DateTime[SWITCH_FILE_WRITE_LIMIT];
     private static int fileWriteCallTimesIndex = 0;
     private static bool fileWriteCallTimesInitialized = false;
 
