@@ -45,7 +45,7 @@ namespace Astrea
 
         public override string OmenConvertedDescription()
         {
-            string converdActionDescriptionold = Smart.Format(localizationManager.GetLocalizedForEach(),
+            string convertedActionDescription = Smart.Format(localizationManager.GetLocalizedForEach(),
                 purificationOmenLogicActionFace.ActionFace.BattleAction.GetActionDescription(
                     purificationOmenLogicActionFace.ActionFace.ActionValue).RemoveLastIfNotJapaneseNorKoreanNorTraditionalChinese(),
                     Smart.Format(localizationManager.GetLocalizedEffectYouHave(), chantingEffect.GetEffectName()));
@@ -62,7 +62,7 @@ namespace Astrea
                       .UppercaseFirst().RemoveLastIfDotOrComma());
             }
             
-            return Smart.Format(GetOmenRawLocalizedDescription(), converdActionDescriptionold)+"\n"+ 
+            return Smart.Format(GetOmenRawLocalizedDescription(), convertedActionDescription)+"\n"+ 
                 base.OmenConvertedDescription()+
                 aditionalText;
         }
