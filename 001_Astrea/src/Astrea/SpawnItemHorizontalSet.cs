@@ -29,23 +29,23 @@ namespace Astrea
 			maxItemByLine = contentGridLayout.constraintCount;
 			// Returns the previous items to the pool before new ones are spawned.
 			Store();
-			int num = 0;
+			int lastLineIndex = 0;
 			zoomableInstances.Clear();
 			// Row 0 always exists, even for an empty list. InitializeInspect checks for that empty
 			// first row.
 			zoomableInstances.Add(new List<ZoomableInstance>());
 			for (int i = 0; i < itemList.Count; i++)
 			{
-				int num2 = i / maxItemByLine;
+				int lineIndex = i / maxItemByLine;
 				int elementIndex = i % maxItemByLine;
 				T itemData = itemList[i];
-				if (num < num2)
+				if (lastLineIndex < lineIndex)
 				{
-					num = num2;
+					lastLineIndex = lineIndex;
 					zoomableInstances.Add(new List<ZoomableInstance>());
 				}
-				GameObject obj = InitializeItem(itemData, num2, elementIndex);
-				zoomableInstances[num2].Add(obj.GetComponent<ZoomableInstance>());
+				GameObject itemInstance = InitializeItem(itemData, lineIndex, elementIndex);
+				zoomableInstances[lineIndex].Add(itemInstance.GetComponent<ZoomableInstance>());
 			}
 		}
 
