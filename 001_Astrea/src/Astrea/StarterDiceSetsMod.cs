@@ -103,13 +103,13 @@ namespace Astrea
                     {
                         // One entry per published id per character. An existing entry is reused,
                         // so reloading the same mod does not add duplicates.
-                        List<CharacterDice.ModStarterDiceSetsInfo> intotalCustomInventoryItemsList = allCharacters[character].CharacterDice.CustomInventoryItemsList;
-                        CharacterDice.ModStarterDiceSetsInfo modStarterDiceSetsInfo = intotalCustomInventoryItemsList.Find(a => a.PublishedId == publishedId);
+                        List<CharacterDice.ModStarterDiceSetsInfo> customInventoryItemsList = allCharacters[character].CharacterDice.CustomInventoryItemsList;
+                        CharacterDice.ModStarterDiceSetsInfo modStarterDiceSetsInfo = customInventoryItemsList.Find(a => a.PublishedId == publishedId);
 
                         if (modStarterDiceSetsInfo == null)
                         {
                             modStarterDiceSetsInfo = new CharacterDice.ModStarterDiceSetsInfo(publishedId);
-                            intotalCustomInventoryItemsList.Add(modStarterDiceSetsInfo);
+                            customInventoryItemsList.Add(modStarterDiceSetsInfo);
                         }
 
                         modStarterDiceSetsInfosList.Add(modStarterDiceSetsInfo);
@@ -118,15 +118,15 @@ namespace Astrea
                     {
                         for (int j = 0; j < allCharacters.Count; j++)
                         {
-                            KeyValuePair<string, Character> keyValuePair = allCharacters.ElementAt(j);
-                            List<CharacterDice.ModStarterDiceSetsInfo> intotalCustomInventoryItemsList = keyValuePair.Value.CharacterDice.CustomInventoryItemsList;
+                            KeyValuePair<string, Character> characterEntry = allCharacters.ElementAt(j);
+                            List<CharacterDice.ModStarterDiceSetsInfo> customInventoryItemsList = characterEntry.Value.CharacterDice.CustomInventoryItemsList;
 
-                            CharacterDice.ModStarterDiceSetsInfo modStarterDiceSetsInfo = intotalCustomInventoryItemsList.Find(a => a.PublishedId == publishedId);
+                            CharacterDice.ModStarterDiceSetsInfo modStarterDiceSetsInfo = customInventoryItemsList.Find(a => a.PublishedId == publishedId);
 
                             if (modStarterDiceSetsInfo == null)
                             {
                                 modStarterDiceSetsInfo = new CharacterDice.ModStarterDiceSetsInfo(publishedId);
-                                intotalCustomInventoryItemsList.Add(modStarterDiceSetsInfo);
+                                customInventoryItemsList.Add(modStarterDiceSetsInfo);
                             }
 
                             modStarterDiceSetsInfosList.Add(modStarterDiceSetsInfo);
