@@ -118,7 +118,7 @@ namespace Astrea
         {
             GetTotalSubscribedItems();
 
-            List<ModFolderInfo> list = new List<ModFolderInfo>();
+            List<ModFolderInfo> modFolderInfoList = new List<ModFolderInfo>();
 
             for (int i = 0; i < modsIDsList.Count; i++)
             {
@@ -142,11 +142,11 @@ namespace Astrea
                         folderModInfo.modInfo = JsonConvert.DeserializeObject<ModInfo>(content);
                     }
 
-                    list.Add(folderModInfo);
+                    modFolderInfoList.Add(folderModInfo);
                 }
             }
 
-            return list;
+            return modFolderInfoList;
         }
 
         public override ModFolderInfo GetModLoaderInstalledFolderInfo()
