@@ -116,10 +116,10 @@ namespace Astrea
                         {
                             // A match must start a fragment, either after a space or right after a
                             // tag's '>'. This allows for a word already wrapped in tags.
-                            string word = " " + splittedWords[j];
-                            string word2 = ">" + splittedWords[j];
-                            if (word.Contains(" " + wordToTint) || word.Contains(" " + wordToTint.ToLower()) ||
-                                word2.Contains(">" + wordToTint) || word2.Contains(">" + wordToTint.ToLower())
+                            string wordAfterSpace = " " + splittedWords[j];
+                            string wordAfterTag = ">" + splittedWords[j];
+                            if (wordAfterSpace.Contains(" " + wordToTint) || wordAfterSpace.Contains(" " + wordToTint.ToLower()) ||
+                                wordAfterTag.Contains(">" + wordToTint) || wordAfterTag.Contains(">" + wordToTint.ToLower())
                                 )
                             {
                                 string splittedWord = splittedWords[j].Replace(",", "");
