@@ -290,11 +290,11 @@ namespace Astrea
             endTurnButton.Button.onClick = new Button.ButtonClickedEvent();
             endTurnButton.Button.onClick.AddListener(() =>
             {
-                // hasRune and hasRune1 mean "this rune is inactive or its tutorial action is
-                // already played". The real end-turn runs only when both are true. Otherwise the
-                // button is hidden and a prompt is spawned, at most once per rune while its
-                // instance exists.
-                bool hasRune = false;
+                // drawRuneDone and purifyEnemyRuneDone mean "this rune is inactive or its tutorial
+                // action is already played". The real end-turn runs only when both are true.
+                // Otherwise the button is hidden and a prompt is spawned, at most once per rune
+                // while its instance exists.
+                bool drawRuneDone = false;
                 if (playerCurrentRunes.activeRuneIndexes.Contains(5) && !runeInstanceDrawActionPlayed)
                 {
                     EndTurnButtonPressedSecondBattleFirstTurn();
@@ -305,10 +305,10 @@ namespace Astrea
                 }
                 else
                 {
-                    hasRune = true;
+                    drawRuneDone = true;
                 }
 
-                bool hasRune1 = false;
+                bool purifyEnemyRuneDone = false;
                 if (playerCurrentRunes.activeRuneIndexes.Contains(3) && !runeInstancePurifyEnemyActionPlayed)
                 {
                     EndTurnButtonPressedSecondBattleFirstTurn();
@@ -319,10 +319,10 @@ namespace Astrea
                 }
                 else
                 {
-                    hasRune1 = true;
+                    purifyEnemyRuneDone = true;
                 }
 
-                if (hasRune && hasRune1)
+                if (drawRuneDone && purifyEnemyRuneDone)
                 {
                     endTurnButton.OnEndTurnButtonPressed();
                 }
