@@ -13,11 +13,11 @@ public static class UIImageExtensions
 
     public static void SetSprite(this Image renderer, Sprite sprite, int ratio)
     {
-        var renderer2 = renderer.GetComponent<RectTransform>();
+        var rectTransform = renderer.GetComponent<RectTransform>();
         renderer.sprite = sprite;
         // Size is the sprite's pixel rect times ratio, so 32x16 at ratio 3 gives 96x48. A null
         // sprite is assigned before this line throws.
-        renderer2.sizeDelta = new Vector2(sprite.rect.width * ratio, sprite.rect.height * ratio);
+        rectTransform.sizeDelta = new Vector2(sprite.rect.width * ratio, sprite.rect.height * ratio);
     }
 
     public static IEnumerator FadeSprite(this Image renderer, float targetAlpha, float duration, AnimationCurve curve)
