@@ -814,7 +814,7 @@ namespace Astrea
             }
             return false;
         }
-        public bool IsEffectActiveWithActivationWithCorruptAmountAndSource(Effect effect, int purifyAmount, GameObject source, bool activateFeedback = true, bool updateAmount = true)
+        public bool IsEffectActiveWithActivationWithCorruptAmountAndSource(Effect effect, int corruptAmount, GameObject source, bool activateFeedback = true, bool updateAmount = true)
         {
             for (int i = 0; i < activeEffectsList.Count; i++)
             {
@@ -824,7 +824,7 @@ namespace Astrea
                     {
                         unitFeedbackHandler.EnqueueEffectFeedbackAndPlay(effect);
                     }
-                    activeEffectsList[i].ActivateEffectWithCorruptAmountAndSource(purifyAmount, source, updateAmount);
+                    activeEffectsList[i].ActivateEffectWithCorruptAmountAndSource(corruptAmount, source, updateAmount);
                     return true;
                 }
             }
