@@ -63,8 +63,8 @@ namespace Astrea
         void SpawnEffectFeedback(Effect effect, int amount, bool gainingEffectVFXAndSFX, bool playInstantSFX)
         {
             if (!playInstantSFX) PlayGainEffectSFX(effect, amount, gainingEffectVFXAndSFX);
-            GameObject obj = ReferenceSingleton<PoolHandler>.Instance.GetObject(effectFeedbackPrefab.name);
-            obj.GetComponent<OmenEffectFeedback>().PlayEffectFeedback(effect, amount, transform.position);
+            GameObject effectFeedbackObject = ReferenceSingleton<PoolHandler>.Instance.GetObject(effectFeedbackPrefab.name);
+            effectFeedbackObject.GetComponent<OmenEffectFeedback>().PlayEffectFeedback(effect, amount, transform.position);
         }
 
         void PlayGainEffectSFX(Effect effect, int amount, bool gainingEffectVFXAndSFX)
@@ -92,8 +92,8 @@ namespace Astrea
 
         void SpawnRemoveEffectFeedback(Effect effect, int amount)
         {
-            GameObject obj = ReferenceSingleton<PoolHandler>.Instance.GetObject(effectFeedbackPrefab.name);
-            obj.GetComponent<OmenEffectFeedback>().PlayRemoveEffectFeedback(effect, transform.position);
+            GameObject effectFeedbackObject = ReferenceSingleton<PoolHandler>.Instance.GetObject(effectFeedbackPrefab.name);
+            effectFeedbackObject.GetComponent<OmenEffectFeedback>().PlayRemoveEffectFeedback(effect, transform.position);
         }
 
         public void EnqueueIncreaseDecreaseEffectFeedbackAndPlay(Effect effect, int amount, bool gainingEffectVFXAndSFX)
