@@ -133,16 +133,16 @@ namespace Astrea
         /// </summary>
         public virtual List<DiceInstance> GetDiceInstancesToRoll(bool ignoreDisabledActions = false)
         {
-            List<DiceInstance> list = new List<DiceInstance>();
+            List<DiceInstance> diceInstancesToRoll = new List<DiceInstance>();
             if (basicDiceInstance != null)
             {
                 if (ignoreDisabledActions)
                 {
                     if (basicDiceInstance.ActionEnabled)
-                        list.Add(basicDiceInstance);
+                        diceInstancesToRoll.Add(basicDiceInstance);
                 }
                 else
-                    list.Add(basicDiceInstance);
+                    diceInstancesToRoll.Add(basicDiceInstance);
             }
 
             if (boosted && boostDiceInstance != null)
@@ -150,13 +150,13 @@ namespace Astrea
                 if (ignoreDisabledActions)
                 {
                     if (boostDiceInstance.ActionEnabled)
-                        list.Add(boostDiceInstance);
+                        diceInstancesToRoll.Add(boostDiceInstance);
                 }
                 else
-                    list.Add(boostDiceInstance);
+                    diceInstancesToRoll.Add(boostDiceInstance);
             }
 
-            return list;
+            return diceInstancesToRoll;
         }
 
         public virtual void Spawn3DDice()
