@@ -125,7 +125,7 @@ namespace Astrea
         {
             if (!effectOwner.GetComponent<CorruptionStats>().IsDefeated())
             {
-                var ca = effectOwner.GetComponent<CorruptedAnimalActivation>();
+                var corruptedAnimalActivation = effectOwner.GetComponent<CorruptedAnimalActivation>();
                 yield return new WaitForSeconds(0.2f);
 
                 if (vengefulStab)
@@ -139,11 +139,11 @@ namespace Astrea
                 var animationType = vengefulStab ? AnimationType.SkillLoneAction : AnimationType.SkillBasic;
                 if (basic)
                 {
-                    yield return ca.BasicDiceActivation(animationType);
+                    yield return corruptedAnimalActivation.BasicDiceActivation(animationType);
                 }
                 else
                 {
-                    yield return ca.BoostDiceActivation(animationType);
+                    yield return corruptedAnimalActivation.BoostDiceActivation(animationType);
                 }
 
                 yield return InvokeAlternatives.WaitForFrames(3);
