@@ -445,13 +445,13 @@ namespace Astrea
                     //Character hasn't max level
                     if (characterBeforeScoreLevel < 6)
                     {
-                        CharacterProgression cp = ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.CharacterProgression;
+                        CharacterProgression characterProgression = ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.CharacterProgression;
                         
                         // XP is added to the stored total and capped at the sum of all level
                         // thresholds, so extra XP past level 6 is dropped.
-                        cp.CharacterXP += runScoreXP;
-                        int sum = cp.GetXPSumAmount();
-                        cp.CharacterXP = Mathf.Min(cp.CharacterXP, sum);
+                        characterProgression.CharacterXP += runScoreXP;
+                        int sum = characterProgression.GetXPSumAmount();
+                        characterProgression.CharacterXP = Mathf.Min(characterProgression.CharacterXP, sum);
                         saveSystem.SaveCurrentCharacterXP();
                         characterLevelAfterScoreProcessing = ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.CurrentCharacter.GetCharacterLevel();
 
@@ -464,10 +464,10 @@ namespace Astrea
                         {
                             // Passes the displayed level from the animation, not the level read
                             // back from the save.
-                            var cb = cp.GetCharacterLevelUnlockablesUnlockCharacterOnCurrentOrLowerLevels(characterLevel);
-                            if (cb != null)
+                            var characterLevelUnlockables = characterProgression.GetCharacterLevelUnlockablesUnlockCharacterOnCurrentOrLowerLevels(characterLevel);
+                            if (characterLevelUnlockables != null)
                             {
-                                playerProgressionData.UnlockCharacter(cb.character, true);
+                                playerProgressionData.UnlockCharacter(characterLevelUnlockables.character, true);
                             }
                         }
                     }
