@@ -102,8 +102,8 @@ namespace Astrea
                     {
                         for (int j = 0; j < allCharacters.Count; j++)
                         {
-                            KeyValuePair<string, Character> keyValuePair = allCharacters.ElementAt(j);
-                            List<CharacterRunes.ModVirtueInfo> customRunesList = keyValuePair.Value.CharacterRunes.CustomRunesList;
+                            KeyValuePair<string, Character> characterEntry = allCharacters.ElementAt(j);
+                            List<CharacterRunes.ModVirtueInfo> customRunesList = characterEntry.Value.CharacterRunes.CustomRunesList;
 
                             CharacterRunes.ModVirtueInfo modVirtueInfo = customRunesList.Find(a => a.PublishedId == publishedId);
 
