@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
@@ -30,8 +29,6 @@ public class CanvasRectTranslateRectFX : BaseRectTransformFX
     [SerializeField, Tooltip("Target anchoredPosition at end.")]
     public Vector2 PositionEnd = Vector2.zero;
 
-    private readonly Dictionary<RectTransform, DG.Tweening.Tween> activeTweens = new Dictionary<RectTransform, DG.Tweening.Tween>();
-
     /// <summary>
     /// The coroutine ends one frame after starting the tween; wait on OnComplete, not the
     /// coroutine, to know when motion ends.
@@ -56,10 +53,9 @@ public class CanvasRectTranslateRectFX : BaseRectTransformFX
     void Tween(RectTransform rectTransform, UnityEvent OnComplete, Vector3 position, Ease easing)
     {
         // A tween still running on this rect is killed first, so only one tween drives it.
-        if (activeTweens.TryGetValue(rectTransform, out var running) && running.IsActive())
-            running.Kill();
+        KillRunningTweens(rectTransform);
 
-        activeTweens[rectTransform] = DOTween.To(
+        SetRunningTweens(rectTransform, DOTween.To(
                 () => rectTransform.anchoredPosition,
                 (Vector2 pos) => rectTransform.anchoredPosition = pos,
                 (Vector2)position,
@@ -69,9 +65,9 @@ public class CanvasRectTranslateRectFX : BaseRectTransformFX
                 .SetEase(easing))
             .OnComplete(() =>
             {
-                activeTweens.Remove(rectTransform);
+                ClearRunningTweens(rectTransform);
                 OnComplete?.Invoke();
-            });
+            }));
     }
 
     void TryReset(RectTransform rectTransform, Vector3 position)

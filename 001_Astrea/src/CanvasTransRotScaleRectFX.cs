@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -47,8 +46,6 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
     [SerializeField, Tooltip("Target scale at start.")]
     public Vector3 ScaleEnd = Vector3.one;
 
-    private readonly Dictionary<RectTransform, DG.Tweening.Tween[]> activeTweens = new Dictionary<RectTransform, DG.Tweening.Tween[]>();
-
     public override IEnumerator Play(RectTransform rectTransform, UnityEvent OnComplete)
     {
         TryReset(rectTransform, PositionStart, RotationStart, ScaleStart);
@@ -83,10 +80,7 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
     /// </summary>
     void Tween(RectTransform rectTransform, UnityEvent OnComplete, Vector3 position, Quaternion rotation, Vector3 scale, Ease easing)
     {
-        if (activeTweens.TryGetValue(rectTransform, out var running))
-            foreach (var runningTween in running)
-                if (runningTween.IsActive())
-                    runningTween.Kill();
+        KillRunningTweens(rectTransform);
 
         var move = DOTween.To(() => rectTransform.anchoredPosition,
             (pos) => rectTransform.anchoredPosition = pos,
@@ -112,9 +106,9 @@ public class CanvasTransRotScaleRectFX : BaseRectTransformFX
         .SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => { activeTweens.Remove(rectTransform); OnComplete?.Invoke(); });
+        .OnComplete(() => { ClearRunningTweens(rectTransform); OnComplete?.Invoke(); });
 
-        activeTweens[rectTransform] = new DG.Tweening.Tween[] { move, turn, grow };
+        SetRunningTweens(rectTransform, move, turn, grow);
     }
 
     void TryReset(RectTransform rectTransform, Vector3 position, Quaternion rotation, Vector3 scale)

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -29,8 +28,6 @@ public class CanvasTranslateFX : BaseRectTransformFX
     
     [SerializeField, Tooltip("Target anchoredPosition at end.")]
     public Vector2 PositionEnd = Vector2.zero;
-
-    private readonly Dictionary<RectTransform, DG.Tweening.Tween> activeTweens = new Dictionary<RectTransform, DG.Tweening.Tween>();
 
     public override IEnumerator Play(RectTransform rectTransform, UnityEvent OnComplete)
     {
@@ -63,18 +60,17 @@ public class CanvasTranslateFX : BaseRectTransformFX
     /// </summary>
     void Tween(RectTransform rectTransform, UnityEvent OnComplete, Vector3 position, Ease easing)
     {
-        if (activeTweens.TryGetValue(rectTransform, out var running) && running.IsActive())
-            running.Kill();
+        KillRunningTweens(rectTransform);
 
         // Only anchoredPosition is driven; the Vector3 argument drops its z here.
-        activeTweens[rectTransform] = DOTween.To(() => rectTransform.anchoredPosition,
+        SetRunningTweens(rectTransform, DOTween.To(() => rectTransform.anchoredPosition,
             (pos) => rectTransform.anchoredPosition = pos,
             (Vector2)position,
             Duration)
         .SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => { activeTweens.Remove(rectTransform); OnComplete?.Invoke(); });
+        .OnComplete(() => { ClearRunningTweens(rectTransform); OnComplete?.Invoke(); }));
     }
 
     void TryReset(RectTransform rectTransform, Vector3 position)

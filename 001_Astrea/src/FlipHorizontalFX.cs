@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -38,8 +37,6 @@ public class FlipHorizontalFX : BaseTransformFX
     /// </summary>
     float TotalDelay => Delay + ExtraDelay;
 
-    private readonly Dictionary<Transform, DG.Tweening.Tween> activeTweens = new Dictionary<Transform, DG.Tweening.Tween>();
-
     public override IEnumerator Play(Transform transform, UnityEvent OnComplete)
     {
         // Waits for the delay phase of Tween; the rotation itself keeps running after Play
@@ -58,8 +55,7 @@ public class FlipHorizontalFX : BaseTransformFX
 
     IEnumerator Tween(Transform transform, UnityEvent OnComplete, float angleStart, float angleEnd, Ease easing)
     {
-        if (activeTweens.TryGetValue(transform, out var running) && running.IsActive())
-            running.Kill();
+        KillRunningTweens(transform);
 
         // Normalised progress from 0 to 1, mapped to the angle on each update.
         float t = 0;
@@ -73,7 +69,7 @@ public class FlipHorizontalFX : BaseTransformFX
 
         // Tweening a 0..1 factor and lerping the angle lets spins past 360 degrees, such as 0 to
         // 360, turn fully instead of taking the shortest path.
-        activeTweens[transform] = DOTween.To(() => t,
+        SetRunningTweens(transform, DOTween.To(() => t,
             (value) => t = value,
             1f,
             Duration)
@@ -81,6 +77,6 @@ public class FlipHorizontalFX : BaseTransformFX
         .SetLoops(1)
         .SetEase(easing))
         .OnUpdate(() => transform.rotation = Quaternion.Euler(0, Mathf.Lerp(angleStart, angleEnd, t), 0))
-        .OnComplete(() => { activeTweens.Remove(transform); OnComplete?.Invoke(); });
+        .OnComplete(() => { ClearRunningTweens(transform); OnComplete?.Invoke(); }));
     }
 }

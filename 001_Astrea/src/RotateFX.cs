@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -29,8 +28,6 @@ public class RotateFX : BaseTransformFX
 
     [SerializeField, Tooltip("Target rotation at end.")]
     public Quaternion RotationEnd = Quaternion.identity;
-
-    private readonly Dictionary<Transform, DG.Tweening.Tween> activeTweens = new Dictionary<Transform, DG.Tweening.Tween>();
 
     public override IEnumerator Play(Transform transform, UnityEvent OnComplete)
     {
@@ -64,16 +61,15 @@ public class RotateFX : BaseTransformFX
     /// </summary>
     void Tween(Transform transform, UnityEvent OnComplete, Quaternion rotation, Ease easing)
     {
-        if (activeTweens.TryGetValue(transform, out var running) && running.IsActive())
-            running.Kill();
+        KillRunningTweens(transform);
 
-        activeTweens[transform] = DOTween.To(() => transform.rotation,
+        SetRunningTweens(transform, DOTween.To(() => transform.rotation,
             (rot) => transform.rotation = rot,
             rotation.eulerAngles,
             Duration).SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => { activeTweens.Remove(transform); OnComplete?.Invoke(); });
+        .OnComplete(() => { ClearRunningTweens(transform); OnComplete?.Invoke(); }));
     }
 
     void TryReset(Transform transform, Quaternion rotation)

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
@@ -38,8 +37,6 @@ public class ScaleFX : BaseTransformFX
     [SerializeField, Tooltip("Target scale at end")]
     public Vector3 ScaleEnd = Vector3.one;
 
-    private readonly Dictionary<Transform, DG.Tweening.Tween> activeTweens = new Dictionary<Transform, DG.Tweening.Tween>();
-
     public override IEnumerator Play(Transform transform, UnityEvent OnComplete)
     {
         // When resetTweenForward is off, scaling continues from the current size, so an
@@ -76,16 +73,15 @@ public class ScaleFX : BaseTransformFX
     /// </summary>
     void Tween(Transform transform, UnityEvent OnComplete, Vector3 scale, Ease easing, float duration)
     {
-        if (activeTweens.TryGetValue(transform, out var running) && running.IsActive())
-            running.Kill();
+        KillRunningTweens(transform);
 
-        activeTweens[transform] = DOTween.To(() => transform.localScale,
+        SetRunningTweens(transform, DOTween.To(() => transform.localScale,
             (s) => transform.localScale = s,
             scale,
             duration).SetAs(new TweenParams()
         .SetLoops(1)
         .SetEase(easing))
-        .OnComplete(() => { activeTweens.Remove(transform); OnComplete?.Invoke(); });
+        .OnComplete(() => { ClearRunningTweens(transform); OnComplete?.Invoke(); }));
     }
 
     void Reset(Transform transform, Vector3 scale)
