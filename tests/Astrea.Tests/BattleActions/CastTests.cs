@@ -56,19 +56,24 @@ namespace Astrea.Tests.BattleActions
 
         const int Select = 2; // the pad's Select action (InputManager's action ids)
 
-        [Fact]
-        public void A_grabbed_rune_cast_on_the_chosen_enemy_purifies_it_and_is_marked_used()
+        // From the choose-action state, grabs the rune with the pad and presses Select once.
+        void GrabWithThePadAndSelect(RuneInstance rune)
         {
-            BattleRig.Asset<BoolReference>("isJoystickBeingUsedBoolReference").Set("value", true);
-            RuneInstance rune = Rune(PurifyLeadingToChooseTarget(), 3);
             battle.States.Set("currentState", battle.States.ChooseActionState);
-
             rune.JoystickActionSelected();
             Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
             pad.SetButton(Select, true);
             EngineLoop.Frame();
             pad.SetButton(Select, false);
             EngineLoop.Run(10);
+        }
+
+        [Fact]
+        public void A_grabbed_rune_cast_on_the_chosen_enemy_purifies_it_and_is_marked_used()
+        {
+            BattleRig.Asset<BoolReference>("isJoystickBeingUsedBoolReference").Set("value", true);
+            RuneInstance rune = Rune(PurifyLeadingToChooseTarget(), 3);
+            GrabWithThePadAndSelect(rune);
 
             Assert.Equal(7, enemy.GetComponent<CorruptionStats>().CurrentCorruption);
             Assert.Contains(0, BattleRig.Asset<PlayerCurrentRunes>("playerCurrentRunes").usedRuneIndexes);
@@ -86,14 +91,7 @@ namespace Astrea.Tests.BattleActions
             BattleRig.Asset<ChooseTargetStateJoystickAction>("ChooseTargetStateJoystickAction")
                 .Set("targetUnits", new List<TargetEnum> { BattleRig.Asset<CompanionTargetEnum>("CompanionTargetEnum") }); // no companion in the battle
             RuneInstance rune = Rune(action, 3);
-            battle.States.Set("currentState", battle.States.ChooseActionState);
-
-            rune.JoystickActionSelected();
-            Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
-            pad.SetButton(Select, true);
-            EngineLoop.Frame();
-            pad.SetButton(Select, false);
-            EngineLoop.Run(10);
+            GrabWithThePadAndSelect(rune);
 
             Assert.Equal("ChooseTargetState", battle.States.CurrentState.name);
             Assert.Empty(EngineLoop.Exceptions);
