@@ -170,16 +170,12 @@ namespace Astrea
         {
             GetActionValueModifiers(ref actionValueModifiersRef);
 
-            // A modifier counts only when the action has that interaction; otherwise its entry is
-            // stored with amount 0.
-            int actionValueModifier = battleAction.BaseBattleActionData.HasBattleActionInteractionEnum(battleActionInteractionEnum) ? actionValueModifierAmount : 0;
-            
-            ToggleActionValueModifier(actionValueModifier, battleActionInteractionEnum, ref actionValueModifiersRef, firstAction);
+            ToggleActionValueModifier(actionValueModifierAmount, battleActionInteractionEnum, ref actionValueModifiersRef, firstAction);
         }
 
         /// <summary>
         /// Sets the amount for the interaction, adding an entry if none exists, then puts the sum
-        /// of all entries in the face's modifier.
+        /// of the entries that the action has in the face's modifier.
         /// </summary>
         private void ToggleActionValueModifier(int actionValueModifierAmount, BattleActionInteractionEnum battleActionInteractionEnum, ref List<ActionValueModifier> actionValueModifiersRef, bool firstAction)
         {
@@ -203,22 +199,25 @@ namespace Astrea
             {
                 // The total goes through the property setter, so a locked face keeps its old
                 // modifier while its list changes.
-                UpdateActionValueModifierTotalSingleAction(ref actionValueModifiers, (value) => ActionValueModifier = value);
+                UpdateActionValueModifierTotalSingleAction(ref actionValueModifiers, BattleAction, (value) => ActionValueModifier = value);
             }
             else
             {
-                UpdateActionValueModifierTotalSingleAction(ref secondActionValueModifiers, (value) => SecondActionValueModifier = value);
+                UpdateActionValueModifierTotalSingleAction(ref secondActionValueModifiers, SecondBattleAction, (value) => SecondActionValueModifier = value);
             }
         }
 
-        private void UpdateActionValueModifierTotalSingleAction(ref List<ActionValueModifier> actionValueModifiersRef, UnityAction<int> actionValueModifierSetterAction)
+        private void UpdateActionValueModifierTotalSingleAction(ref List<ActionValueModifier> actionValueModifiersRef, BattleAction battleAction, UnityAction<int> actionValueModifierSetterAction)
         {
             GetActionValueModifiers(ref actionValueModifiersRef);
             
             int totalWithModifiers = 0;
             for (int i = 0; i < actionValueModifiersRef.Count; i++)
             {
-                totalWithModifiers += actionValueModifiersRef[i].ActionValueModifierAmount;
+                // A modifier counts only when the action has that interaction. The entry keeps its
+                // amount, so it counts again once the action changes to one that has it.
+                if (battleAction.BaseBattleActionData.HasBattleActionInteractionEnum(actionValueModifiersRef[i].BattleActionInteractionEnum))
+                    totalWithModifiers += actionValueModifiersRef[i].ActionValueModifierAmount;
             }
             
             actionValueModifierSetterAction(totalWithModifiers);
