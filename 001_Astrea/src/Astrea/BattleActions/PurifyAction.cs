@@ -430,8 +430,7 @@ namespace Astrea.BattleActions
             {
                 // Player turn
                 ReferenceSingleton<PurifyOmensHandler>.Instance.OnPlayerDealPurify();
-                // Set on the first enemy target, after which the loop breaks, so later targets
-                // skip the per-target omen call.
+                // Set by any enemy target; every target gets the per-target omen call.
                 bool OnPlayerDealPurifyOnEnemiesEnabled = false;
 
                 for (int i = 0; i < targets.Count; i++)
@@ -441,7 +440,6 @@ namespace Astrea.BattleActions
                     if (battleHandler.IsTargetEnemy(targets[i]))
                     {
                         OnPlayerDealPurifyOnEnemiesEnabled = true;
-                        break;
                     }
                 }
 
