@@ -48,9 +48,7 @@ namespace Astrea
                         }
                         if (diceInstance.ActionFace.EnableSecondAction)
                         {
-                            // This reads the same BattleAction as the first check, so this branch
-                            // can only set the flag that line 299 has already set.
-                            var battleActionSecond = diceInstance.ActionFace.BattleAction;
+                            var battleActionSecond = diceInstance.ActionFace.SecondBattleAction;
                             if (battleActionSecond.name.Contains("RandomPurify") || battleActionSecond.name.Contains("Confuse"))
                             {
                                 criticalEffect.CriticalSafeDie = true;
@@ -70,7 +68,7 @@ namespace Astrea
                         {
                             isRandomPurify = true;
                         }
-                        else if (!isRandomPurify && diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.BattleAction.name.Contains("RandomPurify"))
+                        else if (!isRandomPurify && diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction.name.Contains("RandomPurify"))
                         {
                             isRandomPurify = true;
                         }
@@ -88,7 +86,7 @@ namespace Astrea
                         {
                             containsConfuse = true;
                         }
-                        else if (!containsConfuse && diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.BattleAction.name.Contains("Confuse"))
+                        else if (!containsConfuse && diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction.name.Contains("Confuse"))
                         {
                             containsConfuse = true;
                         }
@@ -104,7 +102,7 @@ namespace Astrea
                         {
                             isRandomConfuse = true;
                         }
-                        else if (!isRandomConfuse && diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.BattleAction.name.Contains("RandomConfuse"))
+                        else if (!isRandomConfuse && diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction.name.Contains("RandomConfuse"))
                         {
                             isRandomConfuse = true;
                         }
