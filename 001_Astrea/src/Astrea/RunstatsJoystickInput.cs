@@ -642,9 +642,7 @@ namespace Astrea
                 default:
                     return State.None;
                 case State.NoneUp:
-                    // Getting the up, right or left neighbour of NoneUp closes the screen as a
-                    // side effect, not just a lookup.
-                    Disable();
+                    // A lookup only: TrySwitchCurrentState closes the screen once on NoneUp.
                     return State.None;
             }
         }
@@ -659,7 +657,6 @@ namespace Astrea
                 default:
                     return State.None;
                 case State.NoneUp:
-                    Disable();
                     return State.None;
             }
         }
@@ -676,7 +673,6 @@ namespace Astrea
                 default:
                     return State.None;
                 case State.NoneUp:
-                    Disable();
                     return State.None;
             }
         }
