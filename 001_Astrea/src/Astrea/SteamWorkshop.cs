@@ -269,12 +269,11 @@ namespace Astrea
             if(pCallback.m_eResult == EResult.k_EResultOK)
             {
                 PublishedFileId_t itemId = pCallback.m_nPublishedFileId;
-                // The item already exists on Steam here, but the upload stops until the user
-                // accepts the agreement page.
+                // The item already exists on Steam here, so its id is still saved and uploaded;
+                // the user is sent to the agreement page as well.
                 if (pCallback.m_bUserNeedsToAcceptWorkshopLegalAgreement)
                 {
                     OpenAgreementPage();
-                    return;
                 }
 
                 string dataJson = "";
