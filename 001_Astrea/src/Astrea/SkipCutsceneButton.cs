@@ -12,15 +12,23 @@ namespace Astrea
         [Header("Components")]
         [SerializeField] private RectTransform rectTransform = null;
 
+        private System.Action onLanguageChanged;
+
         private void Start()
         {
             // Repaint UI when Language Changed
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
-            // The handler is never removed, so it stays attached after this object is destroyed.
-            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged += delegate
+            // The handler is removed in OnDestroy, so a destroyed button is not rebuilt.
+            onLanguageChanged = delegate
             {
                 UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
             };
+            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged += onLanguageChanged;
+        }
+
+        private void OnDestroy()
+        {
+            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged -= onLanguageChanged;
         }
     }
 }
