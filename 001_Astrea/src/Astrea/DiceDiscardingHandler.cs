@@ -122,13 +122,12 @@ namespace Astrea
             for (int i = diceDiscardListCount; i >= 0; i--)
             {
                 DiceInstance diceInstance = diceDiscardList[i];
-                UpdateDicePools(diceInstance, toDrawPool, endOfTurn);
                 ReferenceSingleton<PlayerDiceHandHolder>.Instance.RemoveDiceFromHand(diceInstance);
                 ReferenceSingleton<AssetsReference>.Instance.PlayerRunData.RemoveDiceRerolledFromRerolledDiceInstances(diceInstance);
                 diceInstance.TryDiscardDiceFromTraySetTrailEmissionRate();
                 
                 // Once-per-battle dice played outside the end-turn state are counted in their own
-                // list and stored at once, with no fly animation.
+                // list and stored at once, with no fly animation and no pool update.
                 if (!withoutExhaust && ReferenceSingleton<GameStateManager>.Instance.CurrentState != ReferenceSingleton<GameStateManager>.Instance.EndPlayerTurnState &&
                     diceInstance.ActionFace.BattleAction.OncePerBattle)
                 {
@@ -139,6 +138,7 @@ namespace Astrea
                     diceInstance.Discarding = false;
                     continue;
                 }
+                UpdateDicePools(diceInstance, toDrawPool, endOfTurn);
                 
                 // Counted per dice but applied once after the loop, so three requiem dice give one
                 // call with 3.
