@@ -33,7 +33,7 @@ namespace Astrea
                 }
                 
                 // Only dice whose tier equals diceTier advance the omen.
-                if (diceTierToCompare == diceTier)
+                if (diceTierToCompare.DiceTier == diceTier)
                 {
                     ActivateOmen();
                     // The counter is read after ActivateOmen; when it reaches 0 the omen locks for
