@@ -155,5 +155,23 @@ namespace Astrea.Tests.BattleActions
             Assert.Same(battle.States.ChooseActionState, battle.States.CurrentState);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void Enhance_with_a_new_action_that_empower_raises_adds_the_active_empower_to_the_chosen_die()
+        {
+            // The chosen die's purify face lacks the interaction that empower raises; the new action has it.
+            BaseBattleActionData empowered = Asset<BaseBattleActionData>("EmpoweredPurifyData")
+                .Set("battleActionInteractionEnums", new List<BattleActionInteractionEnum> { BattleActionInteractionEnum.PURIFY });
+            PurifyAction newAction = Asset<PurifyAction>("EmpoweredPurifyAction").Set("baseBattleActionData", empowered);
+            DiceInstance caster = Battle(Asset<EnhanceWithNewActionAction>("EnhanceWithNewActionAction")
+                .Set("newActionValue", 4).Set("enhanceAction", true).Set("newBattleAction", newAction), 1);
+            PlayerEffects.AddEffect(PlayerEffects.EffectsList.EmpowerEffect.Set("battleActionInteractionEnum", BattleActionInteractionEnum.PURIFY), 2);
+
+            DiceInstance chosen = Cast(caster, 1).Single();
+
+            Assert.Same(newAction, chosen.ActionFace.BattleAction);
+            Assert.Equal(6, chosen.ActionFace.ModifiedActionValue);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
