@@ -1,5 +1,7 @@
 using Astrea;
+using Astrea.BattleActions;
 using Astrea.GameStates;
+using UnityEngine;
 using Xunit;
 
 namespace Astrea.Tests.Battle
@@ -60,6 +62,31 @@ namespace Astrea.Tests.Battle
             states.SetState(states.NoInteractionState);
             states.TryEnterEndOfBattleStateFirstTimeOnly();
             Assert.Same(states.NoInteractionState, states.CurrentState);
+        }
+
+        [Fact]
+        public void A_once_per_battle_die_cast_on_the_players_turn_is_set_aside_for_the_battle_and_not_discarded()
+        {
+            PlayerDiceInventoryData setAside = BattleScene.Asset<PlayerDiceInventoryData>("oncePerBattleDice");
+            BattleScene.Asset<PurifyAction>("PurifyAction").Set("oncePerBattle", true).Set("oncePerBattleDice", setAside);
+            BattleScene battle = BattleScene.Started(5, BattleScene.EnemyData("Wolf", 5));
+            // The used-dice discard event, wired to the discarding handler as the battle scene wires it.
+            SceneContent scene = new SceneContent();
+            var discard = new GalreNia.Events.UnityListDiceInstanceEvent();
+            discard.AddListener(battle.Scene.Find<DiceDiscardingHandler>().OnDiscardUsedDices);
+            scene.Add<GalreNia.Events.ListDiceInstanceListener>().Set("_GameEvent", BattleScene.Asset<GalreNia.Events.ListDiceInstanceEvent>("OnDiscardUsedDices")).Set("_UnityEventResponse", discard);
+            scene.Load();
+            Assert.True(battle.PlayerTurnReached());
+
+            DiceInstance die = PlayerDiceHandHolder.Instance.handDices[0];
+            battle.Battle.SetCurrentActionInstance(die);
+            battle.Battle.ActionCasted();
+            EngineLoop.Run(60);
+
+            Assert.DoesNotContain(die, PlayerDiceHandHolder.Instance.handDices);
+            Assert.Equal(1, setAside.GetDicesAmount());
+            Assert.Equal(0, BattleScene.Discard.GetDicesAmount());
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
