@@ -69,6 +69,33 @@ namespace Astrea.Tests.Shell
         }
 
         [Fact]
+        public void A_language_change_after_the_intro_is_left_no_longer_reaches_its_destroyed_skip_button()
+        {
+            IntroCutsceneHandler handler = ToIntro();
+            SceneContent intro = new SceneContent();
+            SkipCutsceneButton button = intro.AddChild<SkipCutsceneButton>(handler);
+            intro.Load();
+            EngineLoop.Run(2);
+            Rewired.ReInput.ConnectJoystick(Pad);
+            Tap(Action.Select);
+            Player.SetButton(Action.Cancel, true, Pad);
+            Assert.True(EngineLoop.RunUntil(GameScenesUtils.IsMainMenu, 600));
+            Player.SetButton(Action.Cancel, false, Pad);
+            EngineLoop.Run(30);
+            Assert.False(button);
+
+            // The player picks French in the settings' language option.
+            CanvasAccessibility accessibility = Field<CanvasAccessibility>(Object.FindObjectOfType<SettingsPanel>(), "canvasAccessibility");
+            Field<LanguagesDropdown>(accessibility, "languageDropdown").SetSelectedLanguage(4);
+            accessibility.OnValueChanged(0);
+            EngineLoop.Run(5);
+
+            System.Action handlers = ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged;
+            Assert.DoesNotContain(handlers?.GetInvocationList() ?? new System.Delegate[0], d => ReferenceEquals(d.Target, button));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
         public void The_credits_scroll_past_their_height_then_close_and_tell_they_ended()
         {
             FirstLaunchToMainMenu();
