@@ -91,5 +91,34 @@ namespace Astrea.Tests.Meta
             Assert.Equal(score, Shown("xpScoreTMP"));
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void With_no_virtues_and_no_modifiers_pressing_up_on_the_first_path_line_closes_the_run_stats_once()
+        {
+            OpenRunHistory();
+            // Both runs passed a battle and a shop node; their path items show those node views.
+            GameObject pathItem = (GameObject)canvas.Get("pathItemPrefab");
+            pathItem.AddComponent<PathInstance>().Set("pathImage", pathItem.AddComponent<Image>());
+            Filled(pathItem);
+            ((NodeViewFactory)canvas.Get("nodeViewFactory")).Set("allNodeViews", new[] { Asset<NodeViewData>("Battle"), Asset<NodeViewData>("Shop") });
+            foreach (RunStatsData.RunData run in ((RunStatsData)canvas.Get("runStatsData")).datas)
+                run.path = new List<string> { "Battle", "Shop" };
+            canvas.OnFilterAndLoadFirstRunData(0);
+            EngineLoop.Run(3);
+            int finished = 0;
+            ReferenceSingleton<InputManager>.Instance.InitializeRunstatsJoystickInput(canvas, () => finished++);
+            EngineLoop.Run(3); // the focus goes down to the first path item
+            Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
+            pad.SetAxis(RewiredConsts.Action.MoveVertical, 1f);
+            EngineLoop.Frame();
+            pad.SetAxis(RewiredConsts.Action.MoveVertical, 0f);
+            EngineLoop.Run(3);
+
+            Assert.Empty(canvas.VirtuesZoomables);
+            Assert.Empty(canvas.ModifiersZoomables);
+            Assert.Single(canvas.PathsZoomables);
+            Assert.Equal(1, finished);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
