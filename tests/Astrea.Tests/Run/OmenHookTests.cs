@@ -58,6 +58,22 @@ namespace Astrea.Tests.Run
         }
 
         [Fact]
+        public void A_purify_the_player_blessing_is_met_by_an_area_purify_that_reaches_the_player_after_an_enemy()
+        {
+            EndTurnConditionPurifyOmenData omen = NodeWorld.Omen<EndTurnConditionPurifyOmenData>("Mirror").Set("playerPurifyOmenType", PlayerPurifyOmenType.PLAYER);
+            BattleRun battle = Started(20, omen);
+            Assert.True(battle.PlayerTurnReached());
+
+            // The enemy comes first in the targets, the player after it.
+            var targets = new List<GameObject> { BattleRun.Enemies.activeCorruptedAnimals[0], battle.Player };
+            BattleRun.Asset<PurifyAction>("PurifyAction").AreaCastTargetAmount(targets, 1, battle.Player);
+            EngineLoop.Run(60);
+
+            Assert.True(omen.AlreadyUsed);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
         public void The_fallen_star_blocks_runes_in_battle_and_turns_into_the_rising_star_in_its_slot_when_the_battle_ends()
         {
             OmenData rising = NodeWorld.Omen<OnStartOfTurnOmenData>("RisingStar");
